@@ -256,6 +256,7 @@ public class BattleManager : SceneManager {
         // The type must be set before InitPanel below runs, so the character info panel
         // initializes in battle mode.
         InfoPanel.Type = SettingType.SettingBattle;
+        ((SettingPanel) m_PanelManagers[(int) GamePanels.Setting]).Type = SettingType.SettingBattle;
         
         // Call the init function of all the panel
         yield return StartCoroutine(((MainGameController) m_PanelManagers[(int) GamePanels.BattleControl]).InitPanel());

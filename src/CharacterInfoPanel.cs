@@ -295,7 +295,7 @@ public class CharacterInfoPanel : GamePanelManagerBase {
 					ArmorValue[i].Text	= EquippedArmor.EffectList[i].Value.ToString();
 					// Types from EFNeg_ATK to EFNeg_RNG lower a stat and are drawn in
 					// DecreaseColor.
-					if(EquippedArmor.EffectList[i].Type >= ElementType.EFNeg_ATK && EquippedArmor.EffectList[i].Type <= ElementType.EFNeg_RNG) {
+					if(EquippedArmor.EffectList[i].Type >= ShieldEffect.EFNeg_ATK && EquippedArmor.EffectList[i].Type <= ShieldEffect.EFNeg_RNG) {
 						ArmorValue[i].SetColor(DecreaseColor);
 					} else {
 						ArmorValue[i].SetColor(NormalColor);
@@ -413,7 +413,7 @@ public class CharacterInfoPanel : GamePanelManagerBase {
 					
 					//Mplus
 					ArmorValue[i].Text	= EquippedArmor.EffectList[i].Value.ToString();
-					if(EquippedArmor.EffectList[i].Type >= ElementType.EFNeg_ATK && EquippedArmor.EffectList[i].Type <= ElementType.EFNeg_RNG) {
+					if(EquippedArmor.EffectList[i].Type >= ShieldEffect.EFNeg_ATK && EquippedArmor.EffectList[i].Type <= ShieldEffect.EFNeg_RNG) {
 						ArmorValue[i].SetColor(DecreaseColor);
 					} else {
 						ArmorValue[i].SetColor(NormalColor);

@@ -185,7 +185,7 @@ public partial class MainGameController : GamePanelManagerBase
                     SkillEAM.EffectAnimations[i + 5].transform.parent.position = new Vector3(
                         ComboCardPositionList[i].x,
                         ComboCardPositionList[i].y + 70.0f,
-                        SkillEAM.EffectAnimations[i].transform.parent.position.z);
+                        SkillEAM.EffectAnimations[i + 5].transform.parent.position.z);
                     SkillEAM.EffectAnimations[i + 5].gameObject.SetActiveRecursively(true);
 
                     // play all animation
@@ -199,7 +199,7 @@ public partial class MainGameController : GamePanelManagerBase
                     SkillEAM.EffectAnimations[i + 10].transform.parent.position = new Vector3(
                         ComboCardPositionList[i].x,
                         ComboCardPositionList[i].y + 70.0f,
-                        SkillEAM.EffectAnimations[i].transform.parent.position.z);
+                        SkillEAM.EffectAnimations[i + 10].transform.parent.position.z);
                      SkillEAM.EffectAnimations[i + 10].gameObject.SetActiveRecursively(true);
 
                      // play all animation
@@ -213,7 +213,7 @@ public partial class MainGameController : GamePanelManagerBase
                     SkillEAM.EffectAnimations[i + 15].transform.parent.position = new Vector3(
                         ComboCardPositionList[i].x,
                         ComboCardPositionList[i].y + 70.0f,
-                        SkillEAM.EffectAnimations[i].transform.parent.position.z);
+                        SkillEAM.EffectAnimations[i + 15].transform.parent.position.z);
                     SkillEAM.EffectAnimations[i + 15].gameObject.SetActiveRecursively(true);
 
                      // play all animation
@@ -250,7 +250,7 @@ public partial class MainGameController : GamePanelManagerBase
 
                 // Blocked is passed both in and out, so the block state from earlier hits carries
                 // into each later hit of the same combo.
-                if (Attack(IsPlayer, Combo[0], HitEffects, ComboPlace[ComboIndex], ComboCard[ComboIndex], TargetEM, ComboCount, Blocked, out Blocked))
+                if (Attack(IsPlayer, Combo[ComboIndex], HitEffects, ComboPlace[ComboIndex], ComboCard[ComboIndex], TargetEM, ComboCount, Blocked, out Blocked))
                 {
                     t_AttackGameEnd = true;
                 }
@@ -285,6 +285,7 @@ public partial class MainGameController : GamePanelManagerBase
                     // Each heart heals a share of the damage dealt. For example, 2 hearts and 100
                     // pending damage heal RoundToInt(PW_UP_PER_CARD * 200).
                     HpRecover += Convert.ToUInt32(Mathf.RoundToInt(PW_UP_PER_CARD * t_HeartCount * m_PendingDamage));
+                    m_PlayerCharacter.Hp = Math.Min(m_PlayerCharacter.MaxHp, m_PlayerCharacter.Hp + Convert.ToUInt32(Mathf.RoundToInt(PW_UP_PER_CARD * t_HeartCount * m_PendingDamage)));
 
                     // Each club washes one hand card of the attacking side back toward the deck.
                     // In this branch IsLeft is always 1.
@@ -400,6 +401,7 @@ public partial class MainGameController : GamePanelManagerBase
                 if (m_EnemyEffect[(int)PlayerStatus.PwUp] > 0)
                 {
                     HpRecover += Convert.ToUInt32(Mathf.RoundToInt(PW_UP_PER_CARD * t_HeartCount * m_PendingDamage));
+                    m_EnemyCharacter.Hp = Math.Min(m_EnemyCharacter.MaxHp, m_EnemyCharacter.Hp + Convert.ToUInt32(Mathf.RoundToInt(PW_UP_PER_CARD * t_HeartCount * m_PendingDamage)));
 
                     for (int Count = 0; Count < t_ClubCount; Count++)
                     {

@@ -135,7 +135,7 @@ public partial class MainGameController : GamePanelManagerBase
 			case 2:
 				// Combos[0] is read without a length check, so this assumes the AI result always
 				// has at least one combo entry. The same assumption applies in cases 12 and 13.
-				if(m_EnemyCharacter.Damage[AIResult.Combos[0]] > 0 &&
+				if(m_EnemyCharacter.Damage[(int)AIResult.Combos[0]] > 0 &&
 					Global.g_BattleStatus.CompleteTurn >= 7)
 				{
 					((BattleManager)mySceneManager).EnemySkillPress();
@@ -258,7 +258,7 @@ public partial class MainGameController : GamePanelManagerBase
 				// Counts only combos that deal damage. Two or more triggers the skill.
 				for(int counter1=0; counter1<AIResult.Combos.Count; counter1++)
 				{
-					if(m_EnemyCharacter.Damage[AIResult.Combos[counter1]] > 0)
+					if(m_EnemyCharacter.Damage[(int)AIResult.Combos[counter1]] > 0)
 					{
 						ComboCount1++;
 					}
@@ -274,7 +274,7 @@ public partial class MainGameController : GamePanelManagerBase
 			break;
 			//Dong MinJu
 			case 12:
-				if(m_EnemyCharacter.Damage[AIResult.Combos[0]] == 0)
+				if(m_EnemyCharacter.Damage[(int)AIResult.Combos[0]] == 0)
 				{
 					((BattleManager)mySceneManager).EnemySkillPress();
 					m_EnemySkillUsed = true;
@@ -284,7 +284,7 @@ public partial class MainGameController : GamePanelManagerBase
 			break;
 			//MiZhu
 			case 13:
-				if((byte)(m_EnemyCharacter.HitEffects[AIResult.Combos[0]])>0 &&
+				if((byte)(m_EnemyCharacter.HitEffects[(int)AIResult.Combos[0]])>0 &&
 					Global.g_BattleStatus.CompleteTurn >= 5)
 				{
 					((BattleManager)mySceneManager).EnemySkillPress();

@@ -9,7 +9,7 @@ public partial class MainGameController : GamePanelManagerBase
 	/// Coroutine Start, so the card pool is built across several frames; fields set after the loop
 	/// stay unset until it finishes.
 	/// </summary>
-	IEnumerator Start()
+	public IEnumerator InitPanel()
 	{
 		m_BattlePanelScript = (BattlePanelScript)((BattleManager)mySceneManager).GetPanelManager(GamePanels.BattleMain);
 

@@ -150,11 +150,6 @@ public partial class MainGameController : GamePanelManagerBase
 		Reset(false);
 	}
 	
-	public IEnumerator InitPanel()
-	{
-	    yield return null;
-	}
-	
 	/// <summary>
 	/// Moves every dealt card object off screen and back into m_SangokuCardPool, marks every slot
 	/// 99, then rebuilds fighters, armor, effects and deck. The grid must be 5x5 and the hands 2x4.
@@ -668,7 +663,7 @@ public partial class MainGameController : GamePanelManagerBase
 				
 				// Pass Tutorial
 				CardNuts AIResult = SangokuPokerCard.AI(m_PlayCardPanel, m_HandCard[0], m_PlayerCharacter.Damage, m_PlayerCharacter.HitEffects, false);
-				if(AIResult.Nuts == Nuts.AIPass)
+				if(AIResult.Nuts == SangokuNuts.AIPass)
 				{
 					if(Global.g_PlayerData.IsTutorialPassed(TutorialIndex.Pass) == false)
 					{

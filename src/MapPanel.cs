@@ -64,6 +64,7 @@ public class MapPanel : GamePanelManagerBase
     private uint m_CurrentMissionID;
     private GameObject m_UnlockShuPanel;
     private GameObject m_UnlockNgaiPanel;
+    private Vector2 m_HPBarFull;
 
 	/// <summary>
 	/// Every child button first gets the general click sound. The realm and lock buttons are then
@@ -115,6 +116,7 @@ public class MapPanel : GamePanelManagerBase
                 {
                     if (IsMapAnimationFinish())
                     {
+                        m_MapMenuState = MapMenuState.MapWaiting;
                         // Flags are hidden before the story starts so they do not show over the
                         // cloud transition. The null check covers flags of other realms that
                         // ShowMap has destroyed.
@@ -202,6 +204,7 @@ public class MapPanel : GamePanelManagerBase
         m_FlagList = new GameObject[3][];
         m_NumberOfFlag = new int[3];
         m_MapFlagList = new MapFlag[3][];
+        m_HPBarFull = new Vector2(m_HPBar.width, m_HPBar.pixelDimensions.x);
 
         m_LockShu.SetActiveRecursively(!Global.g_PlayerData.m_UnlockedShu);
         m_LockNgai.SetActiveRecursively(!Global.g_PlayerData.m_UnlockedNgai);
@@ -340,7 +343,7 @@ public class MapPanel : GamePanelManagerBase
         // 30 of 60 and width 200, the width becomes 100. If m_HPMax is 0, the ratio is not a
         // number.
         float Ratio = (float)Global.g_PlayerData.m_HP / (float)Global.g_PlayerData.m_HPMax;
-        m_HPBar.Setup(m_HPBar.width * Ratio, m_HPBar.height, m_HPBar.lowerLeftPixel, new Vector2(m_HPBar.pixelDimensions.x * Ratio, m_HPBar.pixelDimensions.y));
+        m_HPBar.Setup(m_HPBarFull.x * Ratio, m_HPBar.height, m_HPBar.lowerLeftPixel, new Vector2(m_HPBarFull.y * Ratio, m_HPBar.pixelDimensions.y));
         
         m_HPText.Text = Global.g_PlayerData.m_HP + "/" + Global.g_PlayerData.m_HPMax;
 
@@ -383,7 +386,7 @@ public class MapPanel : GamePanelManagerBase
 
     public bool IsMapAnimationFinish()
     {
-        return m_MapAnimation.IsPlaying();
+        return !m_MapAnimation.IsPlaying();
     }
 
     private void ChangeRealm(RealmType Type)
@@ -615,6 +618,8 @@ public class MapPanel : GamePanelManagerBase
                 GetItemText.Text = Global.g_SettingWeapon[System.Convert.ToInt32(WeaponID)].Name;
                 GetItemAnimation.transform.parent.gameObject.SetActiveRecursively(true);
                 GetItemAnimation.Play();
+                Global.g_PlayerData.m_OwnedWeapon |= Pattern;
+                Global.SavePlayerData();
             }
         }
     }

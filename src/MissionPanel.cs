@@ -151,7 +151,7 @@ public class MissionPanel : GamePanelManagerBase
                         Destroy(Global.g_LoadScene);
                     }
 					
-					Global.g_BackState = Global.BackGameState.Mission;
+					Global.g_BackState = BackGameState.Mission;
 					RefreshSelectedRing(false);
 					Global.SetBlockInput(false);
 					
@@ -177,7 +177,7 @@ public class MissionPanel : GamePanelManagerBase
                     Destroy(Global.g_LoadScene);
                 }
 								
-				Global.g_BackState = Global.BackGameState.Mission;
+				Global.g_BackState = BackGameState.Mission;
 				
 				//Redraw the character face in BackBattle scene
 				m_PlayerCharacter.transform.position = m_AfterBattleDummyList[Global.g_NodeIndex].transform.position;
@@ -445,7 +445,7 @@ public class MissionPanel : GamePanelManagerBase
 			{
 				// The BGM fade runs over 2 seconds while the talk panel or the map transition
 				// follows.
-				FadeAudio.Do(SoundBattle, EZAnimation.ANIM_MODE.To, 0.0f, EZAnimation.linear, 2.0f);
+				FadeAudio.Do(SoundBattle, EZAnimation.ANIM_MODE.To, 0.0f, EZAnimation.linear, 2.0f, 0.0f, null, null);
 
                 if (m_AfterMissionStory != null)
                 {
@@ -543,7 +543,7 @@ public class MissionPanel : GamePanelManagerBase
 							if (Game.m_TreasureNode == false)
 							{
 								ChangeTextureCommon(m_CharacterList[Index], "Textures/SmallChar/" +
-								               Global.g_SettingsCharTexture[Global.g_SettingsChar[(int)Game.m_CharacterID].TextureID].MainIcon + 
+								               Global.g_SettingsCharTexture[(int)Global.g_SettingsChar[(int)Game.m_CharacterID].TextureID].MainIcon + 
 								               "m");
 							}
 							else
@@ -657,7 +657,7 @@ public class MissionPanel : GamePanelManagerBase
 			
 			//Player character
 			ChangeTextureCommon(m_PlayerCharacter, "Textures/SmallChar/" +
-				Global.g_SettingsCharTexture[Global.g_SettingsChar[(int)m_SelectedMission.m_PlayerCharacterID].TextureID].MainIcon+"m");
+				Global.g_SettingsCharTexture[(int)Global.g_SettingsChar[(int)m_SelectedMission.m_PlayerCharacterID].TextureID].MainIcon+"m");
 			
 			//Load mission title : has different name based on language
 			ChangeTextureLanguage(m_ObjMissionTitle, "Textures/MissionTitle/" + m_SelectedMission.m_MissionNameTexture);
@@ -831,7 +831,7 @@ public class MissionPanel : GamePanelManagerBase
 	/// </summary>
 	private void StartEnterGameAnimation()
 	{
-		FadeAudio.Do(SoundBattle, EZAnimation.ANIM_MODE.To, 0.0f, EZAnimation.linear, 2.0f);
+		FadeAudio.Do(SoundBattle, EZAnimation.ANIM_MODE.To, 0.0f, EZAnimation.linear, 2.0f, 0.0f, null, null);
 		
 		m_TreasureAnimation.SetActiveRecursively(false);
 		m_EnemyAnimation.SetActiveRecursively(false);

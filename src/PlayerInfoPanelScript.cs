@@ -130,10 +130,10 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
 
             Hp_No.Text = m_PreviousHp.ToString() + "/" + m_MaxHp.ToString();
 
-            // The width tracks the animated value while the last argument uses the current value.
+            // The width and the pixel size both track the animated value.
             HpBar.Setup((m_HpBarDimension.x * (float)m_PreviousHp) / (float)m_MaxHp,
                                 Mathf.RoundToInt(m_HpBarDimension.y), HpBar.lowerLeftPixel,
-                                new Vector2((m_HpBarDimension.x * (float)m_CurrentHp) / (float)m_MaxHp,
+                                new Vector2((m_HpBarDimension.x * (float)m_PreviousHp) / (float)m_MaxHp,
                                             Mathf.RoundToInt(m_HpBarDimension.y)));
         }
 

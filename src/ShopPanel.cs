@@ -164,6 +164,7 @@ public class ShopPanel : GamePanelManagerBase
 		// previous tab are invalid afterwards.
 		ShopItemList.ClearList(true);
 		UpgradeActive = false;
+		UpgradePanel.gameObject.SetActiveRecursively(false);
 		
 		if(m_CurrentShop == ShopType.Weapon)
 		{

@@ -600,11 +600,11 @@ public partial class SpeechManager : GamePanelManagerBase
 			{
 				if(m_SayWaitingIconForward)
 				{
-					SayWaitingIconPlay(false);
+					SayWaitingIconPlay(true);
 				}
 				else
 				{
-					SayWaitingIconPlay(true);
+					SayWaitingIconPlay(false);
 				}
 			}
 		}

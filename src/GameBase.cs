@@ -1,0 +1,65 @@
+using UnityEngine;
+
+/// <summary>
+/// The "GameManager" object of level 0, kept for the whole game: it boots the game (tables, the
+/// saved or a new player, the plug-ins, the shared sounds), then opens the map, and knows the scene
+/// manager of the scene now running.
+/// </summary>
+public class GameBase : MonoBehaviour
+{
+	public SceneManager m_CurrentSceneManager = null;
+	// Shown until the first scene is ready (MapManager calls RemoveSplashScreen).
+	public GameObject m_SplashScreen = null;
+	public AudioSource m_SoundButtonGeneral = null;
+	public AudioSource m_SoundClick1 = null;
+	public AudioSource m_SoundClick3 = null;
+	public AudioSource m_SoundClick4 = null;
+
+	static GameBase s_Instance = null;
+
+	void Awake()
+	{
+		// A second GameManager (level 0 entered again) leaves the first in charge.
+		if (s_Instance != null && s_Instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+		s_Instance = this;
+		DontDestroyOnLoad(gameObject);
+
+		Global.LoadSettings();
+		Global.LoadPlayerData();
+		MobileBridge.Init();
+
+		Global.g_SoundButtonGeneral = SoundOrNew(m_SoundButtonGeneral);
+		Global.g_SoundClick1 = SoundOrNew(m_SoundClick1);
+		Global.g_SoundClick3 = SoundOrNew(m_SoundClick3);
+		Global.g_SoundClick4 = SoundOrNew(m_SoundClick4);
+
+		Global.g_WholeGameState = Global.WholeGameState.NewToMap;
+		Global.g_GameState = GameState.StartUp;
+		Global.g_TutorialID = TutorialIndex.Max;
+		Global.g_PendingTutorial.Clear();
+		Application.LoadLevel(1);
+	}
+
+	AudioSource SoundOrNew(AudioSource Sound)
+	{
+		return Sound != null ? Sound : gameObject.AddComponent<AudioSource>();
+	}
+
+	public void SetSceneManager(SceneManager Manager)
+	{
+		m_CurrentSceneManager = Manager;
+	}
+
+	public void RemoveSplashScreen()
+	{
+		if (m_SplashScreen != null)
+		{
+			Destroy(m_SplashScreen);
+			m_SplashScreen = null;
+		}
+	}
+}

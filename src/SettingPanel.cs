@@ -1,0 +1,48 @@
+using UnityEngine;
+
+/// <summary>
+/// The options (Prefabs/Setting). Type says which level opened it, which decides the exits it
+/// shows: back to the title from the map, back to the map from a mission, back to the mission or
+/// the map from a battle.
+/// </summary>
+public class SettingPanel : GamePanelManagerBase
+{
+	public SettingType Type;
+	public GameObject ToTitleButton;
+	public GameObject ToMapButton;
+	public GameObject ToMissionButton;
+
+	public override void BringInForward()
+	{
+		myPanel.StartTransition(UIPanelManager.SHOW_MODE.BringInForward);
+		ToTitleButton.SetActiveRecursively(Type == SettingType.SettingMap);
+		ToMapButton.SetActiveRecursively(Type == SettingType.SettingMission || Type == SettingType.SettingBattle);
+		ToMissionButton.SetActiveRecursively(Type == SettingType.SettingBattle);
+	}
+
+	public void OnPressToTitle()
+	{
+		Close();
+		(mySceneManager as MapManager).PlayBackToTitleAnimation();
+	}
+
+	public void OnPressToMap()
+	{
+		Close();
+		if (Type == SettingType.SettingMission)
+			(mySceneManager as MissionManager).PlayBackToMapAnimation();
+		else
+			SendPanelTransit(PanelTransitions.PM_NormalToMap);
+	}
+
+	public void OnPressToMission()
+	{
+		Close();
+		SendPanelTransit(PanelTransitions.PM_NormalToMission);
+	}
+
+	public void Close()
+	{
+		myPanel.gameObject.SetActiveRecursively(false);
+	}
+}

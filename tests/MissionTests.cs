@@ -1,0 +1,186 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+// The mission level on the engine stand-in. Ng mission 1: node 0 the camp (game 0), node 4 a chest
+// (game 61: 300 money), nodes 1-3 and 5-6 soldiers, node 7 the boss; every road is open (bottom
+// row 0-1-2-3, top row 4-5-6-7, columns 0-4, 1-5, 2-6, 3-7).
+public class MissionTests
+{
+	static MissionPanel Enter(uint ChestGame)
+	{
+		Engine.Reset();
+		Engine.LevelBuilder = null;
+		Global.LoadSettings();
+		Global.g_PlayerData = new PlayerData();
+		Global.g_PlayerData.m_GameIDList[4] = ChestGame;
+		Global.g_RealmType = RealmType.Ng;
+		Global.g_MissionID = 1;
+		Global.g_WholeGameState = Global.WholeGameState.MapToMission;
+		Global.g_LoadScene = null;
+		Global.g_TutorialID = TutorialIndex.Max;
+		new GameObject("UIManager", typeof(UIManager));
+		MissionManager Manager = new GameObject("MissionManager", typeof(MissionManager)).GetComponent<MissionManager>();
+		Assert.True(RunUntil(() => Manager.m_PanelReady && !UIManager.instance.blockInput, 5));
+		Assert.Empty(Engine.Errors);
+		return UnityEngine.Object.FindObjectOfType(typeof(MissionPanel)) as MissionPanel;
+	}
+
+	static bool RunUntil(Func<bool> Done, float Seconds)
+	{
+		for (int i = 0; i < Seconds * 30 && !Done(); i++)
+		{
+			Engine.Step();
+		}
+		return Done();
+	}
+
+	static GameObject Part(MissionPanel Panel, string Path)
+	{
+		return Panel.transform.Find(Path).gameObject;
+	}
+
+	static void TapNode(MissionPanel Panel, int Node)
+	{
+		Assert.True(UIManager.Tap(Part(Panel, "Dummy" + Node + "/Node" + Node).GetComponent<UIButton>()));
+	}
+
+	// Selects the chest node, walks there on the second press and returns the treasure panel's text.
+	static string TakeChest(MissionPanel Panel)
+	{
+		TapNode(Panel, 4);
+		TapNode(Panel, 4);
+		Assert.True(RunUntil(() => Part(Panel, "TreasurePanel").active && !UIManager.instance.blockInput, 10));
+		Assert.Empty(Engine.Errors);
+		return Part(Panel, "TreasurePanel/ItemName").GetComponent<SpriteText>().Text;
+	}
+
+	[Fact]
+	public void EnterMissionSelectNodesAndTakeTheChest()
+	{
+		MissionPanel Panel = Enter(0);
+		Assert.Equal("100/100", Part(Panel, "HPText").GetComponent<SpriteText>().Text);
+		Assert.Equal("200", Part(Panel, "MoneyText").GetComponent<SpriteText>().Text);
+		Assert.Equal("2", Part(Panel, "ReinforceText").GetComponent<SpriteText>().Text);
+		Assert.Equal(TutorialIndex.Select, Global.g_TutorialID);
+		Assert.True(Global.g_PlayerData.IsTutorialPassed(TutorialIndex.Select));
+		Assert.False(Part(Panel, "Dummy0/Node0").active);
+		Assert.True(Part(Panel, "Dummy4/Enemy4").active);
+		Assert.True(Part(Panel, "Camp").active);
+		Assert.False(Part(Panel, "Status").active);
+
+		// Node 2 touches no finished node: ringed, marked as no way there, and a second press stays.
+		TapNode(Panel, 2);
+		Assert.True(Part(Panel, "Dummy2/Ring2").active);
+		Assert.True(Part(Panel, "NoFightMark").active);
+		TapNode(Panel, 2);
+		Engine.Run(1);
+		Assert.Equal(0u, Global.g_NodeIndex);
+
+		Assert.Equal("300兵粮", TakeChest(Panel));
+		Assert.False(Part(Panel, "Dummy2/Ring2").active);
+		Assert.Equal(500u, Global.g_PlayerData.m_Money);
+		Assert.Equal(4u, Global.g_NodeIndex);
+		Assert.True(Global.g_PlayerData.IsNodeFinished(4));
+		Assert.True(Global.g_PlayerData.IsGameFinished(61));
+		Assert.False(Part(Panel, "Dummy4/Enemy4").active);
+		Assert.False(Part(Panel, "Camp").active);
+		Assert.True(Part(Panel, "Status").active);
+		UIManager.Tap(Part(Panel, "TreasurePanel/TreasureOK").GetComponent<UIButton>());
+		Assert.False(Part(Panel, "TreasurePanel").active);
+	}
+
+	[Fact]
+	public void ChestRewardIdGivesMoneyWeaponArmorOrTactic()
+	{
+		// 1000 + weapon, 2000 + armor, 3000 + tactic, 100000 + money.
+		Assert.Equal(Global.g_SettingWeapon[2].Name, TakeChest(Enter(71)));
+		Assert.Equal(1u | 1u << 2, Global.g_PlayerData.m_OwnedWeapon);
+		Assert.Equal(200u, Global.g_PlayerData.m_Money);
+		Assert.Equal(Global.g_SettingArmor[1].Name, TakeChest(Enter(65)));
+		Assert.Equal(1u | 1u << 1, Global.g_PlayerData.m_OwnedArmor);
+		Assert.Equal(1u, Global.g_PlayerData.m_OwnedWeapon);
+		Assert.Equal(Global.g_SettingTactic[1].m_Name, TakeChest(Enter(67)));
+		Assert.Equal(1u | 1u << 1, Global.g_PlayerData.m_OwnedTactic);
+		Assert.Equal("500兵粮", TakeChest(Enter(69)));
+		Assert.Equal(700u, Global.g_PlayerData.m_Money);
+		Assert.Equal(1u, Global.g_PlayerData.m_OwnedTactic);
+	}
+
+	[Fact]
+	public void PathCrossesOnlyFinishedNodes()
+	{
+		MissionPanel Panel = Enter(0);
+		PlayerData Player = Global.g_PlayerData;
+		Assert.True(Panel.PathFinding(0, 4));
+		Assert.True(Panel.PathFinding(0, 1));
+		Assert.False(Panel.PathFinding(0, 5));
+		Assert.False(Panel.PathFinding(0, 7));
+
+		// With 4 and 5 passed, 6 is reached over 4 and 5 (not over the unfinished 1), and the
+		// second press walks there one road at a time.
+		Player.NodeFinished(4);
+		Player.NodeFinished(5);
+		Assert.True(Panel.PathFinding(0, 6));
+		Assert.False(Panel.PathFinding(0, 7));
+		TapNode(Panel, 6);
+		Assert.True(Part(Panel, "EnemyMark").active);
+		Global.g_SoundClick4 = Part(Panel, "SoundHeal").GetComponent<AudioSource>();
+		TapNode(Panel, 6);
+		Assert.True(RunUntil(() => Global.g_NodeIndex == 6, 5));
+		Assert.Equal(6u, Global.g_GameID);
+		Assert.Equal(Global.WholeGameState.MissionToBattle, Global.g_WholeGameState);
+		Assert.True(RunUntil(() => Application.loadedLevel == 3, 5));
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
+	public void MissionRecordKeepsBitsAndTheMissionInProgress()
+	{
+		Engine.Reset();
+		Global.LoadSettings();
+		PlayerData Player = Global.g_PlayerData = new PlayerData();
+		// Prerequisite "0" is always met; mission 2 of Ng needs mission 1.
+		Assert.True(Player.IsMissionFinished(0, Global.g_SettingMission[0][1].m_PreMissionScore));
+		Assert.False(Player.IsMissionFinished(0, Global.g_SettingMission[0][2].m_PreMissionScore));
+		Player.MissionFinished(0, 1);
+		Assert.True(Player.IsMissionFinished(0, Global.g_SettingMission[0][2].m_PreMissionScore));
+		Assert.False(Player.IsMissionFinished(1, 1u << 1));
+		Assert.False(Global.IsRealmFinished(RealmType.Ng));
+		Assert.False(Global.IsLastMission(RealmType.Ng, 1));
+		Assert.True(Global.IsLastMission(RealmType.Ng, 2));
+		Player.MissionFinished(0, 2);
+		Assert.True(Global.IsRealmFinished(RealmType.Ng));
+		Player.MissionAllClear(0, 2);
+		Assert.True(Player.IsMissionAllClear(0, 2));
+		Assert.False(Player.IsMissionAllClear(0, 1));
+
+		// A mission in progress (a roaming enemy past 282 on node 3) outlives a save and a restart.
+		Player.m_GameIDList = new uint[] { 0, 2, 3, 300, 61, 5, 6, 62 };
+		Player.NodeFinished(0);
+		Player.NodeFinished(4);
+		Player.GameFinished(61);
+		Player.GameFinished(300);
+		Global.g_RealmType = RealmType.Ng;
+		Global.g_MissionID = 2;
+		Global.g_NodeIndex = 4;
+		Global.SavePlayerData();
+		Global.g_NodeIndex = 0;
+		Global.LoadPlayerData();
+		Player = Global.g_PlayerData;
+		Assert.True(Player.IsMissionInProgress());
+		Assert.Equal(300u, Player.m_GameIDList[3]);
+		Assert.Equal(0x11u, Player.m_NodePassed);
+		Assert.True(Player.IsGameFinished(300) && !Player.IsGameFinished(3));
+		Assert.Equal(4u, Global.g_NodeIndex);
+		Assert.Equal(2u, Global.g_MissionID);
+		Assert.True(Player.IsMissionAllClear(0, 2));
+
+		// Clearing it leaves the missions and the treasures taken.
+		Player.ClearGameRecord();
+		Assert.False(Player.IsMissionInProgress());
+		Assert.Equal(0u, Player.m_NodePassed);
+		Assert.True(Player.IsGameFinished(61));
+		Assert.True(Global.IsRealmFinished(RealmType.Ng));
+	}
+}
