@@ -8,6 +8,7 @@
 //   screen                 print what is visible: texts, buttons, money, and in battle the board,
 //                          hands and HP
 //   back                   the Android back key
+//   tapjoy <points>        the Tapjoy plug-in stand-in reports that balance (as from its offers)
 //   quit                   end (as does the end of the input)
 // A button is named by its object's name or by the end of its path ("Menu/ButtonNg").
 // Start: dotnet run --project host -- [--save <prefs file>]   (default ./save.prefs)
@@ -87,8 +88,13 @@ static class Host
 			case "back":
 				Engine.KeyPress(KeyCode.Escape);
 				break;
+			case "tapjoy":
+				int points;
+				if (w.Length < 2 || !int.TryParse(w[1], out points)) { Console.WriteLine("usage: tapjoy <points>"); return; }
+				TapjoyPlugin.ReportTapPoints(points);
+				break;
 			default:
-				Console.WriteLine("unknown command (tap, drag, wait, screen, back, quit)");
+				Console.WriteLine("unknown command (tap, drag, wait, screen, back, tapjoy, quit)");
 				return;
 		}
 		Settle(0.5f);
@@ -99,6 +105,12 @@ static class Host
 	static void Settle(float seconds)
 	{
 		Engine.Run(seconds);
+		// A real request (WWW, the serial-code event) is waited for, at most 5 s; a frame then takes the answer.
+		if (WWW.Pending > 0)
+		{
+			for (int i = 0; i < 500 && WWW.Pending > 0; i++) System.Threading.Thread.Sleep(10);
+			Engine.Step();
+		}
 		for (int i = 0; i < 150 && Transitioning(); i++) Engine.Step();
 		for (; s_ErrorsShown < Engine.Errors.Count; s_ErrorsShown++)
 		{
@@ -224,13 +236,18 @@ static class Host
 		Console.WriteLine("level " + Application.loadedLevel + (UIManager.instance != null && UIManager.instance.blockInput ? " (input blocked)" : ""));
 		List<string> texts = new List<string>(), buttons = new List<string>();
 		Dictionary<string, int> seen = new Dictionary<string, int>();
+		Transform wordParent = null;
 		foreach (GameObject g in Objects())
 		{
 			if (!Visible(g)) continue;
 			SpriteText t = g.GetComponent<SpriteText>();
-			if (t != null && t.Text.Length > 0) texts.Add(g.name + "=" + t.Text);
+			// A line written one character per object reads as one text.
+			if (t != null && t.Text.Length == 1 && wordParent != null && g.transform.parent == wordParent) texts[texts.Count - 1] += t.Text;
+			else if (t != null && t.Text.Length > 0) texts.Add(g.name + "=" + t.Text);
+			if (t != null && t.Text.Length > 0) wordParent = t.Text.Length == 1 ? g.transform.parent : null;
 			AutoSpriteControlBase b = g.GetComponent<AutoSpriteControlBase>();
-			if (b == null || !b.controlIsEnabled || b.IsHidden()) continue;
+			// Cards show in the board and hand lines.
+			if (b == null || !b.controlIsEnabled || b.IsHidden() || g.GetComponent<CardGenerator>() != null) continue;
 			int n;
 			seen[g.name] = n = seen.ContainsKey(g.name) ? seen[g.name] + 1 : 1;
 			MapFlag flag = g.GetComponentInParents<MapFlag>();
@@ -240,6 +257,8 @@ static class Host
 		Console.WriteLine("buttons: " + string.Join(", ", buttons));
 		if (Global.g_PlayerData != null)
 			Console.WriteLine("money " + Global.g_PlayerData.m_Money + ", HP " + Global.g_PlayerData.m_HP + "/" + Global.g_PlayerData.m_HPMax);
+		Console.WriteLine("ad banner " + (TapJoyBase.hideBanner ? "hidden" : "shown") + " (shown " + TapjoyPlugin.Requests.FindAll(r => r == "ShowDisplayAd").Count
+			+ "x, hidden " + TapjoyPlugin.Requests.FindAll(r => r == "HideDisplayAd").Count + "x), Facebook login requests " + FacebookPlugin.LoginRequests);
 		MainGameController c = Battle();
 		if (c == null) return;
 		byte[][] board = Field(c, "m_PlayCardPanel") as byte[][];

@@ -31,6 +31,8 @@ public class GameBase : MonoBehaviour
 		Global.LoadSettings();
 		Global.LoadPlayerData();
 		MobileBridge.Init();
+		// Tapjoy calls back the object named "TapJoyBase"; as a child it is kept like GameManager.
+		new GameObject("TapJoyBase", typeof(TapJoyBase)).transform.parent = transform;
 
 		Global.g_SoundButtonGeneral = SoundOrNew(m_SoundButtonGeneral);
 		Global.g_SoundClick1 = SoundOrNew(m_SoundClick1);

@@ -5,6 +5,15 @@ using UnityEngine;
 public partial class MainGameController : GamePanelManagerBase
 {
 	/// <summary>
+	/// The player acts only in the action phase, and not under a tutorial page: the steps that wait
+	/// for the page to close block input, so a move made under it could never be finished.
+	/// </summary>
+	public bool IsPlayerInputOpen()
+	{
+		return Global.g_GameState == GameState.PlayerActionPhase && Global.g_TutorialID == TutorialIndex.Max;
+	}
+	
+	/// <summary>
 	/// A hand drop target (25 to 28) takes a card into its empty slot: a hand card changes slot, and
 	/// the first card put on the board this turn comes back to the hand. The DropTarget moves the
 	/// card when this returns true.
@@ -12,7 +21,7 @@ public partial class MainGameController : GamePanelManagerBase
 	public bool ProcessMoveCard(GameObject Card, int TargetIndex)
 	{
 		int Slot = TargetIndex - 25;
-		if(Global.g_GameState != GameState.PlayerActionPhase || Slot < 0 || Slot > 3 ||
+		if(!IsPlayerInputOpen() || Slot < 0 || Slot > 3 ||
 			m_HandCard[0][Slot] != 99 || m_HandCardPool[0][Slot] != null)
 		{
 			return false;
@@ -61,7 +70,7 @@ public partial class MainGameController : GamePanelManagerBase
 		GameObject Card = CardButton.gameObject;
 		int Row = TargetIndex / 5;
 		int Col = TargetIndex % 5;
-		if(Global.g_GameState != GameState.PlayerActionPhase || TargetIndex < 0 || TargetIndex > 24 ||
+		if(!IsPlayerInputOpen() || TargetIndex < 0 || TargetIndex > 24 ||
 			m_PlayCardPanel[Row][Col] != 99 || (Row % 4 != 0 && Col % 4 != 0))
 		{
 			return;

@@ -383,6 +383,11 @@ public class MissionPanel : GamePanelManagerBase
 		case MissionMenuState.RemoveCharacterAnimation:
 			if (m_CharacterList[Global.g_NodeIndex].GetComponentInChildren<UIPanel>().IsTransitioning == false)
 			{
+				// The share panel comes first; FacebookFeed then runs this case's rest (its copy).
+				SharePanel.SetActiveRecursively(true);
+				Global.SetBlockInput(false);
+				m_MissionMenuState = MissionMenuState.FacebookFeed;
+				break;
 				if (IsAllClear())
 				{
 					m_AllKillAnimation.gameObject.SetActiveRecursively(true);

@@ -60,6 +60,7 @@ public class ResultWinScript : GamePanelManagerBase
                 ResultItem.BringInForward();
             }
         }
+        Global.SetBlockInput(false);
     }
 
     /// <summary>

@@ -160,6 +160,7 @@ public class ShopPanel : GamePanelManagerBase
 		
 		MoneyText.Text = Global.g_PlayerData.m_Money + string.Empty;
 		BuyPanel.SetActiveRecursively(false);
+		SystemPanel.SetActiveRecursively(false);
 		// The list is rebuilt from scratch on every tab change, so list positions from the
 		// previous tab are invalid afterwards.
 		ShopItemList.ClearList(true);

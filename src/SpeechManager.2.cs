@@ -151,7 +151,7 @@ public partial class SpeechManager : GamePanelManagerBase
 		{
 			m_ObjDialogueWord[i].SetActiveRecursively(false);
 		}
-		GameObject[] tObjs = { m_ObjTextNext, m_ObjCharLeft, m_ObjCharRight, m_ObjNameLeft, m_ObjNameRight, m_ObjBackground, m_ObjBlack, m_ObjEnding };
+		GameObject[] tObjs = { m_ObjTextNext, m_ObjCharLeft, m_ObjCharRight, m_ObjNameLeft, m_ObjNameRight, m_ObjBackground, m_ObjBlack, m_ObjEnding, m_SeqAniEnding.gameObject };
 		foreach(GameObject tObj in tObjs)
 		{
 			if(tObj != null)
@@ -280,7 +280,7 @@ public partial class SpeechManager : GamePanelManagerBase
 		GameObject[] tParts = { GetCharacterObjectMain(Position), GetCharacterObjectLeft(Position), GetCharacterObjectUp(Position) };
 		foreach(GameObject tPart in tParts)
 		{
-			tPart.renderer.material.color = LightColor;
+			tPart.GetComponent<SimpleSprite>().SetColor(LightColor);
 		}
 	}
 	

@@ -19,13 +19,13 @@ public class BattleTests
 		return (T)typeof(MainGameController).GetField(Name, Field).GetValue(Controller);
 	}
 
-	static bool RunUntil(Func<bool> Done, float Seconds)
+	static void RunUntil(Func<bool> Done, float Seconds)
 	{
 		for (int i = 0; i < Seconds * 30 && !Done(); i++)
 		{
 			Engine.Step();
 		}
-		return Done();
+		Assert.True(Done(), Global.g_GameState + " " + string.Join("\n", Engine.Errors));
 	}
 
 	[Fact]
@@ -46,7 +46,7 @@ public class BattleTests
 		new GameObject("UIManager", typeof(UIManager));
 		new GameObject("BattleManager", typeof(BattleManager));
 
-		Assert.True(RunUntil(() => Global.g_GameState == GameState.PlayerActionPhase, 20));
+		RunUntil(() => Global.g_GameState == GameState.PlayerActionPhase, 20);
 		MainGameController Controller = Global.g_MainGameController;
 		byte[][] Board = Get<byte[][]>(Controller, "m_PlayCardPanel");
 		byte[][] Hand = Get<byte[][]>(Controller, "m_HandCard");
@@ -78,13 +78,13 @@ public class BattleTests
 		Assert.Equal(99, Hand[0][0]);
 
 		// Two hits, each raised by the two-combo ratio (20%): pair 2 -> 2, full house 12 -> 14
-		Assert.True(RunUntil(() => Controller.m_EnemyCharacter.Hp != EnemyHp, 10));
+		RunUntil(() => Controller.m_EnemyCharacter.Hp != EnemyHp, 10);
 		Assert.Equal(EnemyHp - 16, Controller.m_EnemyCharacter.Hp);
 
 		// The enemy draws two, places two cards or passes, and the player's next turn comes
-		Assert.True(RunUntil(() => Global.g_GameState == GameState.EnemyActionPhase, 20));
+		RunUntil(() => Global.g_GameState == GameState.EnemyActionPhase, 20);
 		Assert.Equal(4, Array.FindAll(Hand[1], Card => Card != 99).Length);
-		Assert.True(RunUntil(() => Global.g_GameState == GameState.PlayerActionPhase, 30));
+		RunUntil(() => Global.g_GameState == GameState.PlayerActionPhase, 30);
 		Assert.Equal(3, Global.g_BattleStatus.CompleteTurn);
 		Assert.Empty(Engine.Errors);
 	}

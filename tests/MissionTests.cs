@@ -94,13 +94,13 @@ public class MissionTests
 	public void ChestRewardIdGivesMoneyWeaponArmorOrTactic()
 	{
 		// 1000 + weapon, 2000 + armor, 3000 + tactic, 100000 + money.
-		Assert.Equal(Global.g_SettingWeapon[2].Name, TakeChest(Enter(71)));
+		Assert.Equal("長槍", TakeChest(Enter(71)));
 		Assert.Equal(1u | 1u << 2, Global.g_PlayerData.m_OwnedWeapon);
 		Assert.Equal(200u, Global.g_PlayerData.m_Money);
-		Assert.Equal(Global.g_SettingArmor[1].Name, TakeChest(Enter(65)));
+		Assert.Equal("皮甲", TakeChest(Enter(65)));
 		Assert.Equal(1u | 1u << 1, Global.g_PlayerData.m_OwnedArmor);
 		Assert.Equal(1u, Global.g_PlayerData.m_OwnedWeapon);
-		Assert.Equal(Global.g_SettingTactic[1].m_Name, TakeChest(Enter(67)));
+		Assert.Equal("治療", TakeChest(Enter(67)));
 		Assert.Equal(1u | 1u << 1, Global.g_PlayerData.m_OwnedTactic);
 		Assert.Equal("500兵粮", TakeChest(Enter(69)));
 		Assert.Equal(700u, Global.g_PlayerData.m_Money);
@@ -108,7 +108,7 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void PathCrossesOnlyFinishedNodes()
+	public void PathCrossesOnlyFinishedNodesToTheFight()
 	{
 		MissionPanel Panel = Enter(0);
 		PlayerData Player = Global.g_PlayerData;
@@ -127,9 +127,9 @@ public class MissionTests
 		Assert.True(Part(Panel, "EnemyMark").active);
 		Global.g_SoundClick4 = Part(Panel, "SoundHeal").GetComponent<AudioSource>();
 		TapNode(Panel, 6);
-		Assert.True(RunUntil(() => Global.g_NodeIndex == 6, 5));
+		Assert.True(RunUntil(() => Global.g_WholeGameState == Global.WholeGameState.MissionToBattle, 5));
+		Assert.Equal(6u, Global.g_NodeIndex);
 		Assert.Equal(6u, Global.g_GameID);
-		Assert.Equal(Global.WholeGameState.MissionToBattle, Global.g_WholeGameState);
 		Assert.True(RunUntil(() => Application.loadedLevel == 3, 5));
 		Assert.Empty(Engine.Errors);
 	}

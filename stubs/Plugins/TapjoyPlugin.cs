@@ -1,5 +1,6 @@
 // Stand-in for the Tapjoy Android plug-in (TapjoyPlugin): display ads and offers are accepted and
-// nothing is shown. Points: a test reports a balance with TapjoyPlugin.ReportTapPoints(n), which
+// nothing is shown; GetDisplayAd answers "DisplayAdLoaded" at once, as when an ad has loaded.
+// Points: a test (or the host's "tapjoy <n>") reports a balance with ReportTapPoints(n), which
 // delivers "TapPointsLoaded" to the callback object (SetCallbackHandler's name, "TapJoyBase") as
 // the plug-in does; GetTapPoints() answers the same way with the balance held; SpendTapPoints
 // lowers it and answers "TapPointsSpent". currentActivity is the Java activity that takes billing
@@ -37,7 +38,7 @@ public static class TapjoyPlugin
 		Callback("TapPointsSpent", s_Points.ToString());
 	}
 	public static void ShowOffers() { Requests.Add("ShowOffers"); }
-	public static void GetDisplayAd() { Requests.Add("GetDisplayAd"); }
+	public static void GetDisplayAd() { Requests.Add("GetDisplayAd"); Callback("DisplayAdLoaded", ""); }
 	public static void ShowDisplayAd() { Requests.Add("ShowDisplayAd"); }
 	public static void HideDisplayAd() { Requests.Add("HideDisplayAd"); }
 	public static void MoveDisplayAd(int x, int y) { Requests.Add("MoveDisplayAd"); }

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace UnityEngine
@@ -21,7 +22,16 @@ namespace UnityEngine
 		readonly Task<Tuple<string, string>> m_Task;
 
 		public WWW(string url) : this(url, null) { }
-		public WWW(string url, WWWForm form) { m_Task = Fetch(url, form); }
+		static int s_Pending;
+		// Stand-in only: requests not answered yet (the host waits for them before the next frame).
+		public static int Pending { get { return s_Pending; } }
+
+		public WWW(string url, WWWForm form)
+		{
+			Interlocked.Increment(ref s_Pending);
+			m_Task = Fetch(url, form);
+			m_Task.ContinueWith(t => Interlocked.Decrement(ref s_Pending));
+		}
 
 		static async Task<Tuple<string, string>> Fetch(string url, WWWForm form)
 		{
