@@ -241,10 +241,11 @@ static class Host
 		{
 			if (!Visible(g)) continue;
 			SpriteText t = g.GetComponent<SpriteText>();
-			// A line written one character per object reads as one text.
-			if (t != null && t.Text.Length == 1 && wordParent != null && g.transform.parent == wordParent) texts[texts.Count - 1] += t.Text;
+			// A story line written one (wide) character per object reads as one text.
+			bool letter = t != null && t.Text.Length == 1 && t.Text[0] > 127;
+			if (letter && wordParent != null && g.transform.parent == wordParent) texts[texts.Count - 1] += t.Text;
 			else if (t != null && t.Text.Length > 0) texts.Add(g.name + "=" + t.Text);
-			if (t != null && t.Text.Length > 0) wordParent = t.Text.Length == 1 ? g.transform.parent : null;
+			if (t != null && t.Text.Length > 0) wordParent = letter ? g.transform.parent : null;
 			AutoSpriteControlBase b = g.GetComponent<AutoSpriteControlBase>();
 			// Cards show in the board and hand lines.
 			if (b == null || !b.controlIsEnabled || b.IsHidden() || g.GetComponent<CardGenerator>() != null) continue;

@@ -29,6 +29,9 @@ public class SettingPanel : GamePanelManagerBase
 	public void OnPressToMap()
 	{
 		Close();
+		// Like the lose panel's way back, leaving for the map ends the mission in progress.
+		Global.g_PlayerData.ClearGameRecord();
+		Global.SavePlayerData();
 		if (Type == SettingType.SettingMission)
 			(mySceneManager as MissionManager).PlayBackToMapAnimation();
 		else

@@ -148,8 +148,11 @@ public class MissionTests
 		Assert.False(Player.IsMissionFinished(1, 1u << 1));
 		Assert.False(Global.IsRealmFinished(RealmType.Ng));
 		Assert.False(Global.IsLastMission(RealmType.Ng, 1));
-		Assert.True(Global.IsLastMission(RealmType.Ng, 2));
+		Assert.False(Global.IsLastMission(RealmType.Ng, 2));
+		Assert.True(Global.IsLastMission(RealmType.Ng, 3));
 		Player.MissionFinished(0, 2);
+		Assert.False(Global.IsRealmFinished(RealmType.Ng));
+		Player.MissionFinished(0, 3);
 		Assert.True(Global.IsRealmFinished(RealmType.Ng));
 		Player.MissionAllClear(0, 2);
 		Assert.True(Player.IsMissionAllClear(0, 2));

@@ -80,6 +80,7 @@ public class StartTests
 		{
 			File.Delete(Engine.PrefsPath);
 			Engine.PrefsPath = null;
+			Engine.LevelBuilder = null;
 		}
 	}
 
@@ -99,7 +100,7 @@ public class StartTests
 			Global.SavePlayerData();
 			Engine.Reset();
 			Global.LoadPlayerData();
-			Assert.Equal(new List<uint> { 1, 2 }, OpenFlags(RealmType.Ng));
+			Assert.Equal(new List<uint> { 1, 2, 3 }, OpenFlags(RealmType.Ng));
 			Assert.Equal(new List<uint> { 1 }, OpenFlags(RealmType.Shu));
 		}
 		finally
