@@ -19,7 +19,7 @@ using System.Reflection;
 using System.Text;
 using UnityEngine;
 
-static class Host
+public static class Host
 {
 	static int s_ErrorsShown;
 

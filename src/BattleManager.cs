@@ -570,9 +570,6 @@ public class BattleManager : SceneManager {
                     }
                 }
 
-                // A page may open while a battle step holds input blocked; its close button must take
-                // the tap. The battle steps that wait for the tutorial block input again after it.
-                Global.SetBlockInput(false);
                 break;
 
             case PanelTransitions.PM_HideTutorialBack:
@@ -664,12 +661,6 @@ public class BattleManager : SceneManager {
     /// <param name="IsPlayer">Check whether player is passing.</param>
     public void PassAction(bool IsPlayer)
     {
-        // The player's pass waits for any tutorial page to close first
-        if ( IsPlayer && Global.g_MainGameController.IsPlayerInputOpen() == false )
-        {
-            return;
-        }
-
         // Notify main controller only
         ((MainGameController)m_PanelManagers[(int) GamePanels.BattleControl]).PassAction(IsPlayer);
 

@@ -280,6 +280,13 @@ public partial class MainGameController : GamePanelManagerBase
 					m_EnemySkillUsed = true;
 					
 					yield return StartCoroutine(SkillAnimation(false));
+					// The hand is new, so the AI choice is recomputed as in cases 5 and 10.
+					AIResult = SangokuPokerCard.AI(
+						m_PlayCardPanel,
+						m_HandCard[1],
+						m_EnemyCharacter.Damage,
+						m_EnemyCharacter.HitEffects,
+						false);
 				}
 			break;
 			//MiZhu

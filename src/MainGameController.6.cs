@@ -472,7 +472,7 @@ public partial class MainGameController : GamePanelManagerBase {
 					((BattleManager)mySceneManager).PlayTacticAnimation(IsPlayer, SkillTactic.Shout);
 					yield return new WaitForSeconds(1f);
 					m_EnemySkillManager.EffectAnimations[0].gameObject.SetActiveRecursively(false);
-					((BattleManager)mySceneManager).PlayerAddEx(m_EnemyEx);
+					((BattleManager)mySceneManager).EnemyAddEx(m_EnemyEx);
 					((BattleManager)mySceneManager).ShowEffectUpdate(false);
 					// The player's Ex is cleared before DecreaseEx is called so the display shows
 					// 0.

@@ -28,8 +28,11 @@ public class TutorialNormalPanel : GamePanelManagerBase
 		base.BringInBack();
 	}
 	
+	// A page may open while the level holds input blocked; its close button must take the tap, and
+	// the steps that wait for the page block input again after it.
 	void ShowTutorial()
 	{
+		Global.SetBlockInput(false);
 		SettingTutorial Page = Global.g_SettingTutorial[(int)Global.g_TutorialID];
 		m_Title.Text		= Page.Title;
 		// The table keeps a page on one line; "\n" in a description breaks it.

@@ -21,11 +21,7 @@ public class BattleTests
 
 	static void RunUntil(Func<bool> Done, float Seconds)
 	{
-		for (int i = 0; i < Seconds * 30 && !Done(); i++)
-		{
-			Engine.Step();
-		}
-		Assert.True(Done(), Global.g_GameState + " " + string.Join("\n", Engine.Errors));
+		Assert.True(Frames.RunUntil(Done, Seconds), Global.g_GameState + " " + string.Join("\n", Engine.Errors));
 	}
 
 	[Fact]

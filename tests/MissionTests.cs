@@ -21,19 +21,11 @@ public class MissionTests
 		Global.g_TutorialID = TutorialIndex.Max;
 		new GameObject("UIManager", typeof(UIManager));
 		MissionManager Manager = new GameObject("MissionManager", typeof(MissionManager)).GetComponent<MissionManager>();
-		Assert.True(RunUntil(() => Manager.m_PanelReady && !UIManager.instance.blockInput, 5));
+		Assert.True(Frames.RunUntil(() => Manager.m_PanelReady && !UIManager.instance.blockInput, 5));
 		Assert.Empty(Engine.Errors);
 		return UnityEngine.Object.FindObjectOfType(typeof(MissionPanel)) as MissionPanel;
 	}
 
-	static bool RunUntil(Func<bool> Done, float Seconds)
-	{
-		for (int i = 0; i < Seconds * 30 && !Done(); i++)
-		{
-			Engine.Step();
-		}
-		return Done();
-	}
 
 	static GameObject Part(MissionPanel Panel, string Path)
 	{
@@ -50,7 +42,7 @@ public class MissionTests
 	{
 		TapNode(Panel, 4);
 		TapNode(Panel, 4);
-		Assert.True(RunUntil(() => Part(Panel, "TreasurePanel").active && !UIManager.instance.blockInput, 10));
+		Assert.True(Frames.RunUntil(() => Part(Panel, "TreasurePanel").active && !UIManager.instance.blockInput, 10));
 		Assert.Empty(Engine.Errors);
 		return Part(Panel, "TreasurePanel/ItemName").GetComponent<SpriteText>().Text;
 	}
@@ -127,10 +119,10 @@ public class MissionTests
 		Assert.True(Part(Panel, "EnemyMark").active);
 		Global.g_SoundClick4 = Part(Panel, "SoundHeal").GetComponent<AudioSource>();
 		TapNode(Panel, 6);
-		Assert.True(RunUntil(() => Global.g_WholeGameState == Global.WholeGameState.MissionToBattle, 5));
+		Assert.True(Frames.RunUntil(() => Global.g_WholeGameState == Global.WholeGameState.MissionToBattle, 5));
 		Assert.Equal(6u, Global.g_NodeIndex);
 		Assert.Equal(6u, Global.g_GameID);
-		Assert.True(RunUntil(() => Application.loadedLevel == 3, 5));
+		Assert.True(Frames.RunUntil(() => Application.loadedLevel == 3, 5));
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -8,26 +8,6 @@ using Xunit;
 // the save decides which mission flags a realm opens.
 public class StartTests
 {
-	static void BuildLevel(int Level)
-	{
-		if (Level == 0)
-		{
-			new GameObject("GameManager", typeof(GameBase));
-			return;
-		}
-		new GameObject("UIManager", typeof(UIManager));
-		new GameObject("Main Camera", typeof(Camera));
-		new GameObject("MapManager", typeof(MapManager));
-	}
-
-	static bool RunUntil(Func<bool> Done, float Seconds)
-	{
-		for (int i = 0; i < Seconds * 30 && !Done(); i++)
-		{
-			Engine.Step();
-		}
-		return Done();
-	}
 
 	// Mission ids of a realm's flags that a player may press.
 	static List<uint> OpenFlags(RealmType Realm)
@@ -50,10 +30,10 @@ public class StartTests
 		try
 		{
 			Engine.Reset();
-			Engine.LevelBuilder = BuildLevel;
+			Engine.LevelBuilder = Host.BuildLevel;
 			Engine.LoadLevel(0);
 			MapManager Map = null;
-			Assert.True(RunUntil(() => (Map = UnityEngine.Object.FindObjectOfType(typeof(MapManager)) as MapManager) != null && Map.m_PanelReady, 5));
+			Assert.True(Frames.RunUntil(() => (Map = UnityEngine.Object.FindObjectOfType(typeof(MapManager)) as MapManager) != null && Map.m_PanelReady, 5));
 			TitlePanel Title = UnityEngine.Object.FindObjectOfType(typeof(TitlePanel)) as TitlePanel;
 			MapPanel Panel = UnityEngine.Object.FindObjectOfType(typeof(MapPanel)) as MapPanel;
 			Assert.True(UIManager.Tap(Title.transform.Find("Start").GetComponent<UIButton>()));
