@@ -105,12 +105,6 @@ public static class Host
 	static void Settle(float seconds)
 	{
 		Engine.Run(seconds);
-		// A real request (WWW, the serial-code event) is waited for, at most 5 s; a frame then takes the answer.
-		if (WWW.Pending > 0)
-		{
-			for (int i = 0; i < 500 && WWW.Pending > 0; i++) System.Threading.Thread.Sleep(10);
-			Engine.Step();
-		}
 		for (int i = 0; i < 150 && Transitioning(); i++) Engine.Step();
 		for (; s_ErrorsShown < Engine.Errors.Count; s_ErrorsShown++)
 		{

@@ -22,15 +22,10 @@ namespace UnityEngine
 		readonly Task<Tuple<string, string>> m_Task;
 
 		public WWW(string url) : this(url, null) { }
-		static int s_Pending;
-		// Stand-in only: requests not answered yet (the host waits for them before the next frame).
-		public static int Pending { get { return s_Pending; } }
 
 		public WWW(string url, WWWForm form)
 		{
-			Interlocked.Increment(ref s_Pending);
 			m_Task = Fetch(url, form);
-			m_Task.ContinueWith(t => Interlocked.Decrement(ref s_Pending));
 		}
 
 		static async Task<Tuple<string, string>> Fetch(string url, WWWForm form)
