@@ -402,8 +402,6 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
     /// </summary>
     public void ExButtonPressed()
     {
-        // The player's own buttons act only in the player's action phase, as the card moves do.
-        if (IsPlayer && !m_MainGameController.IsPlayerInputOpen()) return;
         if (m_Ex >= 100)
         {            
             m_Ex = 0;
@@ -468,7 +466,6 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
 
     public void SkillButtonPressed()
     {   
-        if (IsPlayer && !m_MainGameController.IsPlayerInputOpen()) return;
         //Skill activated only when Animation idle, not Skill isn't already used, and not passive.
         if (!m_SkillUsed && m_SkillActive && !m_SkillIsPassive)
         {

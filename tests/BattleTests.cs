@@ -12,6 +12,7 @@ public class BattleTests
 		Engine.Reset();
 		Global.LoadSettings();
 		Global.g_PlayerData = new PlayerData();
+		Global.g_GameState = GameState.StartUp;
 	}
 
 	static T Get<T>(MainGameController Controller, string Name)

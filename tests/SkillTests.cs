@@ -6,11 +6,14 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class SkillTests
+public class SkillTests : IDisposable
 {
 	const BindingFlags Field = BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public;
 	static MainGameController C;
 	static BattleManager Bm { get { return (BattleManager)C.mySceneManager; } }
+
+	// The battle state is static: a test that starts a battle waits for the state a new one reaches.
+	public void Dispose() { Global.g_GameState = GameState.StartUp; }
 
 	// Shu mission 1, game 2: a soldier with 60 HP and no armor against the player's 100 HP and weapon 0
 	// (pair 2, three of a kind 6, straight 8, flush 10); both sides hold tactic Skill; every tutorial seen.
@@ -39,11 +42,7 @@ public class SkillTests
 
 	static void RunUntil(Func<bool> Done, float Seconds)
 	{
-		for (int i = 0; i < Seconds * 30 && !Done(); i++)
-		{
-			Engine.Step();
-		}
-		Assert.True(Done(), Global.g_GameState + " " + string.Join("\n", Engine.Errors));
+		Assert.True(Frames.RunUntil(Done, Seconds), Global.g_GameState + " " + string.Join("\n", Engine.Errors));
 	}
 
 	static T Get<T>(string Name) { return (T)typeof(MainGameController).GetField(Name, Field).GetValue(C); }
@@ -122,9 +121,14 @@ public class SkillTests
 		Engine.Run(8);
 		Assert.Equal(0u, Effects(Own)[Slot]);
 		Get<List<byte>>("m_WholeDeck").InsertRange(0, Drawn);
+		Set("m_PlayerEx", 100u);
+		Bm.PlayerAddEx(100);
+		Bm.ShowEffectUpdate(true);
 		UseSkill(false);
 		Engine.Run(8);
 		Assert.Equal(Turns, Effects(!Own)[Slot]);
+		// Only the shout empties the player's full Ex gauge
+		Assert.Equal(Skill == 6 ? 0u : 100u, Get<uint>("m_PlayerEx"));
 		Assert.Empty(Engine.Errors);
 	}
 
