@@ -34,6 +34,7 @@ public class ResultLoseScript : GamePanelManagerBase
         Global.SetBlockInput(true);
         // Return and retry both discard the current battle record before leaving.
         Global.g_PlayerData.ClearGameRecord();
+        Global.SavePlayerData();
         Global.g_WholeGameState = Global.WholeGameState.MissionToMap;
         mySceneManager.PanelTransit(PanelTransitions.PM_BackToMap);
     }

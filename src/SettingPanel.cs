@@ -23,6 +23,8 @@ public class SettingPanel : GamePanelManagerBase
 	public void OnPressToTitle()
 	{
 		Close();
+		// The title leads to the realm menu only from the boot state.
+		Global.g_WholeGameState = Global.WholeGameState.NewToMap;
 		(mySceneManager as MapManager).PlayBackToTitleAnimation();
 	}
 
@@ -32,6 +34,7 @@ public class SettingPanel : GamePanelManagerBase
 		// Like the lose panel's way back, leaving for the map ends the mission in progress.
 		Global.g_PlayerData.ClearGameRecord();
 		Global.SavePlayerData();
+		Global.g_WholeGameState = Global.WholeGameState.MissionToMap;
 		if (Type == SettingType.SettingMission)
 			(mySceneManager as MissionManager).PlayBackToMapAnimation();
 		else
@@ -41,6 +44,9 @@ public class SettingPanel : GamePanelManagerBase
 	public void OnPressToMission()
 	{
 		Close();
+		// Like the lose panel's Retry: the mission starts again.
+		Global.g_PlayerData.ClearGameRecord();
+		Global.g_WholeGameState = Global.WholeGameState.MapToMission;
 		SendPanelTransit(PanelTransitions.PM_NormalToMission);
 	}
 
