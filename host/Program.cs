@@ -29,12 +29,7 @@ public static class Host
 		for (int i = 0; i + 1 < args.Length; i++)
 			if (args[i] == "--save") save = args[i + 1];
 		Console.OutputEncoding = Encoding.UTF8;
-		Engine.PrefsPath = System.IO.Path.GetFullPath(save);
-		Engine.Platform = RuntimePlatform.Android;
-		Engine.LevelBuilder = BuildLevel;
-		Engine.Reset();
-		Engine.LoadLevel(0);
-		Settle(1.0f);
+		Start(save);
 		Console.WriteLine("started (level " + Application.loadedLevel + ", save " + Engine.PrefsPath + ")");
 		string line;
 		while ((line = Console.ReadLine()) != null)
@@ -46,6 +41,18 @@ public static class Host
 			Run(line);
 		}
 		return 0;
+	}
+
+	// Boots level 0 on the given save file, as the player starts the game.
+	public static void Start(string save)
+	{
+		Engine.PrefsPath = System.IO.Path.GetFullPath(save);
+		Engine.Platform = RuntimePlatform.Android;
+		Engine.LevelBuilder = BuildLevel;
+		Engine.Reset();
+		s_ErrorsShown = 0;
+		Engine.LoadLevel(0);
+		Settle(1.0f);
 	}
 
 	// The scenes held only these roots; the scene managers build the rest from prefabs.
@@ -64,7 +71,8 @@ public static class Host
 		else if (level == 3) new GameObject("BattleManager", typeof(BattleManager));
 	}
 
-	static void Run(string line)
+	// One typed command, then the frames it takes to settle.
+	public static void Run(string line)
 	{
 		string[] w = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
 		switch (w[0])

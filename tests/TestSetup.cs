@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -15,5 +16,30 @@ static class Frames
 			Engine.Step();
 		}
 		return Done();
+	}
+}
+
+// A run of the program as a player makes it: the host's start on a new save file, then typed
+// commands ("tap Start", "drag hand0 1,0", "wait 3").
+static class Play
+{
+	public static void Start()
+	{
+		Host.Start(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs"));
+	}
+
+	public static void Commands(params string[] Lines)
+	{
+		foreach (string Line in Lines)
+		{
+			Host.Run(Line);
+		}
+	}
+
+	public static void End()
+	{
+		File.Delete(Engine.PrefsPath);
+		Engine.PrefsPath = null;
+		Engine.LevelBuilder = null;
 	}
 }
