@@ -1,7 +1,8 @@
 // The host: does what the Unity player did for the game. It builds each level's root objects,
 // runs frames on simulated time and takes a player's input typed on stdin, one command a line:
 //   tap <button>[#n]       press a visible, enabled button (the n-th of that name, from 1), as a
-//                          finger would; nothing happens while the UI blocks input
+//                          finger would; nothing happens while the UI blocks input or a page's
+//                          Cover hides the button
 //   drag <card> <target>   drag a button (in battle also hand0..hand3) onto an object (in battle
 //                          also a board cell "row,col")
 //   wait <seconds>         let simulated time pass
@@ -183,7 +184,16 @@ public static class Host
 	{
 		AutoSpriteControlBase button = Find<AutoSpriteControlBase>(name);
 		if (button == null || !button.controlIsEnabled || button.IsHidden()) Console.WriteLine("no visible enabled button " + name);
+		else if (Covered(button.transform)) Console.WriteLine("covered: a page in front hides " + name);
 		else if (!UIManager.Tap(button)) Console.WriteLine("input blocked: nothing happens");
+	}
+
+	// A page's Cover spans the screen: it hides the buttons of every other object behind it.
+	static bool Covered(Transform button)
+	{
+		foreach (GameObject g in Objects())
+			if (g.name == "Cover" && Visible(g) && g.transform.root != button.root && g.transform.position.z < button.position.z) return true;
+		return false;
 	}
 
 	static void Drag(string cardName, string targetName)

@@ -383,27 +383,10 @@ public class MissionPanel : GamePanelManagerBase
 		case MissionMenuState.RemoveCharacterAnimation:
 			if (m_CharacterList[Global.g_NodeIndex].GetComponentInChildren<UIPanel>().IsTransitioning == false)
 			{
-				// The share panel comes first; FacebookFeed then runs this case's rest (its copy).
+				// The share panel comes first; FacebookFeed then goes on to the mission clear.
 				SharePanel.SetActiveRecursively(true);
 				Global.SetBlockInput(false);
 				m_MissionMenuState = MissionMenuState.FacebookFeed;
-				break;
-				if (IsAllClear())
-				{
-					m_AllKillAnimation.gameObject.SetActiveRecursively(true);
-					m_AllKillAnimation.Play();
-				}
-				else
-				{
-					m_KillBossAnimation.gameObject.SetActiveRecursively(true);
-					m_KillBossAnimation.Play();
-				}
-				
-				//To avoid loading savepoint data with Mission cleared
-				Global.g_PlayerData.ClearGameRecord();
-				Global.SavePlayerData();
-				
-				m_MissionMenuState = MissionMenuState.MissionClearAnimation;
 			}
 			break;
 			
@@ -926,7 +909,8 @@ public class MissionPanel : GamePanelManagerBase
 		{
 			Global.g_PlayerData.m_Money += RewardID - 100000;
 			
-			//Update Panel: It doen't has player money
+			//Update Panel
+			UpdateMoney();
 			m_TreasureTactic.active = false;
 			m_TreasureName.Text = (RewardID - 100000).ToString() + "兵粮";
 			ChangeTextureCommon(m_TreasureWeapon, "Textures/Item/rice");

@@ -46,6 +46,7 @@ public class TapJoyBase : MonoBehaviour
                 // them again.
                 Global.g_PlayerData.m_Money += System.Convert.ToUInt32(TapPoints);
                 TapjoyPlugin.SpendTapPoints(TapPoints);
+                Global.SavePlayerData();
                 m_GameBase.m_CurrentSceneManager.PanelTransit(PanelTransitions.PM_UpdateMoney);
                 TapPoints = 0;
             }

@@ -60,7 +60,8 @@ public class TutorialNormalPanel : GamePanelManagerBase
 	}
 	
 	// The close button. The hide is sent while g_TutorialID still names the page shown, since the
-	// scene manager picks the panel to dismiss from it.
+	// scene manager picks the panel to dismiss from it. A queued page is passed once it shows, as the
+	// callers that show a page directly mark it.
 	void OnPressClose()
 	{
 		SendPanelTransit(PanelTransitions.PM_HideTutorialBack);
@@ -68,6 +69,7 @@ public class TutorialNormalPanel : GamePanelManagerBase
 		{
 			Global.g_TutorialID = Global.g_PendingTutorial[0];
 			Global.g_PendingTutorial.RemoveAt(0);
+			Global.g_PlayerData.TutorialPassed(Global.g_TutorialID);
 			SendPanelTransit(PanelTransitions.PM_ShowTutorialBack);
 		}
 		else

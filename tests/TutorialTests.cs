@@ -51,6 +51,9 @@ public class TutorialTests
 		Assert.False(Other.gameObject.active);
 		Assert.Equal(TutorialIndex.Max, Global.g_TutorialID);
 		Assert.Empty(Global.g_PendingTutorial);
+		// A page shown from the queue does not come back.
+		Assert.True(Global.g_PlayerData.IsTutorialPassed(TutorialIndex.BattleBasic2));
+		Assert.True(Global.g_PlayerData.IsTutorialPassed(TutorialIndex.Select));
 		Assert.Empty(Engine.Errors);
 		Engine.LevelBuilder = null;
 	}
