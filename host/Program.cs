@@ -8,7 +8,6 @@
 //   screen                 print what is visible: texts, buttons, money, and in battle the board,
 //                          hands and HP
 //   back                   the Android back key
-//   tapjoy <points>        the Tapjoy plug-in stand-in reports that balance (as from its offers)
 //   quit                   end (as does the end of the input)
 // A button is named by its object's name or by the end of its path ("Menu/ButtonNg").
 // Start: dotnet run --project host -- [--save <prefs file>]   (default ./save.prefs)
@@ -96,13 +95,8 @@ public static class Host
 			case "back":
 				Engine.KeyPress(KeyCode.Escape);
 				break;
-			case "tapjoy":
-				int points;
-				if (w.Length < 2 || !int.TryParse(w[1], out points)) { Console.WriteLine("usage: tapjoy <points>"); return; }
-				TapjoyPlugin.ReportTapPoints(points);
-				break;
 			default:
-				Console.WriteLine("unknown command (tap, drag, wait, screen, back, tapjoy, quit)");
+				Console.WriteLine("unknown command (tap, drag, wait, screen, back, quit)");
 				return;
 		}
 		Settle(0.5f);

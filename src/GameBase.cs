@@ -10,22 +10,9 @@ public class GameBase : MonoBehaviour
 	public SceneManager m_CurrentSceneManager = null;
 	// Shown until the first scene is ready (MapManager calls RemoveSplashScreen).
 	public GameObject m_SplashScreen = null;
-	public AudioSource m_SoundButtonGeneral = null;
-	public AudioSource m_SoundClick1 = null;
-	public AudioSource m_SoundClick3 = null;
-	public AudioSource m_SoundClick4 = null;
-
-	static GameBase s_Instance = null;
 
 	void Awake()
 	{
-		// A second GameManager (level 0 entered again) leaves the first in charge.
-		if (s_Instance != null && s_Instance != this)
-		{
-			Destroy(gameObject);
-			return;
-		}
-		s_Instance = this;
 		DontDestroyOnLoad(gameObject);
 
 		Global.LoadSettings();
@@ -34,21 +21,16 @@ public class GameBase : MonoBehaviour
 		// Tapjoy calls back the object named "TapJoyBase"; as a child it is kept like GameManager.
 		new GameObject("TapJoyBase", typeof(TapJoyBase)).transform.parent = transform;
 
-		Global.g_SoundButtonGeneral = SoundOrNew(m_SoundButtonGeneral);
-		Global.g_SoundClick1 = SoundOrNew(m_SoundClick1);
-		Global.g_SoundClick3 = SoundOrNew(m_SoundClick3);
-		Global.g_SoundClick4 = SoundOrNew(m_SoundClick4);
+		Global.g_SoundButtonGeneral = gameObject.AddComponent<AudioSource>();
+		Global.g_SoundClick1 = gameObject.AddComponent<AudioSource>();
+		Global.g_SoundClick3 = gameObject.AddComponent<AudioSource>();
+		Global.g_SoundClick4 = gameObject.AddComponent<AudioSource>();
 
 		Global.g_WholeGameState = Global.WholeGameState.NewToMap;
 		Global.g_GameState = GameState.StartUp;
 		Global.g_TutorialID = TutorialIndex.Max;
 		Global.g_PendingTutorial.Clear();
 		Application.LoadLevel(1);
-	}
-
-	AudioSource SoundOrNew(AudioSource Sound)
-	{
-		return Sound != null ? Sound : gameObject.AddComponent<AudioSource>();
 	}
 
 	public void SetSceneManager(SceneManager Manager)

@@ -6,7 +6,7 @@ using UnityEngine;
 public partial class MainGameController : GamePanelManagerBase
 {
 	/// <summary>
-	/// Coroutine Start, so the card pool is built across several frames; fields set after the loop
+	/// Coroutine InitPanel, so the card pool is built across several frames; fields set after the loop
 	/// stay unset until it finishes.
 	/// </summary>
 	public IEnumerator InitPanel()

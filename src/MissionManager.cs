@@ -42,7 +42,6 @@ public class MissionManager : SceneManager {
 		switch (m_LoadingState) {
 		case LoadingAnimationState.BattleFadeInAnimation:
 			if(!m_BattleFadeIn.IsPlaying()) {
-				m_LoadingState = LoadingAnimationState.NoAnimation;
 				Global.g_BackState = BackGameState.Other;
 				Application.LoadLevel(3);
 			}
@@ -51,7 +50,6 @@ public class MissionManager : SceneManager {
 			// When no loading object was handed over, the map is loaded at once instead of waiting
 			// on a fade.
 			if (Global.g_LoadScene == null || !Global.g_LoadScene.transform.FindChild("FadeIn").GetComponent<SequenceAnimation>().IsPlaying()) {
-				m_LoadingState = LoadingAnimationState.NoAnimation;
 				Global.g_BackState = BackGameState.Other;
 				Application.LoadLevel(1);
 			}

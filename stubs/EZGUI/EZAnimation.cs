@@ -7,7 +7,7 @@ using UnityEngine;
 public abstract class EZAnimation
 {
 	public enum ANIM_MODE { To }
-	public enum EASING_TYPE { Default, Linear, QuadraticOut }
+	public enum EASING_TYPE { Default, Linear }
 	// Penner form: value at `time` of a change from `start` by `delta` over `duration`.
 	public delegate float Interpolator(float time, float start, float delta, float duration);
 	public delegate void CompletionDelegate(EZAnimation anim);

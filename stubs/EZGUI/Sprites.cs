@@ -1,7 +1,6 @@
 // Stand-in for EZ GUI / SpriteManager 2 sprites and lists: SpriteRoot (size, UV pixels, colour,
-// draw layer, Hide), SimpleSprite, PackedSprite (PlayAnim: the animation now playing),
-// SpriteText (Text, colour), SpriteManager (AddSprite) and UIScrollList. Nothing is drawn; they
-// keep state for the scripts and the host.
+// Hide), SimpleSprite, PackedSprite (PlayAnim), SpriteText (Text, colour), SpriteManager
+// (AddSprite) and UIScrollList. Nothing is drawn; they keep state for the scripts and the host.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,7 +9,6 @@ public abstract class SpriteRoot : MonoBehaviour
 	public float width, height;
 	public Vector2 lowerLeftPixel, pixelDimensions;
 	public Color color = Color.white;
-	public int drawLayer;
 	public bool Managed;
 	bool m_Hidden;
 
@@ -19,7 +17,7 @@ public abstract class SpriteRoot : MonoBehaviour
 		width = w; height = h; lowerLeftPixel = lowerleftPixel; pixelDimensions = pixeldimensions;
 	}
 	public void SetLowerLeftPixel(Vector2 lowerleftPixel) { lowerLeftPixel = lowerleftPixel; }
-	public void SetDrawLayer(int layer) { drawLayer = layer; }
+	public void SetDrawLayer(int layer) { }
 	public void SetColor(Color c) { color = c; }
 	public void Hide(bool tf) { m_Hidden = tf; }
 	public bool IsHidden() { return m_Hidden; }
@@ -31,12 +29,7 @@ public class SimpleSprite : SpriteRoot
 
 public class PackedSprite : SpriteRoot
 {
-	public int defaultAnim = -1;
-	int? m_CurAnim;
-
-	// Index of the animation last played (defaultAnim before any).
-	public int CurAnimIndex { get { return m_CurAnim ?? defaultAnim; } }
-	public void PlayAnim(int index) { m_CurAnim = index; }
+	public void PlayAnim(int index) { }
 }
 
 public class SpriteText : MonoBehaviour

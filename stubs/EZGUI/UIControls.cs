@@ -11,13 +11,12 @@ public interface IUIObject
 {
 	GameObject gameObject { get; }
 	Transform transform { get; }
-	bool IsDraggable { get; set; }
 	bool DropHandled { get; set; }
 }
 
 public struct POINTER_INFO
 {
-	public enum INPUT_EVENT { NO_CHANGE, PRESS, RELEASE, TAP, DRAG }
+	public enum INPUT_EVENT { PRESS, RELEASE, TAP, DRAG }
 	public INPUT_EVENT evt;
 	public IUIObject targetObj;
 	public Vector3 devicePos;   // screen pixels, y up
@@ -70,11 +69,6 @@ public abstract class AutoSpriteControlBase : SpriteRoot, IUIObject
 		m_InputDelegates.Add(del);
 	}
 
-	public void RemoveInputDelegate(EZInputDelegate del)
-	{
-		if (m_InputDelegates != null) m_InputDelegates.Remove(del);
-	}
-
 	// One pointer event: the input delegates, then at whenToInvoke the control's own change
 	// (radio, tab, toggle), its click sound and the wired method.
 	internal void OnInput(ref POINTER_INFO ptr)
@@ -100,7 +94,7 @@ public abstract class AutoSpriteControlBase : SpriteRoot, IUIObject
 
 public class UIButton : AutoSpriteControlBase
 {
-	public enum CONTROL_STATE { NORMAL, OVER, ACTIVE, DISABLED }
+	public enum CONTROL_STATE { NORMAL, ACTIVE, DISABLED }
 	// ACTIVE while pressed, DISABLED while controlIsEnabled is false.
 	public CONTROL_STATE controlState
 	{

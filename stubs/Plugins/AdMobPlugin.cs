@@ -1,10 +1,7 @@
-// Stand-in for the AdMob Android plug-in (AdMobPlugin): calls are accepted and counted, no ad is
-// shown.
+// Stand-in for the AdMob Android plug-in (AdMobPlugin): calls are accepted, no ad is shown.
 public static class AdMobPlugin
 {
-	public static int Calls;
-
-	public static void init() { Calls++; }
-	public static void ShowAdMobBanner() { Calls++; }
-	public static void HideAdMobBanner() { Calls++; }
+	public static void init() { }
+	public static void ShowAdMobBanner() { }
+	public static void HideAdMobBanner() { }
 }

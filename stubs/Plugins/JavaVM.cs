@@ -7,9 +7,7 @@ using UnityEngine;
 
 public static class JavaVM
 {
-	public static int AttachCount;
-
-	public static void AttachCurrentThread() { AttachCount++; }
+	public static void AttachCurrentThread() { }
 
 	public static void ReportBillingResult(int code) { PlayerPrefs.SetInt("sango_InAppReturnResult", code); }
 }

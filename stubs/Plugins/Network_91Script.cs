@@ -5,10 +5,9 @@ using UnityEngine;
 
 public static class Network_91Script
 {
-	public static AndroidJavaObject currentActivity = new AndroidJavaObject("com.nd.commplatform.currentActivity");
-	public static bool initialized;
+	public static AndroidJavaObject currentActivity = new AndroidJavaObject("currentActivity");
 
-	public static void init_91Sdk() { initialized = true; }
+	public static void init_91Sdk() { }
 	public static bool GetIsLogined() { return false; }
 	public static bool isLogin() { return false; }
 }

@@ -1,16 +1,16 @@
 // Stand-in for the Tapjoy Android plug-in (TapjoyPlugin): display ads and offers are accepted and
 // nothing is shown; GetDisplayAd answers "DisplayAdLoaded" at once, as when an ad has loaded.
-// Points: a test (or the host's "tapjoy <n>") reports a balance with ReportTapPoints(n), which
-// delivers "TapPointsLoaded" to the callback object (SetCallbackHandler's name, "TapJoyBase") as
-// the plug-in does; GetTapPoints() answers the same way with the balance held; SpendTapPoints
-// lowers it and answers "TapPointsSpent". currentActivity is the Java activity that takes billing
-// calls (recorded in Engine.JavaCalls; see JavaVM.ReportBillingResult for an answer).
+// Points: a test reports a balance with ReportTapPoints(n), which delivers "TapPointsLoaded" to
+// the callback object (SetCallbackHandler's name, "TapJoyBase") as the plug-in does;
+// GetTapPoints() answers the same way with the balance held; SpendTapPoints lowers it and answers
+// "TapPointsSpent". currentActivity is the Java activity that takes billing calls (recorded in
+// Engine.JavaCalls; see JavaVM.ReportBillingResult for an answer).
 using System.Collections.Generic;
 using UnityEngine;
 
 public static class TapjoyPlugin
 {
-	public static AndroidJavaObject currentActivity = new AndroidJavaObject("com.unity3d.player.UnityPlayer.currentActivity");
+	public static AndroidJavaObject currentActivity = new AndroidJavaObject("currentActivity");
 	public static readonly List<string> Requests = new List<string>();   // every call, by name
 	static string s_Handler = "";
 	static int s_Points;

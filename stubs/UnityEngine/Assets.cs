@@ -1,51 +1,35 @@
 // Stand-in for UnityEngine's assets and state-only components (Unity 3): Texture/Texture2D,
-// TextAsset, AudioClip, Material, Renderer (Mesh/SkinnedMesh), Camera, Animation, AudioSource,
+// TextAsset, Material, Renderer (Mesh/SkinnedMesh), Camera, Animation, AudioSource,
 // Collider/BoxCollider and Physics.Raycast. Nothing is drawn or heard; they keep state only.
 using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public class Texture : Object
-	{
-		public int width { get; set; }
-		public int height { get; set; }
-	}
+	public class Texture : Object { }
 
-	public class Texture2D : Texture
-	{
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
-	}
+	public class Texture2D : Texture { }
 
 	public class TextAsset : Object
 	{
 		public string text { get; internal set; }
 	}
 
-	public class AudioClip : Object
-	{
-		public float length { get; set; } = 1f;
-	}
-
 	public class Material : Object
 	{
 		readonly Dictionary<string, Vector2> m_Offsets = new Dictionary<string, Vector2>();
-		readonly Dictionary<string, Matrix4x4> m_Matrices = new Dictionary<string, Matrix4x4>();
 		public Texture mainTexture { get; set; }
-		public Color color { get; set; } = Color.white;
 		public Material() { }
-		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; color = source.color; }
+		public Material(Material source) { name = source.name; mainTexture = source.mainTexture; }
 
 		public Vector2 GetTextureOffset(string propertyName) { Vector2 v; return m_Offsets.TryGetValue(propertyName, out v) ? v : Vector2.zero; }
 		public void SetTextureOffset(string propertyName, Vector2 offset) { m_Offsets[propertyName] = offset; }
-		public void SetMatrix(string propertyName, Matrix4x4 matrix) { m_Matrices[propertyName] = matrix; }
-		public Matrix4x4 GetMatrix(string propertyName) { Matrix4x4 m; return m_Matrices.TryGetValue(propertyName, out m) ? m : Matrix4x4.identity; }
+		public void SetMatrix(string propertyName, Matrix4x4 matrix) { }
 	}
 
 	public class Renderer : Component
 	{
 		Material[] m_Materials;
-		public bool enabled { get; set; } = true;
 		// Each renderer owns its materials (Unity instantiates them on first access).
 		public Material[] materials
 		{
@@ -61,7 +45,7 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer { }
 
-	// Camera.main / Camera.mainCamera: the first enabled Camera on an active scene object.
+	// Camera.main / Camera.mainCamera: the first Camera on an active scene object.
 	public class Camera : Behaviour
 	{
 		public static Camera main
@@ -69,7 +53,7 @@ namespace UnityEngine
 			get
 			{
 				foreach (GameObject g in Engine.LiveObjects())
-					if (g.m_Active) { Camera c = g.GetComponent<Camera>(); if (c != null && c.enabled) return c; }
+					if (g.m_Active) { Camera c = g.GetComponent<Camera>(); if (c != null) return c; }
 				return null;
 			}
 		}
@@ -97,30 +81,20 @@ namespace UnityEngine
 			return true;
 		}
 		public void Stop() { m_Playing = null; }
-		public void Stop(string animation) { if (m_Playing == animation) m_Playing = null; }
 		public bool isPlaying { get { return m_Playing != null && m_GameObject.m_Active && Engine.s_Time < m_End - 1e-6; } }
-		public bool IsPlaying(string animation) { return isPlaying && m_Playing == animation; }
 	}
 
-	// Plays for clip.length (1 s without a clip) of simulated time, or until Stop when looping.
+	// Keeps its volume; Play and Stop are accepted, nothing is heard.
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public bool loop { get; set; }
 		public bool ignoreListenerVolume { get; set; }
-		bool m_Playing;
-		double m_End;
 
-		public void Play() { m_Playing = true; m_End = Engine.s_Time + ((object)clip != null ? clip.length : 1f); }
-		public void Stop() { m_Playing = false; }
-		public bool isPlaying { get { return m_Playing && m_GameObject.m_Active && (loop || Engine.s_Time < m_End - 1e-6); } }
+		public void Play() { }
+		public void Stop() { }
 	}
 
-	public class Collider : Component
-	{
-		public bool enabled { get; set; } = true;
-	}
+	public class Collider : Component { }
 
 	public class BoxCollider : Collider
 	{
@@ -131,23 +105,14 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider { get; internal set; }
-		public Vector3 point { get; internal set; }
-		public float distance { get; internal set; }
-		public Transform transform { get { return (object)collider == null ? null : collider.transform; } }
 	}
 
-	// Rays are tested against enabled BoxColliders of active scene objects: an axis-aligned box
+	// Rays are tested against BoxColliders of active scene objects: an axis-aligned box
 	// at transform.position + center of the given size (scale and rotation ignored); the layer
 	// mask tests gameObject.layer; a box that holds the ray's origin is not hit (as in Unity).
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Raycast(origin, direction, out hit, distance, layerMask);
-		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
@@ -162,13 +127,13 @@ namespace UnityEngine
 				foreach (Component c in g.m_Components)
 				{
 					BoxCollider box = c as BoxCollider;
-					if (box == null || !box.enabled) continue;
+					if (box == null) continue;
 					Vector3 mid = g.m_Transform.position + box.center, half = box.size * 0.5f;
 					float t;
 					if (Enter(origin, d, mid - half, mid + half, out t) && t <= best)
 					{
 						best = t; found = true;
-						hitInfo = new RaycastHit { collider = box, point = origin + d * t, distance = t };
+						hitInfo = new RaycastHit { collider = box };
 					}
 				}
 			}

@@ -1,8 +1,8 @@
 // Stand-in only (no Unity counterpart): drives the engine stand-in for the host and the tests.
 //
 //   Engine.Reset()                 clears the scene, time, input, coroutines, pending level, the
-//                                  Resources cache, Errors/OpenedUrls/JavaCalls; re-seeds Random;
-//                                  PlayerPrefs re-read from PrefsPath. Keeps the settings below.
+//                                  Resources cache, Errors/JavaCalls; PlayerPrefs
+//                                  re-read from PrefsPath. Keeps the settings below.
 //   Engine.ResourcesRoot           folder of Resources.Load (default: nearest "Resources" folder
 //                                  upward from the current dir, else from AppContext.BaseDirectory)
 //   Engine.PrefsPath               PlayerPrefs file (null: kept in memory only)
@@ -12,11 +12,10 @@
 //   Engine.LoadLevel(n)            loads level n now (what Application.LoadLevel does at frame end)
 //   Engine.Step()                  runs one frame of FrameTime (1/30 s) simulated time
 //   Engine.Run(seconds)            runs frames for that simulated time
-//   Engine.FrameCount              frames run since Reset
 //   Engine.Roots                   live root objects (scene order), for screen prints and tests
 //   Engine.Errors                  exceptions thrown by scripts (Unity logs them and goes on)
 //   Engine.Log                     where Debug.Log writes (default Console.Error; null: dropped)
-//   Engine.OpenedUrls, JavaCalls   Application.OpenURL and AndroidJavaObject calls, recorded
+//   Engine.JavaCalls               AndroidJavaObject calls, recorded
 //
 // Frame order: time advances; one queued input event is applied; Start for behaviours not started
 // yet; Update; coroutines; OnGUI (Event.current = that input event, else Repaint);
@@ -24,12 +23,11 @@
 //
 // Input simulation: Engine.MouseDown(pos, button), MouseMove(pos), MouseUp(pos, button) and
 // KeyPress(key) queue events; each Step applies the next one (one per frame, in order):
-// Input.mousePosition = pos (screen pixels, y up), Input.GetMouseButton(b) holds from the down
-// to the up, GetMouseButtonDown/Up and GetKeyDown are true in the frame that applies the event,
-// and that frame's OnGUI sees Event.current with type MouseDown / MouseUp / MouseDrag (a move
-// while button 0 is held, else MouseMove) / KeyDown. Back key: KeyPress(KeyCode.Escape).
-// Engine.InputPending tells whether queued events remain. Input.mousePosition can also be set
-// directly (it holds until the next applied event). Screen.width/height: settable, 960x640.
+// Input.mousePosition = pos (screen pixels, y up), GetKeyDown is true in the frame that applies
+// the event, and that frame's OnGUI sees Event.current with type MouseDown / MouseUp / MouseDrag
+// (a move while button 0 is held, else MouseMove) / KeyDown. Back key: KeyPress(KeyCode.Escape).
+// Input.mousePosition can also be set directly (it holds until the next applied event).
+// Screen.width/height: settable, 960x640.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -47,10 +45,7 @@ namespace UnityEngine
 		public static RuntimePlatform Platform { get; set; } = RuntimePlatform.Android;
 		public static TextWriter Log { get; set; } = Console.Error;
 		public static List<Exception> Errors { get; } = new List<Exception>();
-		public static List<string> OpenedUrls { get; } = new List<string>();
 		public static List<string> JavaCalls { get; } = new List<string>();
-		public static int FrameCount { get { return s_Frame; } }
-		public static bool InputPending { get { return s_Events.Count > 0; } }
 
 		internal static readonly List<GameObject> s_Roots = new List<GameObject>();
 		internal static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
@@ -75,10 +70,10 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in s_Roots.ToArray()) DestroyNow(g);
 			s_Roots.Clear(); s_Coroutines.Clear(); s_DestroyQueue.Clear(); s_Events.Clear();
-			Errors.Clear(); OpenedUrls.Clear(); JavaCalls.Clear();
+			Errors.Clear(); JavaCalls.Clear();
 			s_Frame = 0; s_Time = 0; s_PendingLevel = -1; s_LoadedLevel = 0;
-			Time.deltaTime = 0; Time.timeScale = 1f; Event.current = null;
-			Input.Reset(); Random.seed = 0; PlayerPrefs.Reset(); Resources.s_Cache.Clear();
+			Time.deltaTime = 0; Event.current = null;
+			Input.Reset(); PlayerPrefs.Reset(); Resources.s_Cache.Clear();
 		}
 
 		public static void MouseDown(Vector3 position, int button = 0) { s_Events.Enqueue(new Event { type = EventType.MouseDown, button = button, m_ScreenPosition = position }); }
@@ -95,7 +90,7 @@ namespace UnityEngine
 		public static void Step()
 		{
 			s_Frame++;
-			Time.deltaTime = FrameTime * Time.timeScale;
+			Time.deltaTime = FrameTime;
 			s_Time += Time.deltaTime;
 			Event input = s_Events.Count > 0 ? s_Events.Dequeue() : null;
 			if (input != null) Input.Apply(input);
@@ -136,7 +131,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in deferred) if (!b.m_Destroyed && b.m_GameObject.m_Active) CallAwake(b);
 		}
 
-		static bool Runs(MonoBehaviour b) { return !b.m_Destroyed && b.m_GameObject.m_Active && b.enabled && b.m_Awoken && b.m_GameObject.m_Live; }
+		static bool Runs(MonoBehaviour b) { return !b.m_Destroyed && b.m_GameObject.m_Active && b.m_Awoken && b.m_GameObject.m_Live; }
 
 		// Live scene objects, depth first in scene order.
 		internal static List<GameObject> LiveObjects()

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.WWW / WWWForm (real HTTP through System.Net.Http: GET, or a form POST)
+// Stand-in for UnityEngine.WWW / WWWForm (real HTTP through System.Net.Http: a form POST)
 // and AndroidJavaObject (calls are recorded in Engine.JavaCalls as "class.method(args)"; nothing runs).
 using System;
 using System.Collections.Generic;
@@ -21,8 +21,6 @@ namespace UnityEngine
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		readonly Task<Tuple<string, string>> m_Task;
 
-		public WWW(string url) : this(url, null) { }
-
 		public WWW(string url, WWWForm form)
 		{
 			m_Task = Fetch(url, form);
@@ -32,8 +30,7 @@ namespace UnityEngine
 		{
 			try
 			{
-				HttpResponseMessage r = form == null ? await s_Client.GetAsync(url).ConfigureAwait(false)
-					: await s_Client.PostAsync(url, new FormUrlEncodedContent(form.m_Fields)).ConfigureAwait(false);
+				HttpResponseMessage r = await s_Client.PostAsync(url, new FormUrlEncodedContent(form.m_Fields)).ConfigureAwait(false);
 				string body = Encoding.UTF8.GetString(await r.Content.ReadAsByteArrayAsync().ConfigureAwait(false));
 				return Tuple.Create(r.IsSuccessStatusCode ? null : (int)r.StatusCode + " " + r.ReasonPhrase, body);
 			}

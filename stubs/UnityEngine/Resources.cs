@@ -1,8 +1,8 @@
 // Stand-in for UnityEngine.Resources (Unity 3), reading Engine.ResourcesRoot:
 // Load(path) gives <path>.prefab -> a prefab (a template GameObject graph: not alive, no Awake,
 // not found by GameObject.Find, not updated; Instantiate makes live copies), <path>.txt/.bytes ->
-// TextAsset, <path>.png/.jpg -> Texture2D (size read from the PNG), <path>.wav/.ogg/.mp3 ->
-// AudioClip; missing -> null. Loads are cached per path (Engine.Reset clears the cache).
+// TextAsset, <path>.png/.jpg -> Texture2D; missing -> null. Loads are cached per path
+// (Engine.Reset clears the cache).
 //
 // Prefab file format (Resources/**/X.prefab):
 //   # comment line
@@ -67,17 +67,9 @@ namespace UnityEngine
 			foreach (string ext in new[] { ".txt", ".bytes" })
 				if (File.Exists(b + ext)) return new TextAsset { name = name, text = File.ReadAllText(b + ext) };
 			foreach (string ext in new[] { ".png", ".jpg" })
-				if (File.Exists(b + ext))
-				{
-					byte[] d = File.ReadAllBytes(b + ext);
-					bool png = d.Length >= 24 && d[1] == 'P' && d[2] == 'N' && d[3] == 'G';
-					return new Texture2D(png ? BigEndian(d, 16) : 0, png ? BigEndian(d, 20) : 0) { name = name };
-				}
-			foreach (string ext in new[] { ".wav", ".ogg", ".mp3" })
-				if (File.Exists(b + ext)) return new AudioClip { name = name };
+				if (File.Exists(b + ext)) return new Texture2D { name = name };
 			return null;
 		}
-		static int BigEndian(byte[] d, int i) { return d[i] << 24 | d[i + 1] << 16 | d[i + 2] << 8 | d[i + 3]; }
 	}
 
 	// Parses the prefab format above into a template graph.

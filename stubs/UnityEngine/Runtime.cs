@@ -1,5 +1,5 @@
-// Stand-in for UnityEngine's static services (Unity 3): Time, Screen, Random, Debug, Input, Event,
-// Application, PlayerPrefs. Time and input are simulated by Engine; Random is seeded (Engine.Reset).
+// Stand-in for UnityEngine's static services (Unity 3): Time, Screen, Debug, Input, Event,
+// Application, PlayerPrefs. Time and input are simulated by Engine.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		public static float time { get { return (float)Engine.s_Time; } }
 		public static float deltaTime { get; internal set; }
-		public static float timeScale { get; set; } = 1f;
 	}
 
 	public static class Screen
@@ -21,27 +20,16 @@ namespace UnityEngine
 		public static int height { get; set; } = 640;
 	}
 
-	public static class Random
-	{
-		internal static System.Random s_Rng = new System.Random(0);
-		static int s_Seed;
-		public static int seed { get { return s_Seed; } set { s_Seed = value; s_Rng = new System.Random(value); } }
-		public static float value { get { return (float)s_Rng.NextDouble(); } }
-		public static int Range(int min, int max) { return max <= min ? min : s_Rng.Next(min, max); }
-		public static float Range(float min, float max) { return min + (max - min) * value; }
-	}
-
 	public static class Debug
 	{
 		public static void Log(object message) { Engine.Log?.WriteLine(message); }
-		public static void LogWarning(object message) { Engine.Log?.WriteLine("Warning: " + message); }
 		public static void LogError(object message) { Engine.Log?.WriteLine("Error: " + message); }
 		public static void LogException(Exception e) { Engine.Log?.WriteLine(e); }
 	}
 
-	public enum KeyCode { None = 0, Escape = 27 }
+	public enum KeyCode { Escape = 27 }
 
-	public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, Repaint = 7, Layout = 8 }
+	public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, Repaint = 7 }
 
 	// The OnGUI event of this frame: a simulated mouse/key event (Engine.MouseDown...) or Repaint.
 	public sealed class Event
@@ -49,7 +37,6 @@ namespace UnityEngine
 		public static Event current { get; internal set; }
 		public EventType type { get; set; }
 		public int button { get; set; }
-		public Vector2 mousePosition { get; set; }    // GUI coordinates (y down)
 		public KeyCode keyCode { get; set; }
 		internal Vector3 m_ScreenPosition;
 		internal bool m_Move;
@@ -58,18 +45,14 @@ namespace UnityEngine
 	public static class Input
 	{
 		internal static bool[] s_Held = new bool[3];
-		internal static int[] s_DownFrame = new int[3], s_UpFrame = new int[3];
 		internal static Dictionary<KeyCode, int> s_KeyFrame = new Dictionary<KeyCode, int>();
 
 		public static Vector3 mousePosition { get; set; }
-		public static bool GetMouseButton(int button) { return s_Held[button]; }
-		public static bool GetMouseButtonDown(int button) { return s_DownFrame[button] == Engine.s_Frame; }
-		public static bool GetMouseButtonUp(int button) { return s_UpFrame[button] == Engine.s_Frame; }
 		public static bool GetKeyDown(KeyCode key) { int f; return s_KeyFrame.TryGetValue(key, out f) && f == Engine.s_Frame; }
 
 		internal static void Reset()
 		{
-			s_Held = new bool[3]; s_DownFrame = new int[3]; s_UpFrame = new int[3];
+			s_Held = new bool[3];
 			s_KeyFrame.Clear(); mousePosition = Vector3.zero;
 		}
 		// Applies a queued event to the input state of the current frame.
@@ -77,17 +60,15 @@ namespace UnityEngine
 		{
 			mousePosition = e.m_ScreenPosition;
 			if (e.m_Move) e.type = s_Held[0] ? EventType.MouseDrag : EventType.MouseMove;
-			else if (e.type == EventType.MouseDown) { s_Held[e.button] = true; s_DownFrame[e.button] = Engine.s_Frame; }
-			else if (e.type == EventType.MouseUp) { s_Held[e.button] = false; s_UpFrame[e.button] = Engine.s_Frame; }
+			else if (e.type == EventType.MouseDown) s_Held[e.button] = true;
+			else if (e.type == EventType.MouseUp) s_Held[e.button] = false;
 			else if (e.type == EventType.KeyDown) s_KeyFrame[e.keyCode] = Engine.s_Frame;
-			e.mousePosition = new Vector2(e.m_ScreenPosition.x, Screen.height - e.m_ScreenPosition.y);
 		}
 	}
 
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, OSXWebPlayer = 3, OSXDashboardPlayer = 4,
-		WindowsWebPlayer = 5, WiiPlayer = 6, WindowsEditor = 7, IPhonePlayer = 8, XBOX360 = 10, PS3 = 9, Android = 11
+		IPhonePlayer = 8, Android = 11
 	}
 
 	public static class Application
@@ -96,7 +77,7 @@ namespace UnityEngine
 		public static int loadedLevel { get { return Engine.s_LoadedLevel; } }
 		// The level loads at the end of the frame (Engine.LevelBuilder builds it).
 		public static void LoadLevel(int index) { Engine.s_PendingLevel = index; }
-		public static void OpenURL(string url) { Engine.OpenedUrls.Add(url); }
+		public static void OpenURL(string url) { }
 	}
 
 	// Keys live in the file Engine.PrefsPath (one "type<TAB>key<TAB>value" line each, \-escaped),
@@ -144,8 +125,6 @@ namespace UnityEngine
 		public static void SetString(string key, string value) { Set(key, value ?? ""); }
 		public static int GetInt(string key, int defaultValue = 0) { return Get(key, defaultValue); }
 		public static string GetString(string key, string defaultValue = "") { return Get(key, defaultValue); }
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void Save()
 		{
 			if (Engine.PrefsPath == null) return;
