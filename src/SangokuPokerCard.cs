@@ -195,14 +195,6 @@ public static class SangokuPokerCard
 	}
 
 	/// <summary>
-	/// Evaluate without the snake.
-	/// </summary>
-	public static CardNuts Evaluate(byte[][] Board, int Row1, int Col1, int Row2, int Col2)
-	{
-		return Judge(Board, Row1 * 5 + Col1, Row2 * 5 + Col2, false);
-	}
-
-	/// <summary>
 	/// The AI's move: two hand slots and a playable line whose two ends are empty, chosen for the
 	/// most damage summed over every hand the move makes (see Evaluate; Snake as there), then
 	/// the most hands with a hit effect, then the strongest hands. Card1 is the hand slot that goes

@@ -97,36 +97,6 @@ public class BattleTests
 	}
 
 	[Fact]
-	public void ArmorAbsorbsCutsAndReflectsOnItsOwnCopy()
-	{
-		LoadTables();
-		MethodInfo CalculateArmor = typeof(MainGameController).GetMethod("CalculateArmor", Field);
-		object Controller = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(MainGameController));
-		Func<uint, HitEffect, SettingArmor, FinalDamage> Hit = (Damage, Effect, Armor) =>
-			(FinalDamage)CalculateArmor.Invoke(Controller, new object[] { Damage, Effect, Armor, Armor, false });
-
-		// Armor 1 absorbs 20 of plain attacks: a 15 hit is held, the next 15 gets 10 through
-		SettingArmor Leather = Global.CalculateArmorEffect(Global.g_SettingArmor[1], 1);
-		FinalDamage Result = Hit(15, HitEffect.None, Leather);
-		Assert.Equal(new uint[] { 0, 0, 2 }, new[] { Result.ReceiveDamage, Result.ReturnDamage, Result.ShieldBlock });
-		Result = Hit(15, HitEffect.None, Leather);
-		Assert.Equal(new uint[] { 10, 0, 1 }, new[] { Result.ReceiveDamage, Result.ReturnDamage, Result.ShieldBlock });
-		Assert.Equal(20u, Global.g_SettingArmor[1].EffectList[0].Value);
-
-		// Armor 2 cuts plain attacks by 20%; arrows pass untouched
-		SettingArmor Iron = Global.CalculateArmorEffect(Global.g_SettingArmor[2], 1);
-		Assert.Equal(40u, Hit(50, HitEffect.None, Iron).ReceiveDamage);
-		Assert.Equal(50u, Hit(50, HitEffect.Arrow, Iron).ReceiveDamage);
-
-		// Armor 4 reflects half of a hit while its 30 last
-		SettingArmor Mirror = Global.CalculateArmorEffect(Global.g_SettingArmor[4], 1);
-		Result = Hit(40, HitEffect.None, Mirror);
-		Assert.Equal(new uint[] { 20, 20 }, new[] { Result.ReceiveDamage, Result.ReturnDamage });
-		Result = Hit(40, HitEffect.None, Mirror);
-		Assert.Equal(new uint[] { 30, 10 }, new[] { Result.ReceiveDamage, Result.ReturnDamage });
-	}
-
-	[Fact]
 	public void RewardGradesByTurnsAndAddsTheBonuses()
 	{
 		LoadTables();

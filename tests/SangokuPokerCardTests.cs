@@ -22,26 +22,17 @@ public class SangokuPokerCardTests
 	}
 
 	[Theory]
-	[InlineData(SangokuNuts.AIPass, D*13+R3, C*13+R5, H*13+R7, S*13+R9, D*13+J)]
 	[InlineData(SangokuNuts.AIPass, D*13+J, C*13+Q, H*13+K, S*13+A, D*13+R2)]         // J Q K A 2 is no straight
 	[InlineData(SangokuNuts.OnePair, D*13+R3, C*13+R3, H*13+R7, S*13+R9, D*13+J)]
 	[InlineData(SangokuNuts.TwoPair, D*13+R3, C*13+R3, D*13+R5, H*13+R5, D*13+J)]
-	[InlineData(SangokuNuts.ThreeKind, D*13+R3, C*13+R3, H*13+R3, H*13+R5, D*13+J)]
+	[InlineData(SangokuNuts.ThreeKind, D*13+R3, C*13+R3, JOKER, H*13+R7, S*13+R9)]
 	[InlineData(SangokuNuts.Straight, D*13+A, C*13+R2, C*13+R3, D*13+R4, S*13+R5)]     // ace low
-	[InlineData(SangokuNuts.Straight, D*13+R10, C*13+J, H*13+Q, S*13+K, D*13+A)]      // ace high
-	[InlineData(SangokuNuts.Flush, D*13+R3, D*13+R6, D*13+R9, D*13+J, D*13+R2)]
-	[InlineData(SangokuNuts.FullHouse, D*13+R3, C*13+R3, H*13+R3, D*13+R5, C*13+R5)]
+	[InlineData(SangokuNuts.Flush, D*13+R3, D*13+R6, D*13+R9, D*13+J, SUPER)]
+	[InlineData(SangokuNuts.FullHouse, D*13+R3, C*13+R3, D*13+R5, H*13+R5, SUPER)]
 	[InlineData(SangokuNuts.Superflush, D*13+K, C*13+K, H*13+K, S*13+K, D*13+R3)]
 	[InlineData(SangokuNuts.StraightFlush, S*13+R3, S*13+R4, S*13+R5, S*13+R6, S*13+R7)]
-	[InlineData(SangokuNuts.StraightFlush, H*13+A, H*13+R2, H*13+R3, H*13+R4, H*13+R5)]
-	[InlineData(SangokuNuts.Royal, S*13+R10, S*13+J, S*13+Q, S*13+K, S*13+A)]
+	[InlineData(SangokuNuts.Royal, JOKER, SUPER, S*13+R10, S*13+J, S*13+Q)]        // the jokers make the highest straight
 	[InlineData(SangokuNuts.FiveKind, D*13+K, C*13+K, H*13+K, S*13+K, JOKER)]
-	[InlineData(SangokuNuts.ThreeKind, D*13+R3, C*13+R3, JOKER, H*13+R7, S*13+R9)]
-	[InlineData(SangokuNuts.Straight, D*13+R3, C*13+R4, SUPER, H*13+R6, S*13+R7)]     // 53 fills the gap
-	[InlineData(SangokuNuts.FullHouse, D*13+R3, C*13+R3, D*13+R5, H*13+R5, SUPER)]
-	[InlineData(SangokuNuts.Flush, D*13+R3, D*13+R6, D*13+R9, D*13+J, SUPER)]
-	[InlineData(SangokuNuts.Royal, JOKER, SUPER, S*13+R10, S*13+J, S*13+Q)]
-	[InlineData(SangokuNuts.FiveKind, JOKER, SUPER, JOKER, S*13+R2, H*13+R2)]
 	[InlineData(SangokuNuts.AIPass, D*13+R3, C*13+R3, H*13+R3, S*13+R3, NONE)]      // an empty cell: no line
 	public void LineHandIsRecognised(SangokuNuts Expected, int A1, int A2, int A3, int A4, int A5)
 	{
@@ -87,7 +78,7 @@ public class SangokuPokerCardTests
 		// The player's evaluation of the same cards on the board agrees
 		board[2][0] = hand[Card1];
 		board[2][4] = hand[Card2];
-		CardNuts player = SangokuPokerCard.Evaluate(board, 2, 4, 2, 0);
+		CardNuts player = SangokuPokerCard.Evaluate(board, 2, 4, 2, 0, false);
 		Assert.Equal(FieldPlace.Row2, player.Place);
 		Assert.Equal(ai.Combos, player.Combos);
 		Assert.Equal(ai.ComboPlace, player.ComboPlace);

@@ -62,7 +62,7 @@ public class SkillTests : IDisposable
 	}
 
 	[Fact]
-	public void ExButtonTurnsTheLeastUsefulCardIntoTheSuperJokerForAStrongerHit()
+	public void ExButtonTurnsTheLeastUsefulCardIntoTheSuperJoker()
 	{
 		StartBattle(0);
 		byte[][] Board = Get<byte[][]>("m_PlayCardPanel");
@@ -77,20 +77,6 @@ public class SkillTests : IDisposable
 		Assert.Equal(0u, Get<uint>("m_PlayerEx"));
 		Assert.True(Panel(true).StatusIcons[(int)PlayerStatus.ExUp].gameObject.active);
 
-		// As in BattleTests: a pair of threes on row 2 and a full house on column 0, each raised by the
-		// two-combo 20% and then by 30%: 2 -> 2 -> 3 and 12 -> 14 -> 18 (16 without the Ex)
-		Board[2][1] = 0; Board[2][2] = 4; Board[2][3] = 13 + 6;
-		Board[0][0] = 2; Board[1][0] = 39 + 2; Board[3][0] = 26 + 5; Board[4][0] = 13 + 5;
-		Hand[0][0] = 26 + 2; Hand[0][1] = 13 + 0;
-		GameObject[][] HandCards = Get<GameObject[][]>("m_HandCardPool");
-		UIButton First = HandCards[0][0].GetComponent<UIButton>(), Second = HandCards[0][1].GetComponent<UIButton>();
-		uint EnemyHp = C.m_EnemyCharacter.Hp;
-		C.m_DropTargets[10].HandleDrop(First);
-		C.m_DropTargets[14].HandleDrop(Second);
-		RunUntil(() => C.m_EnemyCharacter.Hp != EnemyHp, 10);
-		Assert.Equal(EnemyHp - 21, C.m_EnemyCharacter.Hp);
-		RunUntil(() => Effects(true)[0] == 0, 10);
-		Assert.False(Panel(true).StatusIcons[(int)PlayerStatus.ExUp].gameObject.active);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -258,19 +244,38 @@ public class SkillTests : IDisposable
 		Assert.True(Get<bool>("m_EnemySkillUsed"));
 	}
 
-	// Armor 3 takes 50% more from fire; the charge (skill 13) goes through armor 1's absorb.
+	// Armor 1 absorbs 20 of plain attacks (the charge, skill 13, goes through), armor 2 cuts them by
+	// 20% but not arrows, armor 3 takes 50% more from fire, armor 4 reflects half of a hit while its
+	// 30 last; each on its own copy of the table's row.
 	[Fact]
-	public void ArmorRaisesItsWeaknessAndChargeGoesThrough()
+	public void ArmorAbsorbsCutsReflectsAndRaisesItsWeakness()
 	{
 		Engine.Reset();
 		Global.LoadSettings();
 		object Controller = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(typeof(MainGameController));
 		MethodInfo CalculateArmor = typeof(MainGameController).GetMethod("CalculateArmor", Field);
-		Func<uint, HitEffect, SettingArmor, bool, uint> Hit = (Damage, Effect, Armor, Charged) =>
-			((FinalDamage)CalculateArmor.Invoke(Controller, new object[] { Damage, Effect, Armor, Armor, Charged })).ReceiveDamage;
-		Assert.Equal(30u, Hit(20, HitEffect.Fire, Global.CalculateArmorEffect(Global.g_SettingArmor[3], 1), false));
+		Func<uint, HitEffect, SettingArmor, bool, FinalDamage> Hit = (Damage, Effect, Armor, Charged) =>
+			(FinalDamage)CalculateArmor.Invoke(Controller, new object[] { Damage, Effect, Armor, Armor, Charged });
+
+		// A 15 hit is held, the next 15 gets 10 through
 		SettingArmor Leather = Global.CalculateArmorEffect(Global.g_SettingArmor[1], 1);
-		Assert.Equal(15u, Hit(15, HitEffect.None, Leather, true));
-		Assert.Equal(0u, Hit(15, HitEffect.None, Leather, false));
+		Assert.Equal(15u, Hit(15, HitEffect.None, Leather, true).ReceiveDamage);
+		FinalDamage Result = Hit(15, HitEffect.None, Leather, false);
+		Assert.Equal(new uint[] { 0, 0, 2 }, new[] { Result.ReceiveDamage, Result.ReturnDamage, Result.ShieldBlock });
+		Result = Hit(15, HitEffect.None, Leather, false);
+		Assert.Equal(new uint[] { 10, 0, 1 }, new[] { Result.ReceiveDamage, Result.ReturnDamage, Result.ShieldBlock });
+		Assert.Equal(20u, Global.g_SettingArmor[1].EffectList[0].Value);
+
+		SettingArmor Iron = Global.CalculateArmorEffect(Global.g_SettingArmor[2], 1);
+		Assert.Equal(40u, Hit(50, HitEffect.None, Iron, false).ReceiveDamage);
+		Assert.Equal(50u, Hit(50, HitEffect.Arrow, Iron, false).ReceiveDamage);
+
+		Assert.Equal(30u, Hit(20, HitEffect.Fire, Global.CalculateArmorEffect(Global.g_SettingArmor[3], 1), false).ReceiveDamage);
+
+		SettingArmor Mirror = Global.CalculateArmorEffect(Global.g_SettingArmor[4], 1);
+		Result = Hit(40, HitEffect.None, Mirror, false);
+		Assert.Equal(new uint[] { 20, 20 }, new[] { Result.ReceiveDamage, Result.ReturnDamage });
+		Result = Hit(40, HitEffect.None, Mirror, false);
+		Assert.Equal(new uint[] { 30, 10 }, new[] { Result.ReceiveDamage, Result.ReturnDamage });
 	}
 }

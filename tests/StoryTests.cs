@@ -2,25 +2,16 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The story player (SpeechManager on Exports/CharacterTalk): a story played through on the
-// engine's frames, and the word-slot rules its pages rest on.
+// The story player (SpeechManager on Exports/CharacterTalk): a story played through in the map
+// level, and the word-slot rules its pages rest on.
 public class StoryTests
 {
-	class StoryScene : SceneManager
-	{
-		public int m_Finished;
-		public override void FinishSpeech() { m_Finished++; }
-	}
-
-	static SpeechManager NewTalk(out StoryScene scene)
+	static SpeechManager NewTalk()
 	{
 		Engine.Reset();
 		Global.LoadSettings();
 		GameObject talk = (GameObject)Object.Instantiate(Global.LoadLanguage("Exports/CharacterTalk"));
-		scene = new GameObject("StoryScene", typeof(StoryScene)).GetComponent<StoryScene>();
-		SpeechManager speech = talk.GetComponent<SpeechManager>();
-		speech.mySceneManager = scene;
-		return speech;
+		return talk.GetComponent<SpeechManager>();
 	}
 
 	static void Call(SpeechManager talk, string method, params object[] args)
@@ -46,52 +37,76 @@ public class StoryTests
 	[Fact]
 	public void Story0014PlaysPageByPageToTheEnd()
 	{
-		StoryScene scene;
-		SpeechManager talk = NewTalk(out scene);
-		talk.SpeechPlay("0014");
-		Engine.Run(2.4f);   // loading 1 s, opening 1 s, then a word each 0.1 s
-		string first = "洞口之戰來到尾聲，雙方總大將一戰定勝負！";
-		string shown = Shown(talk);
-		Assert.True(shown.Length > 1 && shown.Length < first.Length && first.StartsWith(shown), shown);
-		TapScreen(talk);    // the rest of the line
-		Assert.Equal(first, Shown(talk));
-		Assert.True(talk.m_ObjTextNext.active);
-		// The waiting icon pulses: its transitions alternate while the page waits.
-		FieldInfo forward = typeof(SpeechManager).GetField("m_SayWaitingIconForward", BindingFlags.Instance | BindingFlags.NonPublic);
-		int flips = 0;
-		for (int i = 0; i < 30; i++)
+		try
 		{
-			bool was = (bool)forward.GetValue(talk);
-			Engine.Step();
-			if ((bool)forward.GetValue(talk) != was) flips++;
+			// Ng mission 2 (story 0014) opens once mission 1 is finished; its flag's start plays it.
+			Play.Start();
+			Global.g_PlayerData.MissionFinished((uint)RealmType.Ng, 1);
+			Global.SavePlayerData();
+			Host.Start(Engine.PrefsPath);
+			Play.Commands("tap Start", "tap ButtonNg", "tap Flag#2", "tap ButtonStart");
+			SpeechManager talk = (SpeechManager)Object.FindObjectOfType(typeof(SpeechManager));
+			Engine.Run(0.9f);   // loading 1 s, opening 1 s (the tap ran part), then a word each 0.1 s
+			string first = "洞口之戰來到尾聲，雙方總大將一戰定勝負！";
+			string shown = Shown(talk);
+			Assert.True(shown.Length > 1 && shown.Length < first.Length && first.StartsWith(shown), shown);
+			TapScreen(talk);    // the rest of the line
+			Assert.Equal(first, Shown(talk));
+			Assert.True(talk.m_ObjTextNext.active);
+			// The waiting icon pulses: its transitions alternate while the page waits.
+			FieldInfo forward = typeof(SpeechManager).GetField("m_SayWaitingIconForward", BindingFlags.Instance | BindingFlags.NonPublic);
+			int flips = 0;
+			for (int i = 0; i < 30; i++)
+			{
+				bool was = (bool)forward.GetValue(talk);
+				Engine.Step();
+				if ((bool)forward.GetValue(talk) != was) flips++;
+			}
+			Assert.True(flips >= 2, "flips " + flips);
+			TapScreen(talk);    // next page: 孫權 comes in on the left and speaks
+			Engine.Run(1f);
+			Assert.Equal("孫權", talk.m_ObjNameLeft.GetComponent<SpriteText>().Text);
+			Assert.True(talk.m_ObjCharLeft.active && talk.m_ObjNameLeft.active && !talk.m_ObjNameRight.active);
+			Assert.StartsWith(Shown(talk), "張遼你來得正好，我可以報合肥之戰的仇！");
+			// At the end the map level enters the mission.
+			int taps = 0;
+			for (; Application.loadedLevel == 1 && taps < 400; taps++)
+			{
+				Play.Commands("tap Screen");
+			}
+			Assert.Equal(2, Application.loadedLevel);
+			Assert.InRange(taps, 60, 200);
+			Assert.Empty(Engine.Errors);
 		}
-		Assert.True(flips >= 2, "flips " + flips);
-		TapScreen(talk);    // next page: 孫權 comes in on the left and speaks
-		Engine.Run(1f);
-		Assert.Equal("孫權", talk.m_ObjNameLeft.GetComponent<SpriteText>().Text);
-		Assert.True(talk.m_ObjCharLeft.active && talk.m_ObjNameLeft.active && !talk.m_ObjNameRight.active);
-		Assert.StartsWith(Shown(talk), "張遼你來得正好，我可以報合肥之戰的仇！");
-		int taps = 0;
-		for (; scene.m_Finished == 0 && taps < 400; taps++)
+		finally
 		{
-			TapScreen(talk);
-			Engine.Run(0.5f);
+			Play.End();
 		}
-		Assert.Equal(1, scene.m_Finished);
-		Assert.InRange(taps, 60, 200);
-		Engine.Run(1f);
-		Assert.Equal(1, scene.m_Finished);
-		Assert.Empty(Engine.Errors);
+	}
 
-		talk.SpeechPlay("0101");   // no such script: over at once
-		Assert.Equal(2, scene.m_Finished);
+	// Shu mission 1 names story 0101, which does not exist: the start enters the mission at once.
+	[Fact]
+	public void AMissingStoryEntersTheMissionAtOnce()
+	{
+		try
+		{
+			Play.Start();
+			Global.g_PlayerData.m_Money = 1000;
+			Play.Commands("tap Start", "tap ButtonShu", "tap Unlock", "tap ButtonShu", "tap Flag", "tap ButtonStart");
+			Assert.Equal(2, Application.loadedLevel);
+			Assert.Equal(RealmType.Shu, Global.g_RealmType);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			Play.End();
+		}
 	}
 
 	[Fact]
 	public void ALineLongerThanTheSlotsGoesOnTheNextPage()
 	{
-		StoryScene scene;
-		SpeechManager talk = NewTalk(out scene);
+		SpeechManager talk = NewTalk();
 		string msg = "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmn";   // 40 characters, 3 x 12 slots
 		Call(talk, "DoSay", msg);
 		Assert.Equal("A", Shown(talk));
@@ -107,8 +122,7 @@ public class StoryTests
 	[Fact]
 	public void ANewlineFillsTheRestOfItsLine()
 	{
-		StoryScene scene;
-		SpeechManager talk = NewTalk(out scene);
+		SpeechManager talk = NewTalk();
 		Call(talk, "DoSay", "AB\nCD");
 		Call(talk, "SaySkip");
 		Assert.Equal("ABCD", Shown(talk));
