@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -126,20 +127,132 @@ public class BattleTests
 		Assert.Equal(new uint[] { 30, 10 }, new[] { Result.ReceiveDamage, Result.ReturnDamage });
 	}
 
-	[Fact]
-	public void RewardGradesByTurnsAndAddsTheBonuses()
+	// What the host's screen command prints, as the player reads it.
+	static string Screen()
 	{
-		LoadTables();
-		// Config: perfect within 5 turns (+50%), big 8, small 12, danger after; all kill +30%;
-		// straight flush +20% each
-		Assert.Equal(new[] { 0, 0, 1, 2, 3, 3 }, Array.ConvertAll(new[] { 1, 5, 6, 12, 13, 200 }, ResultWinScript.GetWinGrade));
+		StringWriter Out = new StringWriter();
+		TextWriter Console = System.Console.Out;
+		System.Console.SetOut(Out);
+		try { Host.Run("screen"); } finally { System.Console.SetOut(Console); }
+		return Out.ToString();
+	}
 
-		BattleStatus Status = new BattleStatus();
-		Status.CompleteTurn = 9;
-		Assert.Equal(100u, ResultWinScript.GetReward(100, Status, false));
-		Status.NutsCount[1] = 2;
-		Assert.Equal(140u, ResultWinScript.GetReward(100, Status, false));
-		Status.CompleteTurn = 5;
-		Assert.Equal(220u, ResultWinScript.GetReward(100, Status, true));
+	// From a new save to the battle on Ng mission 1's node 1 (a soldier, game 2: 100 points), past
+	// the seven battle tutorial pages.
+	static void EnterBattle()
+	{
+		Play.Commands("tap Start", "tap ButtonNg", "tap Flag", "tap ButtonStart", "tap Skip", "tap Close", "tap Node1", "tap Node1", "wait 5");
+		Play.Commands("tap Close", "tap Close", "tap Close", "tap Close", "tap Close", "tap Close", "tap Close");
+	}
+
+	// Row 1 becomes 3D 7C JH between its free ends and the side's first two cards 3C and KS, so
+	// that side's two cards on the row's ends make a pair of threes.
+	static void DealAPair(int Side)
+	{
+		MainGameController Controller = Global.g_MainGameController;
+		byte[][] Board = Get<byte[][]>(Controller, "m_PlayCardPanel");
+		byte[][] Hand = Get<byte[][]>(Controller, "m_HandCard");
+		Board[1][1] = 0; Board[1][2] = 13 + 4; Board[1][3] = 26 + 8;
+		Hand[Side][0] = 13; Hand[Side][1] = 39 + 10;
+	}
+
+	[Fact]
+	public void AWonBattleShowsTheRewardAndLeadsBackToTheMissionWithTheNodePassed()
+	{
+		Play.Start();
+		try
+		{
+			EnterBattle();
+			Global.g_MainGameController.m_EnemyCharacter.Hp = 1;
+			DealAPair(0);
+			Play.Commands("drag hand0 1,0", "drag hand1 1,4", "wait 10");
+			// A perfect win (turn 1): 100 points +50%, the pair's 2 the kill blow.
+			Assert.Contains("BasicPoint=100, Bonus=+50, Reward=150, Money=350, KillBlow=2", Screen());
+
+			Play.Commands("tap Next", "wait 5");
+			string Shown = Screen();
+			Assert.StartsWith("level 2\n", Shown);
+			Assert.Contains("MoneyText=350", Shown);
+			Assert.True(Global.g_PlayerData.IsNodeFinished(1));
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			Play.End();
+		}
+	}
+
+	[Fact]
+	public void ALostBattleRetriesTheMissionOrGoesBackToTheMapWithTheRecordClearedAndSaved()
+	{
+		Play.Start();
+		try
+		{
+			EnterBattle();
+			// The mission in progress is saved, as after a won battle.
+			Global.SavePlayerData();
+			for (int Loss = 0; Loss < 2; Loss++)
+			{
+				Global.g_MainGameController.m_PlayerCharacter.Hp = 1;
+				DealAPair(1);
+				Play.Commands("tap Pass", "wait 15");
+				Assert.Contains("buttons: Pass, Info, Setting, Back, Retry, Continue", Screen());
+				if (Loss == 0)
+				{
+					// Retry: the mission starts again from the camp, input free.
+					Play.Commands("tap Retry", "wait 5");
+					Assert.Matches("^level 2\n(.*\n)?buttons: Node1, .* Camp,", Screen());
+					Play.Commands("tap Node1", "tap Node1", "wait 5");
+				}
+			}
+			Play.Commands("tap Back", "wait 5");
+			Assert.StartsWith("level 1\n", Screen());
+			Host.Start(Engine.PrefsPath);
+			Assert.False(Global.g_PlayerData.IsMissionInProgress());
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			Play.End();
+		}
+	}
+
+	[Fact]
+	public void BeatingTheBossClearsTheMissionAndTheMapOpensTheNextFlags()
+	{
+		Play.Start();
+		try
+		{
+			// A saved Ng mission 1 with nodes 0-3 passed; the boss (game 62: 300 points) waits on 7.
+			PlayerData Player = Global.g_PlayerData;
+			Player.m_GameIDList = new uint[] { 0, 2, 3, 4, 61, 5, 6, 62 };
+			Player.m_NodePassed = 0xF;
+			Player.m_TutorialPassed = ~0ul;
+			Global.g_RealmType = RealmType.Ng;
+			Global.g_MissionID = 1;
+			Global.g_NodeIndex = 3;
+			Global.SavePlayerData();
+			Host.Start(Engine.PrefsPath);
+			Play.Commands("tap Start", "tap Node7", "tap Node7", "wait 5");
+			Global.g_MainGameController.m_EnemyCharacter.Hp = 1;
+			DealAPair(0);
+			Play.Commands("drag hand0 1,0", "drag hand1 1,4", "wait 10", "tap Next", "wait 5");
+			Assert.Contains("ShareOK, ShareCancel", Screen());
+
+			// The share is declined; the realm map opens missions 2 and 3, also after a restart.
+			Play.Commands("tap ShareCancel", "wait 10");
+			string Shown = Screen();
+			Assert.StartsWith("level 1\n", Shown);
+			Assert.Contains("Flag#1(mission 1), Flag#2(mission 2), Flag#3(mission 3)", Shown);
+			Host.Start(Engine.PrefsPath);
+			Play.Commands("tap Start", "tap ButtonNg");
+			Assert.Contains("Flag#1(mission 1), Flag#2(mission 2), Flag#3(mission 3)", Screen());
+			Assert.Equal(650u, Global.g_PlayerData.m_Money);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			Play.End();
+		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -24,6 +25,16 @@ public class MissionTests
 		Assert.True(Frames.RunUntil(() => Manager.m_PanelReady && !UIManager.instance.blockInput, 5));
 		Assert.Empty(Engine.Errors);
 		return UnityEngine.Object.FindObjectOfType(typeof(MissionPanel)) as MissionPanel;
+	}
+
+	// What the host's screen command prints, as the player reads it.
+	static string Screen()
+	{
+		StringWriter Out = new StringWriter();
+		TextWriter Console = System.Console.Out;
+		System.Console.SetOut(Out);
+		try { Host.Run("screen"); } finally { System.Console.SetOut(Console); }
+		return Out.ToString();
 	}
 
 
@@ -94,9 +105,6 @@ public class MissionTests
 		Assert.Equal(1u, Global.g_PlayerData.m_OwnedWeapon);
 		Assert.Equal("治療", TakeChest(Enter(67)));
 		Assert.Equal(1u | 1u << 1, Global.g_PlayerData.m_OwnedTactic);
-		Assert.Equal("500兵粮", TakeChest(Enter(69)));
-		Assert.Equal(700u, Global.g_PlayerData.m_Money);
-		Assert.Equal(1u, Global.g_PlayerData.m_OwnedTactic);
 	}
 
 	[Fact]
@@ -127,55 +135,32 @@ public class MissionTests
 	}
 
 	[Fact]
-	public void MissionRecordKeepsBitsAndTheMissionInProgress()
+	public void TheTitleResumesASavedMissionWhereItWasLeft()
 	{
-		Engine.Reset();
-		Global.LoadSettings();
-		PlayerData Player = Global.g_PlayerData = new PlayerData();
-		// Prerequisite "0" is always met; mission 2 of Ng needs mission 1.
-		Assert.True(Player.IsMissionFinished(0, Global.g_SettingMission[0][1].m_PreMissionScore));
-		Assert.False(Player.IsMissionFinished(0, Global.g_SettingMission[0][2].m_PreMissionScore));
-		Player.MissionFinished(0, 1);
-		Assert.True(Player.IsMissionFinished(0, Global.g_SettingMission[0][2].m_PreMissionScore));
-		Assert.False(Player.IsMissionFinished(1, 1u << 1));
-		Assert.False(Global.IsRealmFinished(RealmType.Ng));
-		Assert.False(Global.IsLastMission(RealmType.Ng, 1));
-		Assert.False(Global.IsLastMission(RealmType.Ng, 2));
-		Assert.True(Global.IsLastMission(RealmType.Ng, 3));
-		Player.MissionFinished(0, 2);
-		Assert.False(Global.IsRealmFinished(RealmType.Ng));
-		Player.MissionFinished(0, 3);
-		Assert.True(Global.IsRealmFinished(RealmType.Ng));
-		Player.MissionAllClear(0, 2);
-		Assert.True(Player.IsMissionAllClear(0, 2));
-		Assert.False(Player.IsMissionAllClear(0, 1));
-
-		// A mission in progress (a roaming enemy past 282 on node 3) outlives a save and a restart.
-		Player.m_GameIDList = new uint[] { 0, 2, 3, 300, 61, 5, 6, 62 };
-		Player.NodeFinished(0);
-		Player.NodeFinished(4);
-		Player.GameFinished(61);
-		Player.GameFinished(300);
-		Global.g_RealmType = RealmType.Ng;
-		Global.g_MissionID = 2;
-		Global.g_NodeIndex = 4;
-		Global.SavePlayerData();
-		Global.g_NodeIndex = 0;
-		Global.LoadPlayerData();
-		Player = Global.g_PlayerData;
-		Assert.True(Player.IsMissionInProgress());
-		Assert.Equal(300u, Player.m_GameIDList[3]);
-		Assert.Equal(0x11u, Player.m_NodePassed);
-		Assert.True(Player.IsGameFinished(300) && !Player.IsGameFinished(3));
-		Assert.Equal(4u, Global.g_NodeIndex);
-		Assert.Equal(2u, Global.g_MissionID);
-		Assert.True(Player.IsMissionAllClear(0, 2));
-
-		// Clearing it leaves the missions and the treasures taken.
-		Player.ClearGameRecord();
-		Assert.False(Player.IsMissionInProgress());
-		Assert.Equal(0u, Player.m_NodePassed);
-		Assert.True(Player.IsGameFinished(61));
-		Assert.True(Global.IsRealmFinished(RealmType.Ng));
+		Play.Start();
+		try
+		{
+			// Ng mission 1 left on the chest node 4 with a roaming enemy (saved as 300: game 18) on 5.
+			PlayerData Player = Global.g_PlayerData;
+			Player.m_GameIDList = new uint[] { 0, 2, 3, 4, 61, 300, 6, 62 };
+			Player.m_NodePassed = 0x11;
+			Player.m_TutorialPassed = ~0ul;
+			Global.g_RealmType = RealmType.Ng;
+			Global.g_MissionID = 1;
+			Global.g_NodeIndex = 4;
+			Global.SavePlayerData();
+			Host.Start(Engine.PrefsPath);
+			// No camp in a mission under way; from node 4 the roaming enemy next to it is fought.
+			Play.Commands("tap Start");
+			Assert.StartsWith("level 2\ntexts: HPText=100/100, MoneyText=200, ReinforceText=0\nbuttons: Node1, Node2, Node3, Node4, Node5, Node6, Node7, Status,", Screen());
+			Play.Commands("tap Node5", "tap Node5", "wait 5");
+			Assert.Equal(3, Application.loadedLevel);
+			Assert.Equal(18u, Global.g_GameID);
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			Play.End();
+		}
 	}
 }

@@ -9,18 +9,14 @@ using Xunit;
 public class StartTests
 {
 
-	// Mission ids of a realm's flags that a player may press.
-	static List<uint> OpenFlags(RealmType Realm)
+	// What the host's screen command prints, as the player reads it.
+	static string Screen()
 	{
-		List<uint> Open = new List<uint>();
-		foreach (SettingMission Mission in Global.g_SettingMission[(int)Realm].Values)
-		{
-			if (Global.g_PlayerData.IsMissionFinished((uint)Realm, Mission.m_PreMissionScore))
-			{
-				Open.Add(Mission.m_MissionID);
-			}
-		}
-		return Open;
+		StringWriter Out = new StringWriter();
+		TextWriter Console = System.Console.Out;
+		System.Console.SetOut(Out);
+		try { Host.Run("screen"); } finally { System.Console.SetOut(Console); }
+		return Out.ToString();
 	}
 
 	[Fact]
@@ -65,28 +61,66 @@ public class StartTests
 	}
 
 	[Fact]
-	public void ASaveOpensTheFlagsWhosePrerequisitesItFinished()
+	public void UnlockingARealmTakesThePriceOrOffersCoins()
 	{
-		Engine.PrefsPath = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prefs");
+		Play.Start();
 		try
 		{
-			Engine.Reset();
-			Global.LoadSettings();
-			Global.LoadPlayerData();
-			Assert.Equal(new List<uint> { 1 }, OpenFlags(RealmType.Ng));
-			Assert.Equal(new List<uint> { 1 }, OpenFlags(RealmType.Shu));
+			// 200 money is short of Shu's 1000: the coin shop opens and Shu stays locked.
+			Play.Commands("tap Start", "tap ButtonShu", "tap Unlock");
+			Assert.Contains("CoinClose", Screen());
+			Assert.False(Global.g_PlayerData.m_UnlockedShu);
 
-			Global.g_PlayerData.MissionFinished((uint)RealmType.Ng, 1);
+			Global.g_PlayerData.m_Money = 1500;
 			Global.SavePlayerData();
-			Engine.Reset();
-			Global.LoadPlayerData();
-			Assert.Equal(new List<uint> { 1, 2, 3 }, OpenFlags(RealmType.Ng));
-			Assert.Equal(new List<uint> { 1 }, OpenFlags(RealmType.Shu));
+			Host.Start(Engine.PrefsPath);
+			Play.Commands("tap Start", "tap ButtonShu", "tap Unlock");
+			string Shown = Screen();
+			Assert.Contains("MoneyText=500", Shown);
+			Assert.DoesNotContain("ButtonLockShu", Shown);
+			Host.Start(Engine.PrefsPath);
+			Play.Commands("tap Start");
+			Shown = Screen();
+			Assert.Contains("MoneyText=500", Shown);
+			Assert.DoesNotContain("ButtonLockShu", Shown);
+			Assert.Contains("ButtonLockNgai", Shown);
+			Assert.Empty(Engine.Errors);
 		}
 		finally
 		{
-			File.Delete(Engine.PrefsPath);
-			Engine.PrefsPath = null;
+			Play.End();
+		}
+	}
+
+	[Fact]
+	public void TheOptionsLeadFromABattleToItsMissionOrTheMapAndFromTheMapToTheTitle()
+	{
+		Play.Start();
+		try
+		{
+			Global.g_PlayerData.m_TutorialPassed = ~0ul;
+			Play.Commands("tap Start", "tap ButtonNg", "tap Flag", "tap ButtonStart", "tap Skip", "tap Node1", "tap Node1", "wait 5");
+			Play.Commands("tap Setting", "tap ToMission", "wait 5");
+			// The mission starts again from the camp, input free.
+			string Shown = Screen();
+			Assert.StartsWith("level 2\n", Shown);
+			Assert.Contains(" Camp,", Shown);
+
+			Play.Commands("tap Node1", "tap Node1", "wait 5", "tap Setting", "tap ToMap", "wait 5");
+			Shown = Screen();
+			Assert.StartsWith("level 1\n", Shown);
+			Assert.Contains("buttons: ButtonOption, ButtonStatus, ButtonCoin, Flag(mission 1)", Shown);
+			Assert.False(Global.g_LoadScene);
+
+			Play.Commands("tap ButtonOption", "tap ToTitle", "wait 5");
+			Assert.Contains("ButtonCoin, Start\n", Screen());
+			Play.Commands("tap Start");
+			Assert.StartsWith("level 1\ntexts: HPText=100/100, MoneyText=200\nbuttons: ButtonNg, ButtonShu, ButtonNgai,", Screen());
+			Assert.Empty(Engine.Errors);
+		}
+		finally
+		{
+			Play.End();
 		}
 	}
 }
