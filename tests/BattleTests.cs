@@ -111,7 +111,7 @@ public class BattleTests
 	// the seven battle tutorial pages.
 	static void EnterBattle()
 	{
-		Play.Commands("tap Start", "tap ButtonNg", "tap Flag", "tap ButtonStart", "tap Skip", "tap Close", "tap Node1", "tap Node1", "wait 5");
+		Play.Commands("tap Start", "tap ButtonNg", "tap Flag", "tap ButtonStart", "tap Skip", "tap Close", "tap Node1", "tap Close", "tap Node1", "wait 5");
 		Play.Commands("tap Close", "tap Close", "tap Close", "tap Close", "tap Close", "tap Close", "tap Close");
 	}
 
