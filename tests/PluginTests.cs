@@ -5,7 +5,7 @@ using Xunit;
 public class PluginTests
 {
 	[Fact]
-	public void TapjoyPointsAreCreditedOnceAndShown()
+	public void TapjoyPointsAreCreditedOnceShownAndSaved()
 	{
 		try
 		{
@@ -19,6 +19,9 @@ public class PluginTests
 			Engine.Run(0.2f);
 			Assert.Equal(Money + 150, Global.g_PlayerData.m_Money);
 			Assert.Equal((Money + 150).ToString(), Map.m_MoneyText.Text);
+			// The credit is saved: a restart keeps it.
+			Host.Start(Engine.PrefsPath);
+			Assert.Equal(Money + 150, Global.g_PlayerData.m_Money);
 			Assert.Empty(Engine.Errors);
 		}
 		finally
