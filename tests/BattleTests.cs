@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -97,15 +96,6 @@ public class BattleTests
 		return Count;
 	}
 
-	// What the host's screen command prints, as the player reads it.
-	static string Screen()
-	{
-		StringWriter Out = new StringWriter();
-		TextWriter Console = System.Console.Out;
-		System.Console.SetOut(Out);
-		try { Host.Run("screen"); } finally { System.Console.SetOut(Console); }
-		return Out.ToString();
-	}
 
 	// From a new save to the battle on Ng mission 1's node 1 (a soldier, game 2: 100 points), past
 	// the seven battle tutorial pages.
@@ -137,10 +127,10 @@ public class BattleTests
 			DealAPair(0);
 			Play.Commands("drag hand0 1,0", "drag hand1 1,4", "wait 10");
 			// A perfect win (turn 1): 100 points +50%, the pair's 2 the kill blow.
-			Assert.Contains("BasicPoint=100, Bonus=+50, Reward=150, Money=350, KillBlow=2", Screen());
+			Assert.Contains("BasicPoint=100, Bonus=+50, Reward=150, Money=350, KillBlow=2", Play.Screen());
 
 			Play.Commands("tap Next", "wait 5");
-			string Shown = Screen();
+			string Shown = Play.Screen();
 			Assert.StartsWith("level 2\n", Shown);
 			Assert.Contains("MoneyText=350", Shown);
 			Assert.True(Global.g_PlayerData.IsNodeFinished(1));
@@ -166,17 +156,17 @@ public class BattleTests
 				Global.g_MainGameController.m_PlayerCharacter.Hp = 1;
 				DealAPair(1);
 				Play.Commands("tap Pass", "wait 15");
-				Assert.Contains("buttons: Pass, Info, Setting, Back, Retry, Continue", Screen());
+				Assert.Contains("buttons: Pass, Info, Setting, Back, Retry, Continue", Play.Screen());
 				if (Loss == 0)
 				{
 					// Retry: the mission starts again from the camp, input free.
 					Play.Commands("tap Retry", "wait 5");
-					Assert.Matches("^level 2\n(.*\n)?buttons: Node1, .* Camp,", Screen());
+					Assert.Matches("^level 2\n(.*\n)?buttons: Node1, .* Camp,", Play.Screen());
 					Play.Commands("tap Node1", "tap Node1", "wait 5");
 				}
 			}
 			Play.Commands("tap Back", "wait 5");
-			Assert.StartsWith("level 1\n", Screen());
+			Assert.StartsWith("level 1\n", Play.Screen());
 			Host.Start(Engine.PrefsPath);
 			Assert.False(Global.g_PlayerData.IsMissionInProgress());
 			Assert.Empty(Engine.Errors);
@@ -194,29 +184,21 @@ public class BattleTests
 		try
 		{
 			// A saved Ng mission 1 with nodes 0-3 passed; the boss (game 62: 300 points) waits on 7.
-			PlayerData Player = Global.g_PlayerData;
-			Player.m_GameIDList = new uint[] { 0, 2, 3, 4, 61, 5, 6, 62 };
-			Player.m_NodePassed = 0xF;
-			Player.m_TutorialPassed = ~0ul;
-			Global.g_RealmType = RealmType.Ng;
-			Global.g_MissionID = 1;
-			Global.g_NodeIndex = 3;
-			Global.SavePlayerData();
-			Host.Start(Engine.PrefsPath);
+			Play.RestartOnNgMission1(new uint[] { 0, 2, 3, 4, 61, 5, 6, 62 }, 0xF, 3);
 			Play.Commands("tap Start", "tap Node7", "tap Node7", "wait 5");
 			Global.g_MainGameController.m_EnemyCharacter.Hp = 1;
 			DealAPair(0);
 			Play.Commands("drag hand0 1,0", "drag hand1 1,4", "wait 10", "tap Next", "wait 5");
-			Assert.Contains("ShareOK, ShareCancel", Screen());
+			Assert.Contains("ShareOK, ShareCancel", Play.Screen());
 
 			// The share is declined; the realm map opens missions 2 and 3, also after a restart.
 			Play.Commands("tap ShareCancel", "wait 10");
-			string Shown = Screen();
+			string Shown = Play.Screen();
 			Assert.StartsWith("level 1\n", Shown);
 			Assert.Contains("Flag#1(mission 1), Flag#2(mission 2), Flag#3(mission 3)", Shown);
 			Host.Start(Engine.PrefsPath);
 			Play.Commands("tap Start", "tap ButtonNg");
-			Assert.Contains("Flag#1(mission 1), Flag#2(mission 2), Flag#3(mission 3)", Screen());
+			Assert.Contains("Flag#1(mission 1), Flag#2(mission 2), Flag#3(mission 3)", Play.Screen());
 			Assert.Equal(650u, Global.g_PlayerData.m_Money);
 			Assert.Empty(Engine.Errors);
 		}

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -27,15 +26,6 @@ public class MissionTests
 		return UnityEngine.Object.FindObjectOfType(typeof(MissionPanel)) as MissionPanel;
 	}
 
-	// What the host's screen command prints, as the player reads it.
-	static string Screen()
-	{
-		StringWriter Out = new StringWriter();
-		TextWriter Console = System.Console.Out;
-		System.Console.SetOut(Out);
-		try { Host.Run("screen"); } finally { System.Console.SetOut(Console); }
-		return Out.ToString();
-	}
 
 
 	static GameObject Part(MissionPanel Panel, string Path)
@@ -141,18 +131,10 @@ public class MissionTests
 		try
 		{
 			// Ng mission 1 left on the chest node 4 with a roaming enemy (saved as 300: game 18) on 5.
-			PlayerData Player = Global.g_PlayerData;
-			Player.m_GameIDList = new uint[] { 0, 2, 3, 4, 61, 300, 6, 62 };
-			Player.m_NodePassed = 0x11;
-			Player.m_TutorialPassed = ~0ul;
-			Global.g_RealmType = RealmType.Ng;
-			Global.g_MissionID = 1;
-			Global.g_NodeIndex = 4;
-			Global.SavePlayerData();
-			Host.Start(Engine.PrefsPath);
+			Play.RestartOnNgMission1(new uint[] { 0, 2, 3, 4, 61, 300, 6, 62 }, 0x11, 4);
 			// No camp in a mission under way; from node 4 the roaming enemy next to it is fought.
 			Play.Commands("tap Start");
-			Assert.StartsWith("level 2\ntexts: HPText=100/100, MoneyText=200, ReinforceText=0\nbuttons: Node1, Node2, Node3, Node4, Node5, Node6, Node7, Status,", Screen());
+			Assert.StartsWith("level 2\ntexts: HPText=100/100, MoneyText=200, ReinforceText=0\nbuttons: Node1, Node2, Node3, Node4, Node5, Node6, Node7, Status,", Play.Screen());
 			Play.Commands("tap Node5", "tap Node5", "wait 5");
 			Assert.Equal(3, Application.loadedLevel);
 			Assert.Equal(18u, Global.g_GameID);

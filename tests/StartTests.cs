@@ -9,15 +9,6 @@ using Xunit;
 public class StartTests
 {
 
-	// What the host's screen command prints, as the player reads it.
-	static string Screen()
-	{
-		StringWriter Out = new StringWriter();
-		TextWriter Console = System.Console.Out;
-		System.Console.SetOut(Out);
-		try { Host.Run("screen"); } finally { System.Console.SetOut(Console); }
-		return Out.ToString();
-	}
 
 	[Fact]
 	public void BootShowsTheTitleThenTheRealmMapWithItsFlags()
@@ -68,19 +59,19 @@ public class StartTests
 		{
 			// 200 money is short of Shu's 1000: the coin shop opens and Shu stays locked.
 			Play.Commands("tap Start", "tap ButtonShu", "tap Unlock");
-			Assert.Contains("CoinClose", Screen());
+			Assert.Contains("CoinClose", Play.Screen());
 			Assert.False(Global.g_PlayerData.m_UnlockedShu);
 
 			Global.g_PlayerData.m_Money = 1500;
 			Global.SavePlayerData();
 			Host.Start(Engine.PrefsPath);
 			Play.Commands("tap Start", "tap ButtonShu", "tap Unlock");
-			string Shown = Screen();
+			string Shown = Play.Screen();
 			Assert.Contains("MoneyText=500", Shown);
 			Assert.DoesNotContain("ButtonLockShu", Shown);
 			Host.Start(Engine.PrefsPath);
 			Play.Commands("tap Start");
-			Shown = Screen();
+			Shown = Play.Screen();
 			Assert.Contains("MoneyText=500", Shown);
 			Assert.DoesNotContain("ButtonLockShu", Shown);
 			Assert.Contains("ButtonLockNgai", Shown);
@@ -102,20 +93,20 @@ public class StartTests
 			Play.Commands("tap Start", "tap ButtonNg", "tap Flag", "tap ButtonStart", "tap Skip", "tap Node1", "tap Node1", "wait 5");
 			Play.Commands("tap Setting", "tap ToMission", "wait 5");
 			// The mission starts again from the camp, input free.
-			string Shown = Screen();
+			string Shown = Play.Screen();
 			Assert.StartsWith("level 2\n", Shown);
 			Assert.Contains(" Camp,", Shown);
 
 			Play.Commands("tap Node1", "tap Node1", "wait 5", "tap Setting", "tap ToMap", "wait 5");
-			Shown = Screen();
+			Shown = Play.Screen();
 			Assert.StartsWith("level 1\n", Shown);
 			Assert.Contains("buttons: ButtonOption, ButtonStatus, ButtonCoin, Flag(mission 1)", Shown);
 			Assert.False(Global.g_LoadScene);
 
 			Play.Commands("tap ButtonOption", "tap ToTitle", "wait 5");
-			Assert.Contains("ButtonCoin, Start\n", Screen());
+			Assert.Contains("ButtonCoin, Start\n", Play.Screen());
 			Play.Commands("tap Start");
-			Assert.StartsWith("level 1\ntexts: HPText=100/100, MoneyText=200\nbuttons: ButtonNg, ButtonShu, ButtonNgai,", Screen());
+			Assert.StartsWith("level 1\ntexts: HPText=100/100, MoneyText=200\nbuttons: ButtonNg, ButtonShu, ButtonNgai,", Play.Screen());
 			Assert.Empty(Engine.Errors);
 		}
 		finally

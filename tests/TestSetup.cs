@@ -36,6 +36,30 @@ static class Play
 		}
 	}
 
+	// What the host's screen command prints, as the player reads it.
+	public static string Screen()
+	{
+		StringWriter Out = new StringWriter();
+		TextWriter Console = System.Console.Out;
+		System.Console.SetOut(Out);
+		try { Host.Run("screen"); } finally { System.Console.SetOut(Console); }
+		return Out.ToString();
+	}
+
+	// Restarts on a save of Ng mission 1 under way (its node games, the nodes passed, the node the
+	// player stands on), every tutorial passed.
+	public static void RestartOnNgMission1(uint[] GameIDList, uint NodePassed, uint NodeIndex)
+	{
+		Global.g_PlayerData.m_GameIDList = GameIDList;
+		Global.g_PlayerData.m_NodePassed = NodePassed;
+		Global.g_PlayerData.m_TutorialPassed = ~0ul;
+		Global.g_RealmType = RealmType.Ng;
+		Global.g_MissionID = 1;
+		Global.g_NodeIndex = NodeIndex;
+		Global.SavePlayerData();
+		Host.Start(Engine.PrefsPath);
+	}
+
 	public static void End()
 	{
 		File.Delete(Engine.PrefsPath);
