@@ -129,6 +129,7 @@ public class BattlePanelScript : GamePanelManagerBase
         // Without a sky texture the sky object is hidden instead of keeping the last one.
         if (_Texture != null)
         {
+            SkyBg_M.gameObject.SetActiveRecursively(true);
             SkyBg_M.material.mainTexture = (Texture2D)_Texture;
         }
         else

@@ -17,6 +17,9 @@ public class EffectManager : MonoBehaviour {
 	[HideInInspector]
 	public EffectAnimationManager CharAnimationHold_2;
 	
+	// When each hold effect was last stopped, so a start still in its opening does not turn it on.
+	private Hashtable m_HoldStopTime = new Hashtable();
+	
 	// Use this for initialization
 	void Start () {
 	}
@@ -125,6 +128,7 @@ public class EffectManager : MonoBehaviour {
 	}
 	
 	IEnumerator StartAnimation(EffectAnimationManager EAMStart,EffectAnimationManager EAMLoop,int Level){
+		float StartTime = Time.time;
 		// The shared start/end effect is moved onto whichever hold effect is used, so player 1 and
 		// player 2 both use the one CharAnimation.
 		EAMStart.gameObject.transform.position = EAMLoop.gameObject.transform.position;
@@ -148,7 +152,9 @@ public class EffectManager : MonoBehaviour {
 		
 		EAMStart.EffectAnimations[Level*2+1].gameObject.SetActiveRecursively(false);
 		
-		// The loop effect is turned on here and stays on until StopAnimation turns it off.
+		// The loop effect is turned on here and stays on until StopAnimation turns it off; a stop
+		// during the opening half second leaves it off.
+		if(m_HoldStopTime.ContainsKey(EAMLoop) && (float)m_HoldStopTime[EAMLoop] >= StartTime){yield break;}
 		EAMLoop.EffectAnimations[Level].gameObject.SetActiveRecursively(true);
 		EAMLoop.EffectAnimations[Level].Play();
 		
@@ -169,6 +175,7 @@ public class EffectManager : MonoBehaviour {
 	}
 	
 	IEnumerator StopAnimation(EffectAnimationManager EAMEnd,EffectAnimationManager EAMLoop,int Level){
+		m_HoldStopTime[EAMLoop] = Time.time;
 		EAMEnd.gameObject.transform.position = EAMLoop.gameObject.transform.position;
 		
 		//Effect audio

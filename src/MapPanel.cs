@@ -599,6 +599,7 @@ public class MapPanel : GamePanelManagerBase
         {
             Global.g_PlayerData.TutorialPassed(TutorialIndex.Shop);
             Global.g_TutorialID = TutorialIndex.Shop;
+            Global.g_PendingTutorial.Add(TutorialIndex.Money);
 
                 mySceneManager.PanelTransit(PanelTransitions.PM_ShowTutorial);
         }

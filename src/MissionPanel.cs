@@ -111,6 +111,7 @@ public class MissionPanel : GamePanelManagerBase
 	private Vector3				m_OpenChestAnimationPosition = new Vector3();
     private Vector3             m_BlackAfterFightPosition = new Vector3();
 	private Vector2				m_HpBarDefaultDimension = new Vector2();
+	private Vector2				m_HpBarDefaultSize		= new Vector2();
 	private GameObject 			m_AfterMissionStory 	= null;
 	private GamePanelManagerBase m_AfterMissionPanel 	= null;
     private System.Random       m_Random                = null;
@@ -477,7 +478,7 @@ public class MissionPanel : GamePanelManagerBase
 				m_HealAnimationOC.gameObject.SetActiveRecursively(false);
 				//HPBar can not have border
 				float	percent = (float)Global.g_PlayerData.m_HP / (float)Global.g_PlayerData.m_HPMax;
-				m_HPBar.Setup(m_HpBarDefaultDimension.x*percent, m_HpBarDefaultDimension.y,
+				m_HPBar.Setup(m_HpBarDefaultSize.x*percent, m_HpBarDefaultSize.y,
 							  m_HPBar.lowerLeftPixel, new Vector2(m_HpBarDefaultDimension.x*percent, m_HpBarDefaultDimension.y));
 				m_HPText.Text = Global.g_PlayerData.m_HP.ToString() + "/" + Global.g_PlayerData.m_HPMax;
 				
@@ -733,9 +734,10 @@ public class MissionPanel : GamePanelManagerBase
 				Global.g_CampExist = false;
 				break;
 			}
-			// The default size is stored before the bar is shrunk, because the heal update later
-			// rescales from it. For example, 30/120 HP gives 0.25 of the full width.
+			// The default size and pixel dimensions are stored before the bar is shrunk, because the
+			// heal update later rescales from them. For example, 30/120 HP gives 0.25 of the full width.
 			m_HpBarDefaultDimension = m_HPBar.pixelDimensions;
+			m_HpBarDefaultSize = new Vector2(m_HPBar.width, m_HPBar.height);
 			float HPPercentage = (float)Global.g_PlayerData.m_HP / (float)Global.g_PlayerData.m_HPMax;
 			m_HPBar.Setup(m_HPBar.width*HPPercentage, m_HPBar.height,
 			              m_HPBar.lowerLeftPixel, new Vector2(m_HPBar.pixelDimensions.x*HPPercentage, m_HPBar.pixelDimensions.y));

@@ -124,9 +124,9 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
         if (HpAnimation)
         {
             // Closes 20% of the gap each frame. Example: previous 100, current 50 gives 90, then
-            // 82. FloorToInt keeps the displayed value from dropping below current, so the bar
-            // settles exactly on it.
-            m_PreviousHp = Convert.ToUInt32(Mathf.FloorToInt(((float)m_PreviousHp - (float)m_CurrentHp) * 0.8f) + m_CurrentHp);
+            // 82. The gap is cut toward zero, so the displayed value never passes current, from
+            // above after a hit or from below after a heal, and the bar settles exactly on it.
+            m_PreviousHp = Convert.ToUInt32((int)(((float)m_PreviousHp - (float)m_CurrentHp) * 0.8f) + m_CurrentHp);
 
             Hp_No.Text = m_PreviousHp.ToString() + "/" + m_MaxHp.ToString();
 
@@ -178,6 +178,7 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
         // instead of loaded.
         if (String.Compare(characterTexture.LeftIcon, "NONE") != 0)
         {
+            CharacterLeft.gameObject.active = true;
             CharacterLeft.renderer.material.mainTexture = Global.LoadCommon("Textures/BigChar/" + characterTexture.LeftIcon);
         }
         else
@@ -187,6 +188,7 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
 
         if (String.Compare(characterTexture.TopIcon, "NONE") != 0)
         {
+            CharacterTop.gameObject.active = true;
             CharacterTop.renderer.material.mainTexture = Global.LoadCommon("Textures/BigChar/" + characterTexture.TopIcon);
         }
         else
@@ -209,15 +211,19 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
         if (Global.g_SettingsChar[CharacterIndex].NameLength <= 3)
         {
             NameBgLong.gameObject.active = false;
+            NameBg.gameObject.active = true;
 
             NameTextLong.gameObject.active = false;
+            NameText.gameObject.active = true;
             NameText.renderer.material.mainTexture = Global.LoadLanguage("Textures/SmallName/" + Global.g_SettingsChar[CharacterIndex].NameTexture + "s");
         }
         else
         {
             NameBg.gameObject.active = false;
+            NameBgLong.gameObject.active = true;
 
             NameText.gameObject.active = false;
+            NameTextLong.gameObject.active = true;
             NameTextLong.renderer.material.mainTexture = Global.LoadLanguage("Textures/SmallName/" + Global.g_SettingsChar[CharacterIndex].NameTexture + "s");            
         }
 
@@ -442,9 +448,9 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
                     ExBar.lowerLeftPixel, new Vector2(Mathf.FloorToInt(m_ExBarDimension.x * (float)m_Ex * 0.01f),
                                                       Mathf.RoundToInt(m_ExBarDimension.y)));
         
-        // The loop's active flag keeps the full-gauge animation and sound from restarting on every
-        // update while already full.
-        if ((m_Ex >= 100) && (ExBarLoop.gameObject.active == false))
+        // The start and loop animations' active flags keep the full-gauge animation and sound from
+        // restarting on every update while already full.
+        if ((m_Ex >= 100) && (ExBarLoop.gameObject.active == false) && (ExBarStart.gameObject.active == false))
         {
             ExButton.gameObject.active = true;
             StartCoroutine(ExMaxAnimation());

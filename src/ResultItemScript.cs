@@ -44,6 +44,7 @@ public class ResultItemScript : GamePanelManagerBase
 
     public void Reset()
     {
+        AnimationFinished = false;
         if (IsWeapon)
         {
             // Both icon sprites show the same texture; one is the animated copy.

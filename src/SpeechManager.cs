@@ -702,8 +702,9 @@ public partial class SpeechManager : GamePanelManagerBase
 	private void UpdateSayDisplayWord()
 	{
 		// A '\n' is never shown as a word. The index jumps to the first slot of the next line,
-		// which is the total slot count of all earlier lines. With no next line, the index moves
-		// past the end and nothing more is revealed.
+		// which is the total slot count of all earlier lines; lines that filled up and wrapped
+		// without a '\n' are counted too, so the jump lands past the '\n'. With no next line, the
+		// index moves past the end and nothing more is revealed.
 		while(m_SayDisplayIndex < m_SayDisplayMsg.Length)
 		{
 			if(m_SayDisplayMsg[Convert.ToInt32(m_SayDisplayIndex)] != '\n')
@@ -714,7 +715,8 @@ public partial class SpeechManager : GamePanelManagerBase
 			}
 			else
 			{
-				if(m_SayDisplayLine + 1 < m_ObjDialogueWordLine.Length)
+				uint NewlineIndex = m_SayDisplayIndex;
+				while(m_SayDisplayIndex <= NewlineIndex && m_SayDisplayLine + 1 < m_ObjDialogueWordLine.Length)
 				{
 					m_SayDisplayLine ++;
 					m_SayDisplayIndex = 0;
@@ -723,7 +725,7 @@ public partial class SpeechManager : GamePanelManagerBase
 						m_SayDisplayIndex += Convert.ToUInt32(m_ObjDialogueWordLine[i].m_ObjWord.Count);
 					}
 				}
-				else
+				if(m_SayDisplayIndex <= NewlineIndex)
 				{
 					m_SayDisplayIndex = Convert.ToUInt32(m_SayDisplayMsg.Length);
 				}

@@ -98,6 +98,21 @@ public class MissionTests
 	}
 
 	[Fact]
+	public void ReinforceRefillsHpAndItsBar()
+	{
+		MissionPanel Panel = Enter(0);
+		// Full HP draws the bar at its full size: 100 x 10, over 200 x 20 pixels of its texture.
+		Global.g_PlayerData.m_HP = 40;
+		Assert.True(UIManager.Tap(Panel.m_HealButton));
+		Assert.True(Frames.RunUntil(() => !UIManager.instance.blockInput, 5));
+		Assert.Equal("100/100", Part(Panel, "HPText").GetComponent<SpriteText>().Text);
+		Assert.Equal("1", Part(Panel, "ReinforceText").GetComponent<SpriteText>().Text);
+		Assert.Equal(100f, Panel.m_HPBar.width);
+		Assert.Equal(200f, Panel.m_HPBar.pixelDimensions.x);
+		Assert.Empty(Engine.Errors);
+	}
+
+	[Fact]
 	public void PathCrossesOnlyFinishedNodesToTheFight()
 	{
 		MissionPanel Panel = Enter(0);

@@ -77,6 +77,11 @@ public class SkillTests : IDisposable
 		Assert.Equal(0u, Get<uint>("m_PlayerEx"));
 		Assert.True(Panel(true).StatusIcons[(int)PlayerStatus.ExUp].gameObject.active);
 
+		// The Ex hold effect ended in its opening half second stays off.
+		EffectManager Hold = Get<List<EffectManager>>("m_EffectManagers")[Get<List<HitEffect>>("m_EffectList").Count + 2];
+		Hold.StopAnimationHold_1(2);
+		Engine.Run(1);
+		Assert.False(Hold.CharAnimationHold_1.EffectAnimations[2].gameObject.active);
 		Assert.Empty(Engine.Errors);
 	}
 

@@ -44,7 +44,13 @@ public class StoryTests
 			Global.g_PlayerData.MissionFinished((uint)RealmType.Ng, 1);
 			Global.SavePlayerData();
 			Host.Start(Engine.PrefsPath);
-			Play.Commands("tap Start", "tap ButtonNg", "tap Flag#2", "tap ButtonStart");
+			Play.Commands("tap Start", "tap ButtonNg", "tap Flag#2");
+			// The flags stay until the map's animation (1 s) ends and the story begins.
+			MapPanel map = (MapPanel)Object.FindObjectOfType(typeof(MapPanel));
+			Assert.True(UIManager.Tap(map.transform.Find("MissionPanel/ButtonStart").GetComponent<UIButton>()));
+			Engine.Run(0.5f);
+			Assert.Contains("Flag#2(mission 2)", Play.Screen());
+			Play.Commands("wait 0");
 			SpeechManager talk = (SpeechManager)Object.FindObjectOfType(typeof(SpeechManager));
 			Engine.Run(0.9f);   // loading 1 s, opening 1 s (the tap ran part), then a word each 0.1 s
 			string first = "洞口之戰來到尾聲，雙方總大將一戰定勝負！";
