@@ -20,7 +20,7 @@ public partial class MainGameController : GamePanelManagerBase {
 
         // When the pattern value is 0 or less, shieldBlocked stays 0 and Blocked ends up as just
         // InBlocked.
-        if ((int)pattern > 0) { // a no-attack does nothing
+        if ((int)pattern > (int)SangokuNuts.AIPass) { // a no-attack does nothing
 
             // -- Generate some animation effects, both on field and on character portrait --
             switch (EffectPosition) {
@@ -30,53 +30,53 @@ public partial class MainGameController : GamePanelManagerBase {
             case FieldPlace.Column3:
                 // Level picks the animation strength. It is capped at the number of animations and
                 // made zero-based, so a combo of 5 with 3 animations plays index 2.
-                int LControlIndex = Mathf.Min(TargetEM.CardAnimation90_1.EffectAnimations.Length, Level) - 1;
+                int AnimationIndex90_1 = Mathf.Min(TargetEM.CardAnimation90_1.EffectAnimations.Length, Level) - 1;
                 // Columns are spaced 86 units apart along x, measured from 480 and offset by the
                 // enum value minus 5.
-                TargetEM.CardAnimation90_1.transform.position = new Vector3(480 + ((int)EffectPosition - 5) * 86,
+                TargetEM.CardAnimation90_1.transform.position = new Vector3(480 + ((int)EffectPosition - (int)FieldPlace.Column0) * 86,
                                                                                   -320,
                                                                                   TargetEM.CardAnimation90_1.transform.position.z);
-                TargetEM.PlayAnimation90_1(LControlIndex);
+                TargetEM.PlayAnimation90_1(AnimationIndex90_1);
                 break;
             case FieldPlace.Column4:
-                int LControlIndex2 = Mathf.Min(TargetEM.CardAnimation90_2.EffectAnimations.Length, Level) - 1;
-                TargetEM.CardAnimation90_2.transform.position = new Vector3(480 + ((int)EffectPosition - 5) * 86,
+                int AnimationIndex90_2 = Mathf.Min(TargetEM.CardAnimation90_2.EffectAnimations.Length, Level) - 1;
+                TargetEM.CardAnimation90_2.transform.position = new Vector3(480 + ((int)EffectPosition - (int)FieldPlace.Column0) * 86,
                                                                                   -320,
                                                                                   TargetEM.CardAnimation90_2.transform.position.z);
-                TargetEM.PlayAnimation90_2(LControlIndex2);
+                TargetEM.PlayAnimation90_2(AnimationIndex90_2);
                 break;
             case FieldPlace.Row0:
             case FieldPlace.Row1:
             case FieldPlace.Row2:
             case FieldPlace.Row3:
-                int LControlIndex3 = Mathf.Min(TargetEM.CardAnimation0_1.EffectAnimations.Length, Level) - 1;
+                int AnimationIndex0_1 = Mathf.Min(TargetEM.CardAnimation0_1.EffectAnimations.Length, Level) - 1;
                 // Rows are spaced 92 units apart along y, measured from -320 and offset by 4 minus
                 // the enum value.
                 TargetEM.CardAnimation0_1.transform.position = new Vector3(480,
                                                                                  -320 + (4 - (int)EffectPosition) * 92,
                                                                                  TargetEM.CardAnimation0_1.transform.position.z);
-                TargetEM.PlayAnimation0_1(LControlIndex3);
+                TargetEM.PlayAnimation0_1(AnimationIndex0_1);
                 break;
             case FieldPlace.Row4:
-                int LControlIndex4 = Mathf.Min(TargetEM.CardAnimation0_2.EffectAnimations.Length, Level) - 1;
+                int AnimationIndex0_2 = Mathf.Min(TargetEM.CardAnimation0_2.EffectAnimations.Length, Level) - 1;
                 TargetEM.CardAnimation0_2.transform.position = new Vector3(480,
                                                                                  -320 + (4 - (int)EffectPosition) * 92,
                                                                                  TargetEM.CardAnimation0_2.transform.position.z);
-                TargetEM.PlayAnimation0_2(LControlIndex4);
+                TargetEM.PlayAnimation0_2(AnimationIndex0_2);
                 break;
             case FieldPlace.RightBottom:
-                int LControlIndex5 = Mathf.Min(TargetEM.CardAnimation135.EffectAnimations.Length, Level) - 1;
+                int AnimationIndex135 = Mathf.Min(TargetEM.CardAnimation135.EffectAnimations.Length, Level) - 1;
                 TargetEM.CardAnimation135.transform.position = new Vector3(480,
                                                                                  -320,
                                                                                  TargetEM.CardAnimation135.transform.position.z);
-                TargetEM.PlayAnimation135(LControlIndex5);
+                TargetEM.PlayAnimation135(AnimationIndex135);
                 break;
             case FieldPlace.RightTop:
-                int LControlIndex6 = Mathf.Min(TargetEM.CardAnimation45.EffectAnimations.Length, Level) - 1;
+                int AnimationIndex45 = Mathf.Min(TargetEM.CardAnimation45.EffectAnimations.Length, Level) - 1;
                 TargetEM.CardAnimation45.transform.position = new Vector3(480,
                                                                                 -320,
                                                                                 TargetEM.CardAnimation45.transform.position.z);
-                TargetEM.PlayAnimation45(LControlIndex6);
+                TargetEM.PlayAnimation45(AnimationIndex45);
                 break;
             }
 
@@ -102,32 +102,32 @@ public partial class MainGameController : GamePanelManagerBase {
                     break;
                 }
 
-                if (m_PlayerEffect[5] > 0) {
+                if (m_PlayerEffect[(int)PlayerStatus.PwUp] > 0) {
                     BaseDamage = (System.Convert.ToUInt32(Mathf.RoundToInt(BaseDamage * (1 + PW_UP_PER_CARD * t_SpadeCount))));
                 }
 
                 // Increase by 30%
-                if (m_PlayerEffect[0] > 0) {
+                if (m_PlayerEffect[(int)PlayerStatus.ExUp] > 0) {
                     // A base of 10 becomes 13 here.
                     BaseDamage = (System.Convert.ToUInt32(Mathf.RoundToInt(BaseDamage * 1.3f)));
                 }
 
-                if (m_PlayerEffect[1] > 0) {
+                if (m_PlayerEffect[(int)PlayerStatus.Arrow] > 0) {
                     // ARROW_EFFECT is used as a percentage of the current damage.
                     BaseDamage = (System.Convert.ToUInt32(Mathf.RoundToInt((BaseDamage * ARROW_EFFECT) * 0.01f)));
                 }
 
                 // This doubling applies only to combos, never to a single-level hit.
-                if (m_PlayerEffect[9] > 0 && Level > 1) {
+                if (m_PlayerEffect[(int)Skill.Combined] > 0 && Level > 1) {
                     BaseDamage *= 2;
                 }
 
-                if (m_PlayerEffect[15] > 0) {
+                if (m_PlayerEffect[(int)Skill.Profit] > 0) {
                     BaseDamage *= 2;
                 }
 
                 // if opponent has a dog active effect
-                if (m_EnemyEffect[6] > 0) {
+                if (m_EnemyEffect[(int)Skill.Chained] > 0) {
                     if (m_PlayerCharacter.HitEffects[(byte)pattern] == HitEffect.None) {
                         // InBlocked is overwritten here so the animation code shows the hit as
                         // blocked (3) or as the fire variant (4).
@@ -140,7 +140,7 @@ public partial class MainGameController : GamePanelManagerBase {
                 }
 
                 // straight flush spade protection
-                if (m_EnemyEffect[7] > 0 && (int)pattern < 4) {
+                if (m_EnemyEffect[(int)Skill.Iron] > 0 && (int)pattern < (int)SangokuNuts.Straight) {
                     InBlocked = 3;
                     BaseDamage = 0;
                 }
@@ -149,7 +149,7 @@ public partial class MainGameController : GamePanelManagerBase {
                                                                 HitEffects[(byte)pattern],
                                                                 m_EnemyArmor,
                                                                 m_EnemyArmorDefault,
-                                                                m_PlayerEffect[10] > 0);
+                                                                m_PlayerEffect[(int)Skill.Charge] > 0);
 
                 shieldBlocked = finalDamage.ShieldBlock;
 
@@ -186,28 +186,28 @@ public partial class MainGameController : GamePanelManagerBase {
                     break;
                 }
 
-                if (m_EnemyEffect[5] > 0) {
+                if (m_EnemyEffect[(int)PlayerStatus.PwUp] > 0) {
                     BaseDamage = System.Convert.ToUInt32(Mathf.RoundToInt(BaseDamage * (1 + PW_UP_PER_CARD * t_SpadeCount)));
                 }
 
-                if (m_EnemyEffect[0] > 0) {
+                if (m_EnemyEffect[(int)PlayerStatus.ExUp] > 0) {
                     BaseDamage = System.Convert.ToUInt32(Mathf.RoundToInt(BaseDamage * 1.3f));
                 }
 
-                if (m_EnemyEffect[1] > 0) {
+                if (m_EnemyEffect[(int)PlayerStatus.Arrow] > 0) {
                     BaseDamage = System.Convert.ToUInt32(Mathf.RoundToInt((BaseDamage * ARROW_EFFECT) * 0.01f));
                 }
 
-                if (m_EnemyEffect[9] > 0 && Level > 1) {
+                if (m_EnemyEffect[(int)Skill.Combined] > 0 && Level > 1) {
                     BaseDamage *= 2;
                 }
 
-                if (m_EnemyEffect[15] > 0) {
+                if (m_EnemyEffect[(int)Skill.Profit] > 0) {
                     BaseDamage *= 2;
                 }
 
                 // if opponent has a dog active effect
-                if (m_PlayerEffect[6] > 0) {
+                if (m_PlayerEffect[(int)Skill.Chained] > 0) {
                     if (m_EnemyCharacter.HitEffects[(byte)pattern] == HitEffect.None) {
                         InBlocked = 3;
                         BaseDamage = 0;
@@ -218,7 +218,7 @@ public partial class MainGameController : GamePanelManagerBase {
                 }
 
                 // straight flush spade protection
-                if (m_PlayerEffect[7] > 0 && (int)pattern < 4) {
+                if (m_PlayerEffect[(int)Skill.Iron] > 0 && (int)pattern < (int)SangokuNuts.Straight) {
                     InBlocked = 3;
                     BaseDamage = 0;
                 }
@@ -227,7 +227,7 @@ public partial class MainGameController : GamePanelManagerBase {
                                                                 HitEffects[(byte)pattern],
                                                                 m_PlayerArmor,
                                                                 m_PlayerArmorDefault,
-                                                                m_EnemyEffect[10] > 0);
+                                                                m_EnemyEffect[(int)Skill.Charge] > 0);
 
                 shieldBlocked = finalDamage.ShieldBlock;
 
@@ -324,7 +324,7 @@ public partial class MainGameController : GamePanelManagerBase {
             // to the hit effect. The byte cast makes types below the offset wrap to values of 200
             // or more, so they never match an effect under 8 and only the intended branch fires.
             for (int i = 0; i < 4; i++) {
-                if ((byte)TargetArmor.EffectList[i].Type - 1 == (byte)PatternEffect) // absorb armor
+                if ((byte)TargetArmor.EffectList[i].Type - (byte)ShieldEffect.EFAbsorb_ATK == (byte)PatternEffect) // absorb armor
                 {
                     // Absorb example: armor 30 against 20 damage leaves the armor at 10, blocks
                     // all damage and reports ShieldBlock 2 (armor held). Against 50 damage, 20
@@ -351,7 +351,7 @@ public partial class MainGameController : GamePanelManagerBase {
                         t_ArmorEndPercentage = System.Convert.ToUInt32(Mathf.RoundToInt(100 * (TargetArmor.EffectList[i].Value /
                                 (float)TargetArmorDefault.EffectList[i].Value)));
                     }
-                } else if ((byte)((byte)TargetArmor.EffectList[i].Type - 17) == (byte)PatternEffect) // weaken armor
+                } else if ((byte)((byte)TargetArmor.EffectList[i].Type - (byte)ShieldEffect.EFCut_ATK) == (byte)PatternEffect) // weaken armor
                 {
                     Result.ShieldBlock = 1;
                     t_ArmorStartPercentage = 0;
@@ -362,14 +362,14 @@ public partial class MainGameController : GamePanelManagerBase {
                     Result.ReceiveDamage = System.Convert.ToUInt32(Mathf.RoundToInt((Result.ReceiveDamage *
                                   (100 - TargetArmor.EffectList[i].Value)) /
                                    100f));
-                } else if ((byte)((byte)TargetArmor.EffectList[i].Type - 9) == (byte)PatternEffect) // strengthen armor
+                } else if ((byte)((byte)TargetArmor.EffectList[i].Type - (byte)ShieldEffect.EFNeg_ATK) == (byte)PatternEffect) // strengthen armor
                 {
                     // Strengthen treats Value as a percentage added to the damage: Value 20 on 50
                     // damage gives 60. It doesn't set ShieldBlock.
-                    Result.ReceiveDamage = System.Convert.ToUInt32(Mathf.RoundToInt((float)(Result.ReceiveDamage *
+                    Result.ReceiveDamage = System.Convert.ToUInt32(Mathf.RoundToInt((Result.ReceiveDamage *
                                   (100 + TargetArmor.EffectList[i].Value)) /
                                    100f));
-                } else if ((byte)((byte)TargetArmor.EffectList[i].Type - 25) == (byte)PatternEffect) // reflect armor
+                } else if ((byte)((byte)TargetArmor.EffectList[i].Type - (byte)ShieldEffect.EFReflect_ATK) == (byte)PatternEffect) // reflect armor
                 {
                     if (TargetArmor.EffectList[i].Value > 0) {
                         Result.ShieldBlock = 1;
@@ -418,37 +418,37 @@ public partial class MainGameController : GamePanelManagerBase {
             if (IsPlayer) {
                 // Max keeps a longer chaos that is already running. Poison, thunder and arrow
                 // below reset their timers instead.
-                m_EnemyEffect[4] = Math.Max(m_EnemyEffect[4], CHOAS_TURN);
+                m_EnemyEffect[(int)PlayerStatus.Chaos] = Math.Max(m_EnemyEffect[(int)PlayerStatus.Chaos], CHOAS_TURN);
             } else// oppo
               {
-                m_PlayerEffect[4] = Math.Max(m_PlayerEffect[4], CHOAS_TURN);
+                m_PlayerEffect[(int)PlayerStatus.Chaos] = Math.Max(m_PlayerEffect[(int)PlayerStatus.Chaos], CHOAS_TURN);
             }
 
             ((BattleManager)mySceneManager).AddEffectIcon(!IsPlayer, PlayerStatus.Chaos);
             break;
         case HitEffect.Poison:
             if (IsPlayer) {
-                m_EnemyEffect[2] = POISON_TURN;
+                m_EnemyEffect[(int)PlayerStatus.Poison] = POISON_TURN;
             } else {
-                m_PlayerEffect[2] = POISON_TURN;
+                m_PlayerEffect[(int)PlayerStatus.Poison] = POISON_TURN;
             }
 
             ((BattleManager)mySceneManager).AddEffectIcon(!IsPlayer, PlayerStatus.Poison);
             break;
         case HitEffect.Thunder:
             if (IsPlayer) {
-                m_EnemyEffect[3] = THUNDER_TURN;
+                m_EnemyEffect[(int)PlayerStatus.Thunder] = THUNDER_TURN;
             } else {
-                m_PlayerEffect[3] = THUNDER_TURN;
+                m_PlayerEffect[(int)PlayerStatus.Thunder] = THUNDER_TURN;
             }
 
             ((BattleManager)mySceneManager).AddEffectIcon(!IsPlayer, PlayerStatus.Thunder);
             break;
         case HitEffect.Arrow:
             if (IsPlayer) {
-                m_EnemyEffect[1] = ARROW_TURN;
+                m_EnemyEffect[(int)PlayerStatus.Arrow] = ARROW_TURN;
             } else {
-                m_PlayerEffect[1] = ARROW_TURN;
+                m_PlayerEffect[(int)PlayerStatus.Arrow] = ARROW_TURN;
             }
 
             ((BattleManager)mySceneManager).AddEffectIcon(!IsPlayer, PlayerStatus.Arrow);
@@ -482,35 +482,35 @@ public partial class MainGameController : GamePanelManagerBase {
                 int index = (IsPlayer) ? 1 : 0;
 
                 // Random number, pick a place to start searching
-                int random = m_Random.Next(0, 4);
+                int slot = m_Random.Next(0, 4);
 
                 // Check for an empty slot or a deleted card
                 // Add following card to wholeDeck
                 // Remove Card
-                for (int start_index = 0; m_HandCard[index][random] == 99 || m_HandCardPool[index][random] == null;
-                     start_index++) {
-                    random++;
-                    if (random >= 4) {
-                        random = 0;
+                for (int tries = 0; m_HandCard[index][slot] == 99 || m_HandCardPool[index][slot] == null;
+                     tries++) {
+                    slot++;
+                    if (slot >= 4) {
+                        slot = 0;
                     }
 
-                    if (start_index >= 4 - 1) {
+                    if (tries >= 4 - 1) {
                         break;
                     }
                 }
 
-                if (m_HandCard[index][random] != 99 && m_HandCardPool[index][random] != null) {
+                if (m_HandCard[index][slot] != 99 && m_HandCardPool[index][slot] != null) {
                     // The card object is cleared only after the 2 second delay, while the hand
                     // value is marked empty at once.
-                    StartCoroutine(DelayWashCard(index, random));
+                    StartCoroutine(DelayWashCard(index, slot));
 
                     // A card of value 53 is taken from the hand but not added back to the deck.
-                    if (m_HandCard[index][random] != 53) {
-                        m_WholeDeck.Add(m_HandCard[index][random]);
+                    if (m_HandCard[index][slot] != 53) {
+                        m_WholeDeck.Add(m_HandCard[index][slot]);
                     }
 
                     // 99 marks an empty hand slot in both this method and PassActionAnimation.
-                    m_HandCard[index][random] = 99;
+                    m_HandCard[index][slot] = 99;
                 }
             }
             break;

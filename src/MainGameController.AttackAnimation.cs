@@ -23,8 +23,8 @@ public partial class MainGameController : GamePanelManagerBase
         uint[] HitDamage
         )
     {
-        // Input stays blocked for the whole sequence. Nothing in this method unblocks it; line 647
-        // only blocks it again.
+        // Input stays blocked for the whole sequence. Nothing in this method unblocks it; the call
+        // after the tutorial wait only blocks it again.
         Global.SetBlockInput(true);
 
         // Calculate how many combo attacks in this battle
@@ -164,7 +164,7 @@ public partial class MainGameController : GamePanelManagerBase
             for (int i = 0; i < 5; i++)
             {
                 // spade
-                if (SangokuPokerCard.CardMap[ComboCard[0][i]].suit == 3)
+                if (SangokuPokerCard.CardMap[ComboCard[0][i]].suit == (int)SuitType.Spade)
                 {
                     SkillEAM.EffectAnimations[i].transform.parent.position = new Vector3(
                         ComboCardPositionList[i].x,
@@ -180,7 +180,7 @@ public partial class MainGameController : GamePanelManagerBase
                     yield return new WaitForSeconds(0.3f);
                 }
                 // heart
-                else if (SangokuPokerCard.CardMap[ComboCard[0][i]].suit == 2)
+                else if (SangokuPokerCard.CardMap[ComboCard[0][i]].suit == (int)SuitType.Heart)
                 {
                     SkillEAM.EffectAnimations[i + 5].transform.parent.position = new Vector3(
                         ComboCardPositionList[i].x,
@@ -194,7 +194,7 @@ public partial class MainGameController : GamePanelManagerBase
                     yield return new WaitForSeconds(0.3f);
                 }
                 // club
-                else if (SangokuPokerCard.CardMap[ComboCard[0][i]].suit == 1)
+                else if (SangokuPokerCard.CardMap[ComboCard[0][i]].suit == (int)SuitType.Club)
                 {
                     SkillEAM.EffectAnimations[i + 10].transform.parent.position = new Vector3(
                         ComboCardPositionList[i].x,
@@ -208,7 +208,7 @@ public partial class MainGameController : GamePanelManagerBase
                      yield return new WaitForSeconds(0.3f);
                  }
                 // diamond
-                else if (SangokuPokerCard.CardMap[ComboCard[0][i]].suit == 0)
+                else if (SangokuPokerCard.CardMap[ComboCard[0][i]].suit == (int)SuitType.Diamond)
                 {
                     SkillEAM.EffectAnimations[i + 15].transform.parent.position = new Vector3(
                         ComboCardPositionList[i].x,
@@ -288,37 +288,37 @@ public partial class MainGameController : GamePanelManagerBase
                     m_PlayerCharacter.Hp = Math.Min(m_PlayerCharacter.MaxHp, m_PlayerCharacter.Hp + Convert.ToUInt32(Mathf.RoundToInt(PW_UP_PER_CARD * t_HeartCount * m_PendingDamage)));
 
                     // Each club washes one hand card of the attacking side back toward the deck.
-                    // In this branch IsLeft is always 1.
+                    // In this branch TargetHand is always 1.
                     for (int Count = 0; Count < t_ClubCount; Count++)
                     {
-                        int IsLeft = !IsPlayer ? 0 : 1;
+                        int TargetHand = !IsPlayer ? 0 : 1;
                         int Index = m_Random.Next(0, 4);
                         int TryCount = 0;
                         // Starting from a random slot, the loop probes at most all four slots in a
                         // circle, skipping slots marked 99 (empty) or with no pooled card. If
                         // every slot is empty, no card is washed.
-                        while ((m_HandCard[IsLeft][Index] == 99 || m_HandCardPool[IsLeft][Index] == null) && TryCount < 4)
+                        while ((m_HandCard[TargetHand][Index] == 99 || m_HandCardPool[TargetHand][Index] == null) && TryCount < 4)
                         {
                             Index++;
                             if (Index >= 4) Index = 0;
                             TryCount++;
                         }
-                        if (m_HandCard[IsLeft][Index] != 99 && m_HandCardPool[IsLeft][Index] != null)
+                        if (m_HandCard[TargetHand][Index] != 99 && m_HandCardPool[TargetHand][Index] != null)
                         {
                             // Start the coroutine.
-                            StartCoroutine(DelayWashCard(IsLeft, Index));
+                            StartCoroutine(DelayWashCard(TargetHand, Index));
 
                             // can't put card which is strongest card
-                            if (m_HandCard[IsLeft][Index] != 53)
-                                m_WholeDeck.Add(m_HandCard[IsLeft][Index]);
+                            if (m_HandCard[TargetHand][Index] != 53)
+                                m_WholeDeck.Add(m_HandCard[TargetHand][Index]);
                             // The slot is always marked empty. Card 53 is simply not returned to
                             // the deck.
-                            m_HandCard[IsLeft][Index] = 99;
+                            m_HandCard[TargetHand][Index] = 99;
                         }
                     }
 
                     // Ex charge up
-                    m_PlayerEx = (uint)Math.Min(100, m_PlayerEx + 20 * t_DiamondCount);
+                    m_PlayerEx = Math.Min(100, m_PlayerEx + 20 * t_DiamondCount);
                 }
 
                 // Recover HP for player
@@ -334,19 +334,19 @@ public partial class MainGameController : GamePanelManagerBase
                 // EX gain scales with the hit count. A count of 0 or 5 and above takes the default
                 // case.
                 case 1:
-                    m_PlayerEx = (uint)Math.Min(100, m_PlayerEx + EXGain1Hit);
+                    m_PlayerEx = Math.Min(100, m_PlayerEx + EXGain1Hit);
                     break;
                 case 2:
-                    m_PlayerEx = (uint)Math.Min(100, m_PlayerEx + EXGain2Hit);
+                    m_PlayerEx = Math.Min(100, m_PlayerEx + EXGain2Hit);
                     break;
                 case 3:
-                    m_PlayerEx = (uint)Math.Min(100, m_PlayerEx + EXGain3Hit);
+                    m_PlayerEx = Math.Min(100, m_PlayerEx + EXGain3Hit);
                     break;
                 case 4:
-                    m_PlayerEx = (uint)Math.Min(100, m_PlayerEx + EXGain4Hit);
+                    m_PlayerEx = Math.Min(100, m_PlayerEx + EXGain4Hit);
                     break;
                 default:
-                    m_PlayerEx = (uint)Math.Min(100, m_PlayerEx + EXGain5Hit);
+                    m_PlayerEx = Math.Min(100, m_PlayerEx + EXGain5Hit);
                     break;
             }
             ((BattleManager)mySceneManager).PlayerAddEx(m_PlayerEx);
@@ -355,7 +355,7 @@ public partial class MainGameController : GamePanelManagerBase
             if (m_PendingDamage > 0)
             {
                 // The defender also gains a one-hit EX amount whenever damage lands.
-                m_EnemyEx = (uint)Math.Min(100, m_EnemyEx + EXGain1Hit);
+                m_EnemyEx = Math.Min(100, m_EnemyEx + EXGain1Hit);
                 ((BattleManager)mySceneManager).EnemyAddEx(m_EnemyEx);
 
                 // Enemy's HP
@@ -405,31 +405,31 @@ public partial class MainGameController : GamePanelManagerBase
 
                     for (int Count = 0; Count < t_ClubCount; Count++)
                     {
-                        // In this branch IsLeft is always 0, so the clubs wash cards from the
+                        // In this branch TargetHand is always 0, so the clubs wash cards from the
                         // enemy side's hand.
-                        int IsLeft = IsPlayer ? 1 : 0;
+                        int TargetHand = IsPlayer ? 1 : 0;
                         int Index = m_Random.Next(0, 4);
                         int TryCount = 0;
-                        while ((m_HandCard[IsLeft][Index] == 99 || m_HandCardPool[IsLeft][Index] == null) && TryCount < 4)
+                        while ((m_HandCard[TargetHand][Index] == 99 || m_HandCardPool[TargetHand][Index] == null) && TryCount < 4)
                         {
                             Index++;
                             if (Index >= 4) Index = 0;
                             TryCount++;
                         }
-                        if (m_HandCard[IsLeft][Index] != 99 && m_HandCardPool[IsLeft][Index] != null)
+                        if (m_HandCard[TargetHand][Index] != 99 && m_HandCardPool[TargetHand][Index] != null)
                         {
                             // Start the coroutine.
-                            StartCoroutine(DelayWashCard(IsLeft, Index));
+                            StartCoroutine(DelayWashCard(TargetHand, Index));
 
                             // can't put card which is strongest card
-                            if (m_HandCard[IsLeft][Index] != 53)
-                                m_WholeDeck.Add(m_HandCard[IsLeft][Index]);
-                            m_HandCard[IsLeft][Index] = 99;
+                            if (m_HandCard[TargetHand][Index] != 53)
+                                m_WholeDeck.Add(m_HandCard[TargetHand][Index]);
+                            m_HandCard[TargetHand][Index] = 99;
                         }
                     }
 
                     // Ex charge up
-                    m_EnemyEx = (uint)Math.Min(100, m_EnemyEx + 20 * t_DiamondCount);
+                    m_EnemyEx = Math.Min(100, m_EnemyEx + 20 * t_DiamondCount);
                 }
 
                 // Recover HP for Enemy
@@ -443,19 +443,19 @@ public partial class MainGameController : GamePanelManagerBase
             switch (ComboCount)
             {
                 case 1:
-                    m_EnemyEx = (uint)Math.Min(100, m_EnemyEx + EXGain1Hit);
+                    m_EnemyEx = Math.Min(100, m_EnemyEx + EXGain1Hit);
                     break;
                 case 2:
-                    m_EnemyEx = (uint)Math.Min(100, m_EnemyEx + EXGain2Hit);
+                    m_EnemyEx = Math.Min(100, m_EnemyEx + EXGain2Hit);
                     break;
                 case 3:
-                    m_EnemyEx = (uint)Math.Min(100, m_EnemyEx + EXGain3Hit);
+                    m_EnemyEx = Math.Min(100, m_EnemyEx + EXGain3Hit);
                     break;
                 case 4:
-                    m_EnemyEx = (uint)Math.Min(100, m_EnemyEx + EXGain4Hit);
+                    m_EnemyEx = Math.Min(100, m_EnemyEx + EXGain4Hit);
                     break;
                 default:
-                    m_EnemyEx = (uint)Math.Min(100, m_EnemyEx + EXGain5Hit);
+                    m_EnemyEx = Math.Min(100, m_EnemyEx + EXGain5Hit);
                     break;
             }
             ((BattleManager)mySceneManager).EnemyAddEx(m_EnemyEx);
@@ -463,7 +463,7 @@ public partial class MainGameController : GamePanelManagerBase
             // if this attack hit player
             if (m_PendingDamage > 0)
             {
-                m_PlayerEx = (uint)Math.Min(100, m_PlayerEx + EXGain1Hit);
+                m_PlayerEx = Math.Min(100, m_PlayerEx + EXGain1Hit);
                 ((BattleManager)mySceneManager).PlayerAddEx(m_PlayerEx);
 
                 // Player's HP
@@ -508,7 +508,7 @@ public partial class MainGameController : GamePanelManagerBase
         if (Blocked == 3)
         {
             // Reduced (3) or guaranteed (4) results swap the defender's idle skill effect in slot
-            // 1 for slot 2 or slot 3. The swap is reversed at line 581.
+            // 1 for slot 2 or slot 3. The swap is reversed once the hit animation is hidden.
             if (!IsPlayer)
             {
                 m_PlayerSkillManager.EffectAnimations[1].gameObject.SetActiveRecursively(false);
@@ -672,9 +672,9 @@ public partial class MainGameController : GamePanelManagerBase
         {
             // ExUp (effect slot 0) lasts for one attack. It is removed here, and its held skill
             // animation is stopped.
-            if (m_PlayerEffect[0] > 0)
+            if (m_PlayerEffect[(int)PlayerStatus.ExUp] > 0)
             {
-                m_PlayerEffect[0] = 0;
+                m_PlayerEffect[(int)PlayerStatus.ExUp] = 0;
                 ((BattleManager)mySceneManager).RemoveEffectIcon(true, PlayerStatus.ExUp);
                 ((BattleManager)mySceneManager).ShowEffectUpdate(true);
 
@@ -684,9 +684,9 @@ public partial class MainGameController : GamePanelManagerBase
         }
         else
         {
-            if (m_EnemyEffect[0] > 0)
+            if (m_EnemyEffect[(int)PlayerStatus.ExUp] > 0)
             {
-                m_EnemyEffect[0] = 0;
+                m_EnemyEffect[(int)PlayerStatus.ExUp] = 0;
                 ((BattleManager)mySceneManager).RemoveEffectIcon(false, PlayerStatus.ExUp);
                 ((BattleManager)mySceneManager).ShowEffectUpdate(false);
 

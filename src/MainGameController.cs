@@ -311,15 +311,15 @@ public partial class MainGameController : GamePanelManagerBase
 		// Loop count is random in [54, 100], so with a 54-card deck every index is swapped at
 		// least once and up to 46 get a second pass.
 		int ShuffleNumber = m_Random.Next(54, 101);
-		int lo = m_WholeDeck.Count;
+		int DeckCount = m_WholeDeck.Count;
     	for(int i = 0; i < ShuffleNumber; i++) 
 		{
-			int SwapIndex = m_Random.Next(0, lo);
-			// i % lo wraps the walking index back to the start once it passes the end; lo is read
-			// once, so the deck must not change size during the shuffle.
-			byte Temp = m_WholeDeck[i % lo];
-			m_WholeDeck[i % lo] = m_WholeDeck[SwapIndex];
-			m_WholeDeck[SwapIndex] = Temp;
+			int SwapIndex = m_Random.Next(0, DeckCount);
+			// i % DeckCount wraps the walking index back to the start once it passes the end;
+			// DeckCount is read once, so the deck must not change size during the shuffle.
+			byte Card = m_WholeDeck[i % DeckCount];
+			m_WholeDeck[i % DeckCount] = m_WholeDeck[SwapIndex];
+			m_WholeDeck[SwapIndex] = Card;
 		}
 	}
 	
@@ -446,19 +446,19 @@ public partial class MainGameController : GamePanelManagerBase
 		
 		// Effect timers count down once per player draw phase. When index 7 reaches 0, a
 		// one-second animation plays first, and the rest of the phase waits for it.
-		if(m_PlayerEffect[6] > 0)
+		if(m_PlayerEffect[(int)Skill.Chained] > 0)
 		{
-			m_PlayerEffect[6] --;
-			if(m_PlayerEffect[6] == 0)
+			m_PlayerEffect[(int)Skill.Chained] --;
+			if(m_PlayerEffect[(int)Skill.Chained] == 0)
 			{
 				m_PlayerSkillManager.EffectAnimations[1].gameObject.SetActiveRecursively(false);
 			}
 		}
 		
-		if(m_PlayerEffect[7] > 0)
+		if(m_PlayerEffect[(int)Skill.Iron] > 0)
 		{
-			m_PlayerEffect[7] --;
-			if(m_PlayerEffect[7] == 0)
+			m_PlayerEffect[(int)Skill.Iron] --;
+			if(m_PlayerEffect[(int)Skill.Iron] == 0)
 			{
 				m_PlayerSkillManager.EffectAnimations[1].gameObject.SetActiveRecursively(false);
 				m_PlayerSkillManager.PlayEA(3);
@@ -469,10 +469,10 @@ public partial class MainGameController : GamePanelManagerBase
 		}
 		
 		// Poison
-		if(m_PlayerEffect[2] > 0)
+		if(m_PlayerEffect[(int)PlayerStatus.Poison] > 0)
 		{
-			m_PlayerEffect[2] --;
-			if(m_PlayerEffect[2] == 0)
+			m_PlayerEffect[(int)PlayerStatus.Poison] --;
+			if(m_PlayerEffect[(int)PlayerStatus.Poison] == 0)
 			{
 				(mySceneManager as BattleManager).RemoveEffectIcon(true, PlayerStatus.Poison);
 			}
@@ -541,13 +541,13 @@ public partial class MainGameController : GamePanelManagerBase
 		{
 			// Chaos (index 4) or snake (index 12) makes the player skip the whole draw and play
 			// step and go straight to a new turn.
-			if(m_PlayerEffect[4] > 0 || m_PlayerEffect[12] > 0)
+			if(m_PlayerEffect[(int)PlayerStatus.Chaos] > 0 || m_PlayerEffect[(int)Skill.DrawAndDismiss] > 0)
 			{
 				// chaos
-				if(m_PlayerEffect[4] > 0)
+				if(m_PlayerEffect[(int)PlayerStatus.Chaos] > 0)
 				{
-					m_PlayerEffect[4] --;
-					if(m_PlayerEffect[4] == 0)
+					m_PlayerEffect[(int)PlayerStatus.Chaos] --;
+					if(m_PlayerEffect[(int)PlayerStatus.Chaos] == 0)
 					{
 						(mySceneManager as BattleManager).RemoveEffectIcon(true, PlayerStatus.Chaos);
 					}
@@ -555,17 +555,17 @@ public partial class MainGameController : GamePanelManagerBase
 				}
 				
 				// snake
-				if(m_PlayerEffect[12] > 0)
+				if(m_PlayerEffect[(int)Skill.DrawAndDismiss] > 0)
 				{
 					// The snake count picks which animation to show: count n uses animation 2n -
 					// 2, so the old one is hidden and the next lower one is shown after the
 					// decrease. For example, 2 hides animation 2 and shows animation 0.
-					m_EnemySkillManager.EffectAnimations[m_PlayerEffect[12] * 2 - 2].gameObject.SetActiveRecursively(false);
-					m_PlayerEffect[12] --;
-					if(m_PlayerEffect[12] > 0)
+					m_EnemySkillManager.EffectAnimations[m_PlayerEffect[(int)Skill.DrawAndDismiss] * 2 - 2].gameObject.SetActiveRecursively(false);
+					m_PlayerEffect[(int)Skill.DrawAndDismiss] --;
+					if(m_PlayerEffect[(int)Skill.DrawAndDismiss] > 0)
 					{
-						m_EnemySkillManager.EffectAnimations[m_PlayerEffect[12] * 2 - 2].gameObject.SetActiveRecursively(true);
-						m_EnemySkillManager.PlayEA(m_PlayerEffect[12] * 2 - 2);
+						m_EnemySkillManager.EffectAnimations[m_PlayerEffect[(int)Skill.DrawAndDismiss] * 2 - 2].gameObject.SetActiveRecursively(true);
+						m_EnemySkillManager.PlayEA(m_PlayerEffect[(int)Skill.DrawAndDismiss] * 2 - 2);
 					}
 				}
 				
@@ -589,11 +589,11 @@ public partial class MainGameController : GamePanelManagerBase
 				}
 				
 				// pass
-				if(m_PlayerEffect[14] > 0)
+				if(m_PlayerEffect[(int)Skill.Foodless] > 0)
 				{
 					DrawNumber -= 1;
-					m_PlayerEffect[14] --;
-					if(m_PlayerEffect[14] == 0)
+					m_PlayerEffect[(int)Skill.Foodless] --;
+					if(m_PlayerEffect[(int)Skill.Foodless] == 0)
 					{
 						(mySceneManager as BattleManager).SkillButtonEffectStop(false);
 					}
@@ -720,7 +720,7 @@ public partial class MainGameController : GamePanelManagerBase
 				{
 					// Skill1 numbering starts at 1 and maps in order onto the TutorialIndex values
 					// starting at AttackSkillEffect1; 0 means the enemy has no skill.
-					TutorialIndex TutorialSkill = (TutorialIndex)(TutorialIndex.AttackSkillEffect1 + Convert.ToInt32(m_EnemyCharacter.Skill1) - 1);
+					TutorialIndex TutorialSkill = TutorialIndex.AttackSkillEffect1 + Convert.ToInt32(m_EnemyCharacter.Skill1) - 1;
 					if(Global.g_PlayerData.IsTutorialPassed(TutorialSkill) == false)
 					{
 						if(Global.g_TutorialID == TutorialIndex.Max)
