@@ -15,7 +15,7 @@ public partial class MainGameController : GamePanelManagerBase
 
 		// Every drop point sits 20 units below its collider centre; all three target lists share
 		// this offset.
-		float land = -20;
+		float dropOffsetY = -20;
 		m_DropPositions = new Vector2[m_DropTargets.Length];
 
 		for (int i = 0; i < m_DropTargets.Length; i++)
@@ -25,7 +25,7 @@ public partial class MainGameController : GamePanelManagerBase
 			// The drop point is the world position plus the collider's local centre, with no scale
 			// applied, so it holds only while targets are unscaled and unrotated.
 			m_DropPositions[i] = new Vector2(m_DropTargets[i].gameObject.transform.position.x + boxCollider.center.x,
-				m_DropTargets[i].gameObject.transform.position.y + boxCollider.center.y + land);
+				m_DropTargets[i].gameObject.transform.position.y + boxCollider.center.y + dropOffsetY);
 		}
 
 		m_PlayerCardPositions = new Vector2[m_PlayerDropTargets.Length];
@@ -35,7 +35,7 @@ public partial class MainGameController : GamePanelManagerBase
 			m_PlayerDropTargets[i].m_MainGameController = this;
 			BoxCollider boxCollider = m_PlayerDropTargets[i].GetComponent<BoxCollider>();
 			m_PlayerCardPositions[i] = new Vector2(m_PlayerDropTargets[i].gameObject.transform.position.x + boxCollider.center.x,
-				m_PlayerDropTargets[i].gameObject.transform.position.y + boxCollider.center.y + land);
+				m_PlayerDropTargets[i].gameObject.transform.position.y + boxCollider.center.y + dropOffsetY);
 		}
 
 		m_EnemyCardPositions = new Vector2[m_EnemyDropTargets.Length];
@@ -45,20 +45,20 @@ public partial class MainGameController : GamePanelManagerBase
 			m_EnemyDropTargets[i].m_MainGameController = this;
 			BoxCollider boxCollider = m_EnemyDropTargets[i].GetComponent<BoxCollider>();
 			m_EnemyCardPositions[i] = new Vector2(m_EnemyDropTargets[i].gameObject.transform.position.x + boxCollider.center.x,
-				m_EnemyDropTargets[i].gameObject.transform.position.y + boxCollider.center.y + land);
+				m_EnemyDropTargets[i].gameObject.transform.position.y + boxCollider.center.y + dropOffsetY);
 		}
 
 		m_PlayCardMask.Init();
 
 		m_SangokuCardPool = new List<GameObject>();
 
-		GameObject temp = (GameObject)Global.LoadLanguage("Prefabs/CardObject");
+		GameObject cardPrefab = (GameObject)Global.LoadLanguage("Prefabs/CardObject");
 		// Pooled cards keep the prefab's z, so later code can restore a card's depth from m_CardZ.
-		m_CardZ = temp.transform.position.z;
+		m_CardZ = cardPrefab.transform.position.z;
 		// 33 cards are made up front; the card count shown at once must never pass this.
 		for(int i=0; i<33; i++)
 		{
-			GameObject card = (GameObject)Instantiate(temp);
+			GameObject card = (GameObject)Instantiate(cardPrefab);
 			// Yielding each card spreads the instantiation over frames and avoids one long stall
 			// at scene start.
 			yield return card;
@@ -78,20 +78,20 @@ public partial class MainGameController : GamePanelManagerBase
 		m_PlayCardPanel = new byte[5][];
 		m_PublicCardPool = new GameObject[5][];
 		
-		for(int col=0; col<5; col++)
+		for(int row=0; row<5; row++)
 		{
-			m_PlayCardPanel[col] = new byte[5];
-			m_PublicCardPool[col] = new GameObject[5];
+			m_PlayCardPanel[row] = new byte[5];
+			m_PublicCardPool[row] = new GameObject[5];
 		}
 
 		// Two hands of four cards each, stored as bytes with their objects kept in parallel.
 		m_HandCard = new byte[2][];
 		m_HandCardPool = new GameObject[2][];
 
-		for(int col=0; col<2; col ++)
+		for(int hand=0; hand<2; hand ++)
 		{
-			m_HandCard[col] = new byte[4];
-			m_HandCardPool[col] = new GameObject[4];
+			m_HandCard[hand] = new byte[4];
+			m_HandCardPool[hand] = new GameObject[4];
 		}
 
 		m_Random = new System.Random();

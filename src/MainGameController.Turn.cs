@@ -22,14 +22,14 @@ public partial class MainGameController : GamePanelManagerBase
 			// Counts occupied slots in row 0 and column 0 (99 marks an empty slot). Four out of
 			// five means the player is one card short of a full line, which is the cue for the
 			// combo tutorial.
-			for(int counter1=0; counter1<5; counter1++)
+			for(int Index=0; Index<5; Index++)
 			{
-				if(m_PlayCardPanel[0][counter1] != 99)
+				if(m_PlayCardPanel[0][Index] != 99)
 				{
 					Row0Count++;
 				}
 				
-				if(m_PlayCardPanel[counter1][0] != 99)
+				if(m_PlayCardPanel[Index][0] != 99)
 				{
 					Column0Count++;
 				}
@@ -96,7 +96,7 @@ public partial class MainGameController : GamePanelManagerBase
 			m_HandCard[1],
 			m_EnemyCharacter.Damage,
 			m_EnemyCharacter.HitEffects,
-			(m_EnemyEffect[8] != 0));
+			(m_EnemyEffect[(int)Skill.Snake] != 0));
 		bool GameEnd = false;
 
 		bool IsPass = false;
@@ -114,7 +114,7 @@ public partial class MainGameController : GamePanelManagerBase
 		{
 			// Percent of max HP. For example, Hp 45 of MaxHp 200 gives 22.5, which is under the 25
 			// limit but not under 20.
-			float HpPercentage = ((float)m_EnemyCharacter.Hp*100)/(float)m_EnemyCharacter.MaxHp;
+			float HpPercentage = ((float)m_EnemyCharacter.Hp*100)/m_EnemyCharacter.MaxHp;
 			switch(m_EnemyCharacter.Skill1)
 			{
 			//JianYong, if health < 20%
@@ -201,10 +201,10 @@ public partial class MainGameController : GamePanelManagerBase
 				int SpadeCount = 0;
 				// Only the four hand slots are checked, and empty slots (99) are skipped before
 				// CardMap is indexed.
-				for(int counter1=0; counter1<4; counter1++)
+				for(int Slot=0; Slot<4; Slot++)
 				{
-					if(m_HandCard[1][counter1] != 99 &&
-							SangokuPokerCard.CardMap[m_HandCard[1][counter1]].suit == (int)SuitType.Spade)
+					if(m_HandCard[1][Slot] != 99 &&
+							SangokuPokerCard.CardMap[m_HandCard[1][Slot]].suit == (int)SuitType.Spade)
 					{
 						SpadeCount++;
 					}
@@ -254,17 +254,17 @@ public partial class MainGameController : GamePanelManagerBase
 			break;
 			//Guan Yu
 			case 11:
-				int ComboCount1 = 0;
+				int ComboCount = 0;
 				// Counts only combos that deal damage. Two or more triggers the skill.
-				for(int counter1=0; counter1<AIResult.Combos.Count; counter1++)
+				for(int ComboIndex=0; ComboIndex<AIResult.Combos.Count; ComboIndex++)
 				{
-					if(m_EnemyCharacter.Damage[(int)AIResult.Combos[counter1]] > 0)
+					if(m_EnemyCharacter.Damage[(int)AIResult.Combos[ComboIndex]] > 0)
 					{
-						ComboCount1++;
+						ComboCount++;
 					}
 				}
 				
-				if(ComboCount1 >= 2)
+				if(ComboCount >= 2)
 				{
 					((BattleManager)mySceneManager).EnemySkillPress();
 					m_EnemySkillUsed = true;
@@ -313,11 +313,11 @@ public partial class MainGameController : GamePanelManagerBase
 			//XiWangMu
 			case 15:
 				int JokerCount = 0;
-				for(int counter1=0; counter1<4; counter1++)
+				for(int Slot=0; Slot<4; Slot++)
 				{
 					// Card numbers 52 and 53 are the ones counted as jokers here.
-					if(m_HandCard[1][counter1] == 52 ||
-						m_HandCard[1][counter1] == 53)
+					if(m_HandCard[1][Slot] == 52 ||
+						m_HandCard[1][Slot] == 53)
 					{
 						JokerCount++;
 					}
@@ -349,7 +349,7 @@ public partial class MainGameController : GamePanelManagerBase
 		{
 			// While m_EnemyEffect[8] is active, the choice is recomputed with the variant flag on.
 			// This replaces any result a skill case computed with false.
-			if(m_EnemyEffect[8] > 0)
+			if(m_EnemyEffect[(int)Skill.Snake] > 0)
 			{
 				AIResult = SangokuPokerCard.AI(
 					m_PlayCardPanel,
@@ -452,7 +452,7 @@ public partial class MainGameController : GamePanelManagerBase
 			//If ZhenGong skill is activated
 			//Make the combos do no damage.
 			//The ZhenGong skill code will alter the next Super-Attack Animation
-			if(m_EnemyEffect[3]>0)
+			if(m_EnemyEffect[(int)PlayerStatus.Thunder]>0)
 			{
 				StartCoroutine(
 					AttackAnimation(
@@ -495,12 +495,12 @@ public partial class MainGameController : GamePanelManagerBase
 		bool CheckPlaneFull = true;
 		// Any empty slot (99) means the board is not full. A full board forces a reset even before
 		// turn 10.
-		for(int counter1=0; counter1<5; counter1++)
+		for(int Row=0; Row<5; Row++)
 		{
-			for(int counter2=0; counter2<5; counter2++)
+			for(int Col=0; Col<5; Col++)
 			{
 				//If the slot is empty
-				if(m_PlayCardPanel[counter1][counter2] == 99)
+				if(m_PlayCardPanel[Row][Col] == 99)
 				{
 					CheckPlaneFull = false;
 				}
@@ -513,48 +513,48 @@ public partial class MainGameController : GamePanelManagerBase
 		
 			// Each timer only counts down while above 0, but the icon is removed whenever it reads
 			// 0. That includes a timer that was already 0.
-			if(m_PlayerEffect[3]>0)
-				m_PlayerEffect[3]--;
+			if(m_PlayerEffect[(int)PlayerStatus.Thunder]>0)
+				m_PlayerEffect[(int)PlayerStatus.Thunder]--;
 			
-			if(m_PlayerEffect[3] == 0)
+			if(m_PlayerEffect[(int)PlayerStatus.Thunder] == 0)
 				((BattleManager)mySceneManager).RemoveEffectIcon(
 					true,
 					PlayerStatus.Thunder);
 			
 			//Arrow Effect
-			if(m_PlayerEffect[1] > 0)
-				m_PlayerEffect[1]--;
+			if(m_PlayerEffect[(int)PlayerStatus.Arrow] > 0)
+				m_PlayerEffect[(int)PlayerStatus.Arrow]--;
 			
-			if(m_PlayerEffect[1] == 0)
+			if(m_PlayerEffect[(int)PlayerStatus.Arrow] == 0)
 				((BattleManager)mySceneManager).RemoveEffectIcon(
 					true,
 					PlayerStatus.Arrow);
 			
 			//Player Skill (Man) animation
-			if(m_PlayerEffect[5] > 0)
+			if(m_PlayerEffect[(int)PlayerStatus.PwUp] > 0)
 			{
-				m_PlayerEffect[5]--;
-				if(m_PlayerEffect[5] == 0)
+				m_PlayerEffect[(int)PlayerStatus.PwUp]--;
+				if(m_PlayerEffect[(int)PlayerStatus.PwUp] == 0)
 				{
 					m_PlayerSkillManager.gameObject.SetActiveRecursively(false);
 				}
 			}
 
 			//Player Surprise Attack Effect
-			if(m_PlayerEffect[8] > 0)
+			if(m_PlayerEffect[(int)Skill.Snake] > 0)
 			{
-				m_PlayerEffect[8]--;
-				if(m_PlayerEffect[8]==0)
+				m_PlayerEffect[(int)Skill.Snake]--;
+				if(m_PlayerEffect[(int)Skill.Snake]==0)
 				{
 					m_PlayerSkillManager.gameObject.SetActiveRecursively(false);
 				}
 			}
 			
 			//Player Skill (Woman) animation
-			if(m_PlayerEffect[9] > 0)
+			if(m_PlayerEffect[(int)Skill.Combined] > 0)
 			{
-				m_PlayerEffect[9]--;
-				if(m_PlayerEffect[9] == 0)
+				m_PlayerEffect[(int)Skill.Combined]--;
+				if(m_PlayerEffect[(int)Skill.Combined] == 0)
 				{
 					//Flag fall
 					m_PlayerSkillManager.EffectAnimations[1]
@@ -571,10 +571,10 @@ public partial class MainGameController : GamePanelManagerBase
 			}
 
 			//Remove player's skill button
-			if(m_PlayerEffect[10] > 0)
+			if(m_PlayerEffect[(int)Skill.Charge] > 0)
 			{
-				m_PlayerEffect[10]--;
-				if(m_PlayerEffect[10] == 0)
+				m_PlayerEffect[(int)Skill.Charge]--;
+				if(m_PlayerEffect[(int)Skill.Charge] == 0)
 				{
 					((BattleManager)mySceneManager).SkillButtonEffectStop(true);
 				}
@@ -607,10 +607,10 @@ public partial class MainGameController : GamePanelManagerBase
 			}
 
 			//ChaoZhao's effect
-			if(m_PlayerEffect[13] > 0)
+			if(m_PlayerEffect[(int)Skill.STEAL] > 0)
 			{
-				m_PlayerEffect[13]--;
-				if(m_PlayerEffect[13] == 0)
+				m_PlayerEffect[(int)Skill.STEAL]--;
+				if(m_PlayerEffect[(int)Skill.STEAL] == 0)
 				{
 					((BattleManager)mySceneManager).SkillButtonEffectStop(true);
 					// Swaps current and default armor between the two sides when the effect
@@ -627,10 +627,10 @@ public partial class MainGameController : GamePanelManagerBase
 			}
 			
 			//Gerbera's Effect
-			if(m_PlayerEffect[15] > 0)
+			if(m_PlayerEffect[(int)Skill.Profit] > 0)
 			{
-				m_PlayerEffect[15]--;
-				if(m_PlayerEffect[15] == 0)
+				m_PlayerEffect[(int)Skill.Profit]--;
+				if(m_PlayerEffect[(int)Skill.Profit] == 0)
 				{
 					((BattleManager)mySceneManager).SkillButtonEffectStop(true);
 				}
@@ -640,47 +640,47 @@ public partial class MainGameController : GamePanelManagerBase
 		}
 		else
 		{
-			if(m_EnemyEffect[3]>0)
-				m_EnemyEffect[3]--;
+			if(m_EnemyEffect[(int)PlayerStatus.Thunder]>0)
+				m_EnemyEffect[(int)PlayerStatus.Thunder]--;
 
-			if(m_EnemyEffect[3] == 0)
+			if(m_EnemyEffect[(int)PlayerStatus.Thunder] == 0)
 				((BattleManager)mySceneManager).RemoveEffectIcon(
 					false,
 					PlayerStatus.Thunder);
 
-			if(m_EnemyEffect[1] > 0)
-				m_EnemyEffect[1]--;
+			if(m_EnemyEffect[(int)PlayerStatus.Arrow] > 0)
+				m_EnemyEffect[(int)PlayerStatus.Arrow]--;
 
-			if(m_EnemyEffect[1] == 0)
+			if(m_EnemyEffect[(int)PlayerStatus.Arrow] == 0)
 				((BattleManager)mySceneManager).RemoveEffectIcon(
 					false,
 					PlayerStatus.Arrow);
 			
 			//Enemy Skill (Man) animation
-			if(m_EnemyEffect[5] > 0)
+			if(m_EnemyEffect[(int)PlayerStatus.PwUp] > 0)
 			{
-				m_EnemyEffect[5]--;
-				if(m_EnemyEffect[5] == 0)
+				m_EnemyEffect[(int)PlayerStatus.PwUp]--;
+				if(m_EnemyEffect[(int)PlayerStatus.PwUp] == 0)
 				{
 					m_EnemySkillManager.gameObject.SetActiveRecursively(false);
 				}
 			}
 
 			//Enemy Surprise Attack Effect
-			if(m_EnemyEffect[8] > 0)
+			if(m_EnemyEffect[(int)Skill.Snake] > 0)
 			{
-				m_EnemyEffect[8]--;
-				if(m_EnemyEffect[8]==0)
+				m_EnemyEffect[(int)Skill.Snake]--;
+				if(m_EnemyEffect[(int)Skill.Snake]==0)
 				{
 					m_EnemySkillManager.gameObject.SetActiveRecursively(false);
 				}
 			}
 			
 			//Enemy Skill (Woman) animation
-			if(m_EnemyEffect[9] > 0)
+			if(m_EnemyEffect[(int)Skill.Combined] > 0)
 			{
-				m_EnemyEffect[9]--;
-				if(m_EnemyEffect[9] == 0)
+				m_EnemyEffect[(int)Skill.Combined]--;
+				if(m_EnemyEffect[(int)Skill.Combined] == 0)
 				{
 					//Flag fall
 					m_EnemySkillManager.EffectAnimations[1]
@@ -697,10 +697,10 @@ public partial class MainGameController : GamePanelManagerBase
 			}
 
 			//Remove enemy's skill button
-			if(m_EnemyEffect[10] > 0)
+			if(m_EnemyEffect[(int)Skill.Charge] > 0)
 			{
-				m_EnemyEffect[10]--;
-				if(m_EnemyEffect[10] == 0)
+				m_EnemyEffect[(int)Skill.Charge]--;
+				if(m_EnemyEffect[(int)Skill.Charge] == 0)
 				{
 					((BattleManager)mySceneManager).SkillButtonEffectStop(false);
 				}
@@ -729,10 +729,10 @@ public partial class MainGameController : GamePanelManagerBase
 			}
 
 			//ChaoZhao's effect
-			if(m_EnemyEffect[13] > 0)
+			if(m_EnemyEffect[(int)Skill.STEAL] > 0)
 			{
-				m_EnemyEffect[13]--;
-				if(m_EnemyEffect[13] == 0)
+				m_EnemyEffect[(int)Skill.STEAL]--;
+				if(m_EnemyEffect[(int)Skill.STEAL] == 0)
 				{
 					((BattleManager)mySceneManager).SkillButtonEffectStop(false);
 					SettingArmor TempArmor = m_PlayerArmor;
@@ -746,10 +746,10 @@ public partial class MainGameController : GamePanelManagerBase
 			}
 			
 			//Gerbera's Effect
-			if(m_EnemyEffect[15] > 0)
+			if(m_EnemyEffect[(int)Skill.Profit] > 0)
 			{
-				m_EnemyEffect[15]--;
-				if(m_EnemyEffect[15] == 0)
+				m_EnemyEffect[(int)Skill.Profit]--;
+				if(m_EnemyEffect[(int)Skill.Profit] == 0)
 				{
 					((BattleManager)mySceneManager).SkillButtonEffectStop(false);
 				}
@@ -809,27 +809,27 @@ public partial class MainGameController : GamePanelManagerBase
 		yield return new WaitForSeconds(1f);
 		
 		//Undisplay and reset public card pool
-		for(int counter1=0; counter1<5; counter1++)
+		for(int Row=0; Row<5; Row++)
 		{
-			for(int counter2=0; counter2<5; counter2++)
+			for(int Col=0; Col<5; Col++)
 			{	//Put the card back in its pool
 				// Only slots holding both a card number and a card object are cleared. A slot with
 				// just one of them is left as it is.
-				if(m_PlayCardPanel[counter1][counter2] != 99 &&
-					m_PublicCardPool[counter1][counter2] != null)
+				if(m_PlayCardPanel[Row][Col] != 99 &&
+					m_PublicCardPool[Row][Col] != null)
 				{
-					m_PublicCardPool[counter1][counter2]
+					m_PublicCardPool[Row][Col]
 							.GetComponent<UIPanel>()
 							.StartTransition("Dismiss Forward");
-					m_SangokuCardPool.Add(m_PublicCardPool[counter1][counter2]);
-					m_PublicCardPool[counter1][counter2] = null;
+					m_SangokuCardPool.Add(m_PublicCardPool[Row][Col]);
+					m_PublicCardPool[Row][Col] = null;
 					
 					//Return card to the whole deck
-					if(m_PlayCardPanel[counter1][counter2] != 53)
+					if(m_PlayCardPanel[Row][Col] != 53)
 					{
-						m_WholeDeck.Add(m_PlayCardPanel[counter1][counter2]);
+						m_WholeDeck.Add(m_PlayCardPanel[Row][Col]);
 					}
-					m_PlayCardPanel[counter1][counter2] = 99;
+					m_PlayCardPanel[Row][Col] = 99;
 				}
 			}
 		}
@@ -846,24 +846,24 @@ public partial class MainGameController : GamePanelManagerBase
 			
 		// Fills the inner 3x3 (rows and columns 1–3). The drop index 5+5*r+1+c gives 6 for (0,0)
 		// and 18 for (2,2), matching y*5+x on the offset board.
-		for(uint counter1=0; counter1<3; counter1++)
+		for(uint Row=0; Row<3; Row++)
 		{
-			for(uint counter2=0; counter2<3; counter2++)
+			for(uint Col=0; Col<3; Col++)
 			{
 				//Distribute the card to the play card
 				//area instantly
 				GameObject GameCard = m_SangokuCardPool[0];
 				m_SangokuCardPool.RemoveAt(0);
 					
-				m_PlayCardPanel[counter1+1][counter2+1] = m_WholeDeck[0];
-				m_PublicCardPool[counter1+1][counter2+1] = GameCard;
+				m_PlayCardPanel[Row+1][Col+1] = m_WholeDeck[0];
+				m_PublicCardPool[Row+1][Col+1] = GameCard;
 				m_WholeDeck.RemoveAt(0);
 				
 				GameCard.GetComponent<CardGenerator>().GenerateCard(
-					m_PlayCardPanel[counter1+1][counter2+1]);
+					m_PlayCardPanel[Row+1][Col+1]);
 				GameCard.GetComponent<CardGenerator>().IsDraggable = false;
 				DistributeCardAnimation(GameCard,
-					m_DropPositions[5+5*counter1+1+counter2]);
+					m_DropPositions[5+5*Row+1+Col]);
 			}
 		}
 		
@@ -895,10 +895,10 @@ public partial class MainGameController : GamePanelManagerBase
 			m_PlayerEx = 0;
 			
 			//First of all, get a random number between
-			int Temp_Card = m_Random.Next(0,4);
+			int ChosenSlot = m_Random.Next(0,4);
 			// The random slot only survives if no score falls below 99999000. Among equal lowest
 			// scores, the first index wins.
-			uint Temp_Lowest = 99999000;
+			uint LowestScore = 99999000;
 			
 			uint[] Result = SangokuPokerCard.ExChooseCard(
 				m_PlayCardPanel,
@@ -907,42 +907,42 @@ public partial class MainGameController : GamePanelManagerBase
 				m_PlayerCharacter.HitEffects,
 				false);
 			
-			for(int counter1=0; counter1<Result.Length; counter1++)
+			for(int Slot=0; Slot<Result.Length; Slot++)
 			{
-				if(Result[counter1]<Temp_Lowest)
+				if(Result[Slot]<LowestScore)
 				{
-					Temp_Lowest = Result[counter1];
-					Temp_Card = counter1;
+					LowestScore = Result[Slot];
+					ChosenSlot = Slot;
 				}
 			}
 			
 			// If the chosen slot is empty, the scan steps forward with wrap-around, at most four
 			// times, to find a filled one. If all slots are empty, nothing is replaced.
-			for(int counter1=0;
-				(m_HandCard[0][Temp_Card] == 99 || m_HandCardPool[0][Temp_Card] == null)
-					&& counter1 < 4 ;
-				counter1++)
+			for(int Step=0;
+				(m_HandCard[0][ChosenSlot] == 99 || m_HandCardPool[0][ChosenSlot] == null)
+					&& Step < 4 ;
+				Step++)
 			{
-				Temp_Card++;
-				if(Temp_Card>=4)
+				ChosenSlot++;
+				if(ChosenSlot>=4)
 				{
-					Temp_Card = 0;
+					ChosenSlot = 0;
 				}
 			}
 
-			if(m_HandCard[0][Temp_Card] != 99 &&
-				m_HandCardPool[0][Temp_Card] != null)
+			if(m_HandCard[0][ChosenSlot] != 99 &&
+				m_HandCardPool[0][ChosenSlot] != null)
 			{
-				m_WholeDeck.Add(m_HandCard[0][Temp_Card]);
-				m_HandCard[0][Temp_Card] = 53;
+				m_WholeDeck.Add(m_HandCard[0][ChosenSlot]);
+				m_HandCard[0][ChosenSlot] = 53;
 				
 				StartCoroutine( ChangeCardAnimation(
-					m_HandCardPool[0][Temp_Card],
+					m_HandCardPool[0][ChosenSlot],
 					53));
 			}
 
 			
-			m_PlayerEffect[0] = 1;
+			m_PlayerEffect[(int)PlayerStatus.ExUp] = 1;
 			
 			((BattleManager)mySceneManager).AddEffectIcon(
 				true,
@@ -957,8 +957,8 @@ public partial class MainGameController : GamePanelManagerBase
 		else
 		{
 			m_EnemyEx = 0;
-			int Temp_Card = m_Random.Next(0,4);
-			uint Temp_Lowest = 99999000;
+			int ChosenSlot = m_Random.Next(0,4);
+			uint LowestScore = 99999000;
 			
 			uint[] Result = SangokuPokerCard.ExChooseCard(
 				m_PlayCardPanel,
@@ -967,40 +967,40 @@ public partial class MainGameController : GamePanelManagerBase
 				m_EnemyCharacter.HitEffects,
 				true);
 			
-			for(int counter1=0; counter1<Result.Length; counter1++)
+			for(int Slot=0; Slot<Result.Length; Slot++)
 			{
-				if(Result[counter1]<Temp_Lowest)
+				if(Result[Slot]<LowestScore)
 				{
-					Temp_Lowest = Result[counter1];
-					Temp_Card = counter1;
+					LowestScore = Result[Slot];
+					ChosenSlot = Slot;
 				}
 			}
 			
-			for(int counter1=0;
-				(m_HandCard[1][Temp_Card] == 99 || m_HandCardPool[1][Temp_Card] == null)
-					&& counter1 < 4 ;
-				counter1++)
+			for(int Step=0;
+				(m_HandCard[1][ChosenSlot] == 99 || m_HandCardPool[1][ChosenSlot] == null)
+					&& Step < 4 ;
+				Step++)
 			{
-				Temp_Card++;
-				if(Temp_Card>=4)
+				ChosenSlot++;
+				if(ChosenSlot>=4)
 				{
-					Temp_Card = 0;
+					ChosenSlot = 0;
 				}
 			}
 	
-			if(m_HandCard[1][Temp_Card] != 99 &&
-				m_HandCardPool[1][Temp_Card] != null)
+			if(m_HandCard[1][ChosenSlot] != 99 &&
+				m_HandCardPool[1][ChosenSlot] != null)
 			{
-				m_WholeDeck.Add(m_HandCard[1][Temp_Card]);
-				m_HandCard[1][Temp_Card] = 53;
+				m_WholeDeck.Add(m_HandCard[1][ChosenSlot]);
+				m_HandCard[1][ChosenSlot] = 53;
 				
 				StartCoroutine( ChangeCardAnimation(
-					m_HandCardPool[1][Temp_Card],
+					m_HandCardPool[1][ChosenSlot],
 					53));
 			}
 			
 			
-			m_EnemyEffect[0] = 1;
+			m_EnemyEffect[(int)PlayerStatus.ExUp] = 1;
 			
 			((BattleManager)mySceneManager).AddEffectIcon(
 				false,
@@ -1026,7 +1026,7 @@ public partial class MainGameController : GamePanelManagerBase
 		CardGenerator CardGen = GameCard.GetComponent<CardGenerator>();
 
 		//Animate the backside
-		((UIPanelBase)CardPanel).StartTransition("Dismiss Back");
+		CardPanel.StartTransition("Dismiss Back");
 		
 		//after this period
 		yield return new WaitForSeconds(0.4f);
@@ -1037,7 +1037,7 @@ public partial class MainGameController : GamePanelManagerBase
 		
 		
 		//The card opens back
-		((UIPanelBase)CardPanel).StartTransition("Dismiss Back");
+		CardPanel.StartTransition("Dismiss Back");
 		yield return new WaitForSeconds(0.3f);
 	}
 	
@@ -1046,16 +1046,16 @@ public partial class MainGameController : GamePanelManagerBase
 	{
 		// Dragging a card that is already in the player's hand keeps the masks. Only a card from
 		// elsewhere clears them.
-		bool NotObstacle = true;
-		for(int counter1=0; counter1< 4; counter1++)
+		bool NotInHand = true;
+		for(int Slot=0; Slot< 4; Slot++)
 		{
-			if(m_HandCardPool[0][counter1] == Card)
+			if(m_HandCardPool[0][Slot] == Card)
 			{
-				NotObstacle = false;
+				NotInHand = false;
 			}
 		}
 		
-		if(NotObstacle)
+		if(NotInHand)
 		{
 			MovableMask1.active = false;
 			m_PlayCardMask.RemoveMask();
@@ -1067,22 +1067,22 @@ public partial class MainGameController : GamePanelManagerBase
 	{
 		//Check out for the Card among the player's
 		//public card area
-		for(int counter1=0; counter1<5; counter1++)
+		for(int Row=0; Row<5; Row++)
 		{
-			for(int counter2=0; counter2<5; counter2++)
+			for(int Col=0; Col<5; Col++)
 			{
-				if(m_PublicCardPool[counter1][counter2] == Card)
+				if(m_PublicCardPool[Row][Col] == Card)
 				{
 					//Enable a movable mask in the aforementioned
 					//position
 					MovableMask1.transform.position = new Vector3(
-						m_DropPositions[counter1*5+counter2].x,
-						m_DropPositions[counter1*5+counter2].y + 70f,
+						m_DropPositions[Row*5+Col].x,
+						m_DropPositions[Row*5+Col].y + 70f,
 						MovableMask1.transform.position.z);
 					MovableMask1.active = true;
 					
 					//Set the play card mask on that card
-					m_PlayCardMask.SetMask(counter1, counter2);
+					m_PlayCardMask.SetMask(Row, Col);
 				}
 			}
 		}
@@ -1102,21 +1102,21 @@ public partial class MainGameController : GamePanelManagerBase
 		bool DroppedAtDuplicant = false;
 		
 		// Scans from slot 3 down, so the lowest-numbered empty slot wins. If the card already sits
-		// in a hand slot, setting counter1 to -1 stops the scan.
-		for(int counter1=3; counter1>=0; counter1--)
+		// in a hand slot, setting Slot to -1 stops the scan.
+		for(int Slot=3; Slot>=0; Slot--)
 		{
 			//If the hand and its contents are empty
 			//they are PRIORITIZED over the 'sure' position
 			//of cards.
-			if(m_HandCardPool[0][counter1]==null &&
-				m_HandCard[0][counter1] == 99)
+			if(m_HandCardPool[0][Slot]==null &&
+				m_HandCard[0][Slot] == 99)
 			{
-				EmptySpace = counter1;
+				EmptySpace = Slot;
 			}
-			else if(m_HandCardPool[0][counter1]==CardButton.gameObject)
+			else if(m_HandCardPool[0][Slot]==CardButton.gameObject)
 			{
 				DroppedAtDuplicant = true;
-				counter1=-1;
+				Slot=-1;
 			}
 		}
 			
@@ -1125,11 +1125,11 @@ public partial class MainGameController : GamePanelManagerBase
 		{
 			// A board card dropped on an empty area returns to the hand. Its object and card
 			// number move together, and the board slot is marked 99.
-			for(int counter1=0; counter1<5; counter1++)
+			for(int Row=0; Row<5; Row++)
 			{
-				for(int counter2=0; counter2<5; counter2++)
+				for(int Col=0; Col<5; Col++)
 				{
-					if(m_PublicCardPool[counter1][counter2]
+					if(m_PublicCardPool[Row][Col]
 						==CardButton.gameObject)
 					{
 						//Move the card to the ColID/RowID and
@@ -1152,10 +1152,10 @@ public partial class MainGameController : GamePanelManagerBase
 						((BattleManager)mySceneManager).SetPassButtonState(true);
 						m_MovingCard = null;
 						
-						m_HandCardPool[0][EmptySpace] = m_PublicCardPool[counter1][counter2];
-						m_PublicCardPool[counter1][counter2] = null;
-						m_HandCard[0][EmptySpace] = m_PlayCardPanel[counter1][counter2];
-						m_PlayCardPanel[counter1][counter2] = 99;
+						m_HandCardPool[0][EmptySpace] = m_PublicCardPool[Row][Col];
+						m_PublicCardPool[Row][Col] = null;
+						m_HandCard[0][EmptySpace] = m_PlayCardPanel[Row][Col];
+						m_PlayCardPanel[Row][Col] = 99;
 					}
 				}
 			}
@@ -1170,21 +1170,21 @@ public partial class MainGameController : GamePanelManagerBase
 	{
 		// Adds to the t_ suit counters and does not reset them here. Only the heart count affects
 		// the result. For example, 2 hearts give 1 + 2*PW_UP_PER_CARD.
-		foreach(byte Count1 in Cards)
+		foreach(byte Card in Cards)
 		{
-			if(SangokuPokerCard.CardMap[Count1].suit == (int)SuitType.Spade)
+			if(SangokuPokerCard.CardMap[Card].suit == (int)SuitType.Spade)
 			{
 				t_SpadeCount++;
 			}
-			else if(SangokuPokerCard.CardMap[Count1].suit == (int)SuitType.Heart)
+			else if(SangokuPokerCard.CardMap[Card].suit == (int)SuitType.Heart)
 			{
 				t_HeartCount++;
 			}
-			else if(SangokuPokerCard.CardMap[Count1].suit == (int)SuitType.Club)
+			else if(SangokuPokerCard.CardMap[Card].suit == (int)SuitType.Club)
 			{
 				t_ClubCount++;
 			}
-			else if(SangokuPokerCard.CardMap[Count1].suit == (int)SuitType.Diamond)
+			else if(SangokuPokerCard.CardMap[Card].suit == (int)SuitType.Diamond)
 			{
 				t_DiamondCount++;
 			}
@@ -1221,14 +1221,14 @@ public partial class MainGameController : GamePanelManagerBase
 			}
 			else
 			{
-				if(m_PlayerCharacter.Skill1 == 8 &&
+				if(m_PlayerCharacter.Skill1 == (uint)Skill.Permanent &&
 					!m_PlayerSkillUsed)
 				{
 					// The flag is set before the revive so a second call at 0 HP returns false.
 					m_PlayerSkillUsed = true;
 					Result = true;
 					
-					uint RevivedHp = System.Convert.ToUInt32(Mathf.RoundToInt((float)m_PlayerCharacter.MaxHp*0.5f));
+					uint RevivedHp = System.Convert.ToUInt32(Mathf.RoundToInt(m_PlayerCharacter.MaxHp*0.5f));
 					m_PlayerCharacter.Hp = RevivedHp;
 					//Restore player HP
 					((BattleManager)mySceneManager).EnemyAttack(m_PlayerCharacter.Hp, RevivedHp, true);
@@ -1253,13 +1253,13 @@ public partial class MainGameController : GamePanelManagerBase
 			}
 			else
 			{
-				if(m_EnemyCharacter.Skill1 == 8 &&
+				if(m_EnemyCharacter.Skill1 == (uint)Skill.Permanent &&
 					!m_EnemySkillUsed)
 				{
 					m_EnemySkillUsed = true;
 					Result = true;
 					
-					uint RevivedHp = System.Convert.ToUInt32(Mathf.RoundToInt((float)m_EnemyCharacter.MaxHp*0.5f));
+					uint RevivedHp = System.Convert.ToUInt32(Mathf.RoundToInt(m_EnemyCharacter.MaxHp*0.5f));
 					m_EnemyCharacter.Hp = RevivedHp;
 					//Restore enemy HP
 					((BattleManager)mySceneManager).PlayerAttack(m_EnemyCharacter.Hp, RevivedHp, true);
