@@ -44,135 +44,135 @@ public class CardGenerator : MonoBehaviour {
 	/// <summary>
 	/// Values 0 to 53 get a face; 54 and up hide everything but the back.
 	/// </summary>
-	public void GenerateCard(byte CardRank)
+	public void GenerateCard(byte CardValue)
 	{
-		cardNumber = CardRank;
-		if ( CardRank < 54 )
+		cardNumber = CardValue;
+		if ( CardValue < 54 )
 		{
-			foreach (SimpleSprite mfPartner in m_Rank)
+			foreach (SimpleSprite RankSprite in m_Rank)
 			{
-				if (mfPartner.gameObject.active == false)
+				if (RankSprite.gameObject.active == false)
 				{
-					mfPartner.gameObject.SetActiveRecursively(true);
+					RankSprite.gameObject.SetActiveRecursively(true);
 				}
 				
 				// Integer division picks the suit row: quotients 1 and 3 use the rank row at y
 				// 116, 0 and 2 the row at y 144.
-				if(Mathf.RoundToInt(CardRank/13) == 1 || Mathf.RoundToInt(CardRank/13) == 3)
+				if(Mathf.RoundToInt(CardValue/13) == 1 || Mathf.RoundToInt(CardValue/13) == 3)
 				{
-					if(CardRank%13 == 12)
+					if(CardValue%13 == 12)
 					{
-						mfPartner.SetLowerLeftPixel(new Vector2(34,116));
+						RankSprite.SetLowerLeftPixel(new Vector2(34,116));
 					}
-					else if(CardRank%13 == 0)
+					else if(CardValue%13 == 0)
 					{
-						mfPartner.SetLowerLeftPixel(new Vector2(60,116));
+						RankSprite.SetLowerLeftPixel(new Vector2(60,116));
 					}
-					else if(CardRank%13 == 1)
+					else if(CardValue%13 == 1)
 					{
-						mfPartner.SetLowerLeftPixel(new Vector2(86,116));
+						RankSprite.SetLowerLeftPixel(new Vector2(86,116));
 					}
-					else if(CardRank%13 == 2)
+					else if(CardValue%13 == 2)
 					{
-						mfPartner.SetLowerLeftPixel(new Vector2(112,116));
+						RankSprite.SetLowerLeftPixel(new Vector2(112,116));
 					}
-					else if(CardRank%13 == 3)
+					else if(CardValue%13 == 3)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(138,116));
+						RankSprite.SetLowerLeftPixel(new Vector2(138,116));
 					}
-					else if(CardRank%13 == 4)
+					else if(CardValue%13 == 4)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(164,116));
+						RankSprite.SetLowerLeftPixel(new Vector2(164,116));
 					}
-					else if(CardRank%13 == 5)
+					else if(CardValue%13 == 5)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(190,116));
+						RankSprite.SetLowerLeftPixel(new Vector2(190,116));
 					}
-					else if(CardRank%13 == 6)
+					else if(CardValue%13 == 6)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(216,116));
+						RankSprite.SetLowerLeftPixel(new Vector2(216,116));
 					}
-					else if(CardRank%13 == 7)
+					else if(CardValue%13 == 7)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(242,116));
+						RankSprite.SetLowerLeftPixel(new Vector2(242,116));
 					}
-					else if(CardRank%13 == 8)
+					else if(CardValue%13 == 8)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(268,116));
+						RankSprite.SetLowerLeftPixel(new Vector2(268,116));
 					}
-					else if(CardRank%13 == 9)
+					else if(CardValue%13 == 9)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(294,116));
+						RankSprite.SetLowerLeftPixel(new Vector2(294,116));
 					}
-					else if(CardRank%13 == 10)
+					else if(CardValue%13 == 10)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(320,116));
+						RankSprite.SetLowerLeftPixel(new Vector2(320,116));
 					}
-					else if(CardRank%13 == 11)
+					else if(CardValue%13 == 11)
 					{	
 						// Remainder 11 sits at the left end of the row, x 8, before remainder 12
 						// at x 34; each step is 26 pixels wide.
-						mfPartner.SetLowerLeftPixel(new Vector2(8,116));
+						RankSprite.SetLowerLeftPixel(new Vector2(8,116));
 					}
 				}
-				else if(Mathf.RoundToInt(CardRank/13) == 0 || Mathf.RoundToInt(CardRank/13) == 2)
+				else if(Mathf.RoundToInt(CardValue/13) == 0 || Mathf.RoundToInt(CardValue/13) == 2)
 				{
-					if(CardRank%13 == 12)
+					if(CardValue%13 == 12)
 					{
-						mfPartner.SetLowerLeftPixel(new Vector2(34,144));
+						RankSprite.SetLowerLeftPixel(new Vector2(34,144));
 					}
-					else if(CardRank%13 == 0)
+					else if(CardValue%13 == 0)
 					{
-						mfPartner.SetLowerLeftPixel(new Vector2(60,144));
+						RankSprite.SetLowerLeftPixel(new Vector2(60,144));
 					}
-					else if(CardRank%13 == 1)
+					else if(CardValue%13 == 1)
 					{
-						mfPartner.SetLowerLeftPixel(new Vector2(86,144));
+						RankSprite.SetLowerLeftPixel(new Vector2(86,144));
 					}
-					else if(CardRank%13 == 2)
+					else if(CardValue%13 == 2)
 					{
-						mfPartner.SetLowerLeftPixel(new Vector2(112,144));
+						RankSprite.SetLowerLeftPixel(new Vector2(112,144));
 					}
-					else if(CardRank%13 == 3)
+					else if(CardValue%13 == 3)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(138,144));
+						RankSprite.SetLowerLeftPixel(new Vector2(138,144));
 					}
-					else if(CardRank%13 == 4)
+					else if(CardValue%13 == 4)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(164,144));
+						RankSprite.SetLowerLeftPixel(new Vector2(164,144));
 					}
-					else if(CardRank%13 == 5)
+					else if(CardValue%13 == 5)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(190,144));
+						RankSprite.SetLowerLeftPixel(new Vector2(190,144));
 					}
-					else if(CardRank%13 == 6)
+					else if(CardValue%13 == 6)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(216,144));
+						RankSprite.SetLowerLeftPixel(new Vector2(216,144));
 					}
-					else if(CardRank%13 == 7)
+					else if(CardValue%13 == 7)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(242,144));
+						RankSprite.SetLowerLeftPixel(new Vector2(242,144));
 					}
-					else if(CardRank%13 == 8)
+					else if(CardValue%13 == 8)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(268,144));
+						RankSprite.SetLowerLeftPixel(new Vector2(268,144));
 					}
-					else if(CardRank%13 == 9)
+					else if(CardValue%13 == 9)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(294,144));
+						RankSprite.SetLowerLeftPixel(new Vector2(294,144));
 					}
-					else if(CardRank%13 == 10)
+					else if(CardValue%13 == 10)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(320,144));
+						RankSprite.SetLowerLeftPixel(new Vector2(320,144));
 					}
-					else if(CardRank%13 == 11)
+					else if(CardValue%13 == 11)
 					{	
-						mfPartner.SetLowerLeftPixel(new Vector2(8,144));
+						RankSprite.SetLowerLeftPixel(new Vector2(8,144));
 					}
 				}
 				else
 				{
-					mfPartner.gameObject.SetActiveRecursively(false);
+					RankSprite.gameObject.SetActiveRecursively(false);
 				}
 				
 			}
@@ -183,23 +183,23 @@ public class CardGenerator : MonoBehaviour {
 			}
 			
 			// Quotient 4 covers values 52 and 53, which get their own suit region.
-			if(Mathf.RoundToInt(CardRank/13) == 4)
+			if(Mathf.RoundToInt(CardValue/13) == 4)
 			{
 				m_Suit.SetLowerLeftPixel(new Vector2(84,88));
 			}
-			else if(Mathf.RoundToInt(CardRank/13) == 3)
+			else if(Mathf.RoundToInt(CardValue/13) == 3)
 			{
 				m_Suit.SetLowerLeftPixel(new Vector2(166,88));
 			}
-			else if(Mathf.RoundToInt(CardRank/13) == 2)
+			else if(Mathf.RoundToInt(CardValue/13) == 2)
 			{
 				m_Suit.SetLowerLeftPixel(new Vector2(248,88));
 			}
-			else if(Mathf.RoundToInt(CardRank/13) == 1)
+			else if(Mathf.RoundToInt(CardValue/13) == 1)
 			{
 				m_Suit.SetLowerLeftPixel(new Vector2(329,88));
 			}
-			else if(Mathf.RoundToInt(CardRank/13) == 0)
+			else if(Mathf.RoundToInt(CardValue/13) == 0)
 			{
 				m_Suit.SetLowerLeftPixel(new Vector2(412,88));
 			}
@@ -215,15 +215,15 @@ public class CardGenerator : MonoBehaviour {
 			}
 			
 			// Only remainders 8, 9 and 10 show a head picture; all others hide it.
-			if(CardRank%13 == 8)
+			if(CardValue%13 == 8)
 			{	
 				m_JQKHead.SetLowerLeftPixel(new Vector2(248,243));
 			}
-			else if(CardRank%13 == 9)
+			else if(CardValue%13 == 9)
 			{	
 				m_JQKHead.SetLowerLeftPixel(new Vector2(84,243));
 			}
-			else if(CardRank%13 == 10)
+			else if(CardValue%13 == 10)
 			{	
 				m_JQKHead.SetLowerLeftPixel(new Vector2(166,243));
 			}
@@ -234,9 +234,9 @@ public class CardGenerator : MonoBehaviour {
 		}
 		else
 		{
-			foreach (SimpleSprite mfPartner in m_Rank)
+			foreach (SimpleSprite RankSprite in m_Rank)
 			{
-				mfPartner.gameObject.SetActiveRecursively(false);
+				RankSprite.gameObject.SetActiveRecursively(false);
 			}
 			
 			m_Suit.gameObject.SetActiveRecursively(false);
@@ -258,11 +258,11 @@ public class CardGenerator : MonoBehaviour {
 		m_Suit.height *= _scaleHeight;
 		
 		// Set Rank Scale
-		foreach (SimpleSprite mfPartner in m_Rank)
+		foreach (SimpleSprite RankSprite in m_Rank)
 		{
-			mfPartner.width *= _scaleWidth;
-			mfPartner.height *= _scaleHeight;
-			mfPartner.transform.position = new Vector3(m_Suit.transform.position.x, m_Suit.transform.position.y, mfPartner.transform.position.z);
+			RankSprite.width *= _scaleWidth;
+			RankSprite.height *= _scaleHeight;
+			RankSprite.transform.position = new Vector3(m_Suit.transform.position.x, m_Suit.transform.position.y, RankSprite.transform.position.z);
 		}
     }
 	

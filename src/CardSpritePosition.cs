@@ -7,12 +7,12 @@ public struct SpritePosition
 	public int width;
 	public int height;
 	
-	public SpritePosition(int x1, int y1, int w1 , int h1)
+	public SpritePosition(int x, int y, int width , int height)
 	{
-		this.x = x1;
-		this.y = y1;
-		this.width = w1;
-		this.height = h1;
+		this.x = x;
+		this.y = y;
+		this.width = width;
+		this.height = height;
 	}
 };
 

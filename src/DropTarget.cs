@@ -55,7 +55,7 @@ public class DropTarget : MonoBehaviour {
             // Input Success?
             if(m_MainGameController.ProcessMoveCard(dragObject.gameObject, DropTargetIndex))
             {
-                ((UIButton)dragObject).DropHandled = true;
+                dragObject.DropHandled = true;
 				m_MainGameController.MoveObjectToCenter(dragObject.gameObject,DropTargetIndex);
                 
             }

@@ -138,7 +138,7 @@ public partial class MainGameController : GamePanelManagerBase
 			Global.SetBlockInput(true);
 			
 			// Every hand these two cards complete, led by their own line's
-			CardNuts Result = SangokuPokerCard.Evaluate(m_PlayCardPanel, Row, Col, EndRow, EndCol, m_PlayerEffect[8] > 0);
+			CardNuts Result = SangokuPokerCard.Evaluate(m_PlayCardPanel, Row, Col, EndRow, EndCol, m_PlayerEffect[(int)Skill.Snake] > 0);
 			if(Result.Nuts > 0)
 			{
 				MovableMask1.transform.position = new Vector3(m_DropPositions[EndRow * 5 + EndCol].x,
@@ -150,7 +150,7 @@ public partial class MainGameController : GamePanelManagerBase
 				
 				// Thunder leaves the hands without their hit effects, as in AIAction
 				StartCoroutine(AttackAnimation(true, Result.Combos, Result.ComboPlace, Result.ComboCard,
-					m_PlayerEffect[3] > 0 ? m_EmptyHitEffect : m_PlayerCharacter.HitEffects, m_PlayerCharacter.Damage));
+					m_PlayerEffect[(int)PlayerStatus.Thunder] > 0 ? m_EmptyHitEffect : m_PlayerCharacter.HitEffects, m_PlayerCharacter.Damage));
 			}
 			else
 			{
@@ -169,19 +169,19 @@ public partial class MainGameController : GamePanelManagerBase
 	{
 		bool GameEnd = false;
 		
-		if(m_EnemyEffect[6] > 0)
+		if(m_EnemyEffect[(int)Skill.Chained] > 0)
 		{
-			m_EnemyEffect[6] --;
-			if(m_EnemyEffect[6] == 0)
+			m_EnemyEffect[(int)Skill.Chained] --;
+			if(m_EnemyEffect[(int)Skill.Chained] == 0)
 			{
 				m_EnemySkillManager.EffectAnimations[1].gameObject.SetActiveRecursively(false);
 			}
 		}
 		
-		if(m_EnemyEffect[7] > 0)
+		if(m_EnemyEffect[(int)Skill.Iron] > 0)
 		{
-			m_EnemyEffect[7] --;
-			if(m_EnemyEffect[7] == 0)
+			m_EnemyEffect[(int)Skill.Iron] --;
+			if(m_EnemyEffect[(int)Skill.Iron] == 0)
 			{
 				m_EnemySkillManager.EffectAnimations[1].gameObject.SetActiveRecursively(false);
 				m_EnemySkillManager.PlayEA(3);
@@ -192,10 +192,10 @@ public partial class MainGameController : GamePanelManagerBase
 		}
 		
 		// Poison
-		if(m_EnemyEffect[2] > 0)
+		if(m_EnemyEffect[(int)PlayerStatus.Poison] > 0)
 		{
-			m_EnemyEffect[2] --;
-			if(m_EnemyEffect[2] == 0)
+			m_EnemyEffect[(int)PlayerStatus.Poison] --;
+			if(m_EnemyEffect[(int)PlayerStatus.Poison] == 0)
 			{
 				(mySceneManager as BattleManager).RemoveEffectIcon(false, PlayerStatus.Poison);
 			}
@@ -241,13 +241,13 @@ public partial class MainGameController : GamePanelManagerBase
 		{
 			StartCoroutine(BattleEnd(0, 0));
 		}
-		else if(m_EnemyEffect[4] > 0 || m_EnemyEffect[12] > 0)
+		else if(m_EnemyEffect[(int)PlayerStatus.Chaos] > 0 || m_EnemyEffect[(int)Skill.DrawAndDismiss] > 0)
 		{
 			// chaos
-			if(m_EnemyEffect[4] > 0)
+			if(m_EnemyEffect[(int)PlayerStatus.Chaos] > 0)
 			{
-				m_EnemyEffect[4] --;
-				if(m_EnemyEffect[4] == 0)
+				m_EnemyEffect[(int)PlayerStatus.Chaos] --;
+				if(m_EnemyEffect[(int)PlayerStatus.Chaos] == 0)
 				{
 					(mySceneManager as BattleManager).RemoveEffectIcon(false, PlayerStatus.Chaos);
 				}
@@ -255,14 +255,14 @@ public partial class MainGameController : GamePanelManagerBase
 			}
 			
 			// the player's draw-and-dismiss
-			if(m_EnemyEffect[12] > 0)
+			if(m_EnemyEffect[(int)Skill.DrawAndDismiss] > 0)
 			{
-				m_PlayerSkillManager.EffectAnimations[m_EnemyEffect[12] * 2 - 2].gameObject.SetActiveRecursively(false);
-				m_EnemyEffect[12] --;
-				if(m_EnemyEffect[12] > 0)
+				m_PlayerSkillManager.EffectAnimations[m_EnemyEffect[(int)Skill.DrawAndDismiss] * 2 - 2].gameObject.SetActiveRecursively(false);
+				m_EnemyEffect[(int)Skill.DrawAndDismiss] --;
+				if(m_EnemyEffect[(int)Skill.DrawAndDismiss] > 0)
 				{
-					m_PlayerSkillManager.EffectAnimations[m_EnemyEffect[12] * 2 - 2].gameObject.SetActiveRecursively(true);
-					m_PlayerSkillManager.PlayEA(m_EnemyEffect[12] * 2 - 2);
+					m_PlayerSkillManager.EffectAnimations[m_EnemyEffect[(int)Skill.DrawAndDismiss] * 2 - 2].gameObject.SetActiveRecursively(true);
+					m_PlayerSkillManager.PlayEA(m_EnemyEffect[(int)Skill.DrawAndDismiss] * 2 - 2);
 				}
 			}
 			
@@ -273,11 +273,11 @@ public partial class MainGameController : GamePanelManagerBase
 			uint DrawNumber = m_EnemyPassed ? 4u : 2u;
 			
 			// foodless
-			if(m_EnemyEffect[14] > 0)
+			if(m_EnemyEffect[(int)Skill.Foodless] > 0)
 			{
 				DrawNumber -= 1;
-				m_EnemyEffect[14] --;
-				if(m_EnemyEffect[14] == 0)
+				m_EnemyEffect[(int)Skill.Foodless] --;
+				if(m_EnemyEffect[(int)Skill.Foodless] == 0)
 				{
 					(mySceneManager as BattleManager).SkillButtonEffectStop(true);
 				}

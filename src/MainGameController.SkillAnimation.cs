@@ -145,12 +145,12 @@ public partial class MainGameController : GamePanelManagerBase {
 						if (m_HandCard[HandIndex][j] != 99 && m_HandCardPool[HandIndex][j] != null) {
 							// Spades and hearts play their own animation. Cards of any other suit
 							// are still discarded but add nothing to the damage or heal.
-							if (SangokuPokerCard.CardMap[m_HandCard[HandIndex][j]].suit == 3) {
+							if (SangokuPokerCard.CardMap[m_HandCard[HandIndex][j]].suit == (int)SuitType.Spade) {
 								m_PlayerSkillManager.EffectAnimations[j + 1].gameObject.SetActiveRecursively(true);
 								m_PlayerSkillManager.PlayEA((uint)(j + 1));
 								yield return new WaitForSeconds(0.5f);
 								SpadeCount++;
-							} else if (SangokuPokerCard.CardMap[m_HandCard[HandIndex][j]].suit == 2) {
+							} else if (SangokuPokerCard.CardMap[m_HandCard[HandIndex][j]].suit == (int)SuitType.Heart) {
 								// Heart animations on the player side use slots 6..9, so
 								// EffectAnimations needs at least 10 entries.
 								m_PlayerSkillManager.EffectAnimations[j + 6].gameObject.SetActiveRecursively(true);
@@ -184,7 +184,7 @@ public partial class MainGameController : GamePanelManagerBase {
 					//plot hp-bar animation
 					m_EnemyCharacter.Hp = System.Convert.ToUInt32(Math.Max(0, (int)m_EnemyCharacter.Hp - Damage));
 					((BattleManager)mySceneManager).PlayerAttack(m_EnemyCharacter.Hp, Damage);
-					m_PlayerCharacter.Hp = System.Convert.ToUInt32(Math.Min(m_PlayerCharacter.MaxHp, m_PlayerCharacter.Hp + Heal));
+					m_PlayerCharacter.Hp = Math.Min(m_PlayerCharacter.MaxHp, m_PlayerCharacter.Hp + Heal);
 					((BattleManager)mySceneManager).EnemyAttack(m_PlayerCharacter.Hp, Heal, true);
 
 					((BattleManager)mySceneManager).DisplayDamage(false);
@@ -263,17 +263,17 @@ public partial class MainGameController : GamePanelManagerBase {
 					}
 					for (int i = 0; i < ExchangeCount; i++) {
 						// Maps 0..8 onto rows and columns 1..3 of the play panel. Example: index 5
-						// gives x = 5/3+1 = 2 and y = 5%3+1 = 3.
-						int x = ExchangeCardIndex[i] / 3 + 1;
-						int y = ExchangeCardIndex[i] % 3 + 1;
+						// gives Row = 5/3+1 = 2 and Col = 5%3+1 = 3.
+						int Row = ExchangeCardIndex[i] / 3 + 1;
+						int Col = ExchangeCardIndex[i] % 3 + 1;
 						// A cell that holds 99 or has no card object is left unchanged, so fewer
 						// than two cells may be swapped.
-						if (m_PlayCardPanel[x][y] != 99 && m_PublicCardPool[x][y] != null) {
-							m_WholeDeck.Add(m_PlayCardPanel[x][y]);
-							m_PlayCardPanel[x][y] = 53;
+						if (m_PlayCardPanel[Row][Col] != 99 && m_PublicCardPool[Row][Col] != null) {
+							m_WholeDeck.Add(m_PlayCardPanel[Row][Col]);
+							m_PlayCardPanel[Row][Col] = 53;
 							// Started without waiting. The 0.8 s wait after the loop gives both
 							// swap animations time to run.
-							StartCoroutine(ChangeCardAnimation(m_PublicCardPool[x][y], m_PlayCardPanel[x][y]));
+							StartCoroutine(ChangeCardAnimation(m_PublicCardPool[Row][Col], m_PlayCardPanel[Row][Col]));
 						}
 					}
 					yield return new WaitForSeconds(0.8f);
@@ -323,7 +323,7 @@ public partial class MainGameController : GamePanelManagerBase {
 								DistributeCardAnimation(GameCard, m_PlayerCardPositions[j]);
 								// Only cards of suit 1 or 3 are counted. CardCount is at most 4
 								// here, because this case reaches it at 0.
-								if (SangokuPokerCard.CardMap[m_HandCard[0][j]].suit == 1 || SangokuPokerCard.CardMap[m_HandCard[0][j]].suit == 3) {
+								if (SangokuPokerCard.CardMap[m_HandCard[0][j]].suit == (int)SuitType.Club || SangokuPokerCard.CardMap[m_HandCard[0][j]].suit == (int)SuitType.Spade) {
 									CardCount++;
 								}
 								yield return new WaitForSeconds(0.1f);
@@ -489,14 +489,14 @@ public partial class MainGameController : GamePanelManagerBase {
 					int HeartCount = 0;
 					for (int j = 0; j < 4; j++) {
 						if (m_HandCard[HandIndex][j] != 99 && m_HandCardPool[HandIndex][j] != null) {
-							if (SangokuPokerCard.CardMap[m_HandCard[HandIndex][j]].suit == 3) {
+							if (SangokuPokerCard.CardMap[m_HandCard[HandIndex][j]].suit == (int)SuitType.Spade) {
 								// The enemy side shows an animation only for spades, in slots
 								// 2..5. Hearts are counted without an animation.
 								m_EnemySkillManager.EffectAnimations[j + 2].gameObject.SetActiveRecursively(true);
 								m_EnemySkillManager.PlayEA((uint)(j + 2));
 								yield return new WaitForSeconds(0.5f);
 								SpadeCount++;
-							} else if (SangokuPokerCard.CardMap[m_HandCard[HandIndex][j]].suit == 2) {
+							} else if (SangokuPokerCard.CardMap[m_HandCard[HandIndex][j]].suit == (int)SuitType.Heart) {
 								HeartCount++;
 							}
 							m_HandCardPool[HandIndex][j].GetComponent<UIPanel>().StartTransition("Dismiss Forward");
@@ -523,7 +523,7 @@ public partial class MainGameController : GamePanelManagerBase {
 					//plot hp-bar animation
 					m_PlayerCharacter.Hp = System.Convert.ToUInt32(Math.Max(0, (int)m_PlayerCharacter.Hp - Damage));
 					((BattleManager)mySceneManager).EnemyAttack(m_PlayerCharacter.Hp, Damage);
-					m_EnemyCharacter.Hp = System.Convert.ToUInt32(Math.Min(m_EnemyCharacter.MaxHp, m_EnemyCharacter.Hp + Heal));
+					m_EnemyCharacter.Hp = Math.Min(m_EnemyCharacter.MaxHp, m_EnemyCharacter.Hp + Heal);
 					((BattleManager)mySceneManager).PlayerAttack(m_EnemyCharacter.Hp, Heal, true);
 
 					((BattleManager)mySceneManager).DisplayDamage(false);
@@ -587,12 +587,12 @@ public partial class MainGameController : GamePanelManagerBase {
 						ExchangeCardIndex[i] = Index;
 					}
 					for (int i = 0; i < ExchangeCount; i++) {
-						int x = ExchangeCardIndex[i] / 3 + 1;
-						int y = ExchangeCardIndex[i] % 3 + 1;
-						if (m_PlayCardPanel[x][y] != 99 && m_PublicCardPool[x][y] != null) {
-							m_WholeDeck.Add(m_PlayCardPanel[x][y]);
-							m_PlayCardPanel[x][y] = 53;
-							StartCoroutine(ChangeCardAnimation(m_PublicCardPool[x][y], m_PlayCardPanel[x][y]));
+						int Row = ExchangeCardIndex[i] / 3 + 1;
+						int Col = ExchangeCardIndex[i] % 3 + 1;
+						if (m_PlayCardPanel[Row][Col] != 99 && m_PublicCardPool[Row][Col] != null) {
+							m_WholeDeck.Add(m_PlayCardPanel[Row][Col]);
+							m_PlayCardPanel[Row][Col] = 53;
+							StartCoroutine(ChangeCardAnimation(m_PublicCardPool[Row][Col], m_PlayCardPanel[Row][Col]));
 						}
 					}
 					yield return new WaitForSeconds(0.8f);
@@ -635,7 +635,7 @@ public partial class MainGameController : GamePanelManagerBase {
 								// Enemy cards are drawn without dragging enabled.
 								GameCard.GetComponent<CardGenerator>().IsDraggable = false;
 								DistributeCardAnimation(GameCard, m_EnemyCardPositions[j]);
-								if (SangokuPokerCard.CardMap[m_HandCard[1][j]].suit == 1 || SangokuPokerCard.CardMap[m_HandCard[1][j]].suit == 3) {
+								if (SangokuPokerCard.CardMap[m_HandCard[1][j]].suit == (int)SuitType.Club || SangokuPokerCard.CardMap[m_HandCard[1][j]].suit == (int)SuitType.Spade) {
 									CardCount++;
 								}
 								yield return new WaitForSeconds(0.1f);

@@ -135,9 +135,8 @@ public class PlayCardMask : MonoBehaviour
 		case FieldPlace.Column4:
 			for(int i=0; i<5; i++)
 			{
-				// Subtracting 5 assumes Column0 has the value 5 in FieldPlace; Row0 must have the
-				// value 0 for the row case below.
-				if(i == (int)Place - 5)
+				// Row0 must have the value 0 for the row case below.
+				if(i == (int)Place - (int)FieldPlace.Column0)
 				{
 					m_MaskColumn[i].gameObject.active = false;
 				}
