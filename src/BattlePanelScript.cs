@@ -44,9 +44,9 @@ public class BattlePanelScript : GamePanelManagerBase
     {
         // Every button in the panel gets the general click sound first, so the pass button's own
         // sound set on the next line must come after this loop to win.
-        UIButton[] _UIButton = myPanel.gameObject.GetComponentsInChildren<UIButton>();
-        foreach (UIButton _o in _UIButton)
-            _o.soundOnClick = Global.g_SoundButtonGeneral;
+        UIButton[] buttons = myPanel.gameObject.GetComponentsInChildren<UIButton>();
+        foreach (UIButton button in buttons)
+            button.soundOnClick = Global.g_SoundButtonGeneral;
         PlayerPassButton.GetComponent<UIButton>().soundOnClick = SoundPass;
     }
 
@@ -68,15 +68,15 @@ public class BattlePanelScript : GamePanelManagerBase
 		int speed = 20; 
 		// Rotation happens about UV (0.5, 0.5): shift the centre to the origin, rotate, shift
 		// back, so the texture spins around its middle instead of its corner.
-		var uvAnimationRate = new Vector2(0.5f,0.5f);
+		var uvPivot = new Vector2(0.5f,0.5f);
 		// At 20 degrees per second one full turn takes 18 seconds.
 		Quaternion rotation = Quaternion.Euler(0, 0, Time.time * speed);
-		Matrix4x4 matrix1 = Matrix4x4.TRS (Vector3.zero,rotation, new Vector3(1,1,1));
-		Matrix4x4 matrix2 = Matrix4x4.TRS(-uvAnimationRate, Quaternion.identity, new Vector3(1, 1, 1));
-		Matrix4x4 matrix3 = Matrix4x4.TRS(uvAnimationRate, Quaternion.identity, new Vector3(1, 1, 1));
-		// Matrices apply right to left, so matrix2 (move to origin) runs first and matrix3 (move
+		Matrix4x4 rotateAtOrigin = Matrix4x4.TRS (Vector3.zero,rotation, new Vector3(1,1,1));
+		Matrix4x4 toOrigin = Matrix4x4.TRS(-uvPivot, Quaternion.identity, new Vector3(1, 1, 1));
+		Matrix4x4 fromOrigin = Matrix4x4.TRS(uvPivot, Quaternion.identity, new Vector3(1, 1, 1));
+		// Matrices apply right to left, so toOrigin (move to origin) runs first and fromOrigin (move
 		// back) runs last.
-		SpecialPatternMaterial.material.SetMatrix("_Rotation", matrix3 * matrix1 * matrix2);
+		SpecialPatternMaterial.material.SetMatrix("_Rotation", fromOrigin * rotateAtOrigin * toOrigin);
     }
 
     /// <summary>
@@ -125,12 +125,12 @@ public class BattlePanelScript : GamePanelManagerBase
         BattleBG[1].material.mainTexture = (Texture2D)Global.LoadCommon("Textures/BattleMapBg/" + Global.g_SettingGame[Global.g_GameID].m_BackgroundTexture + "_R");
 
         // Load Background Sky Texture
-        Object _Texture = Global.LoadCommon("Textures/BattleMapBg/" + Global.g_SettingGame[Global.g_GameID].m_SkyTexture);
+        Object skyTexture = Global.LoadCommon("Textures/BattleMapBg/" + Global.g_SettingGame[Global.g_GameID].m_SkyTexture);
         // Without a sky texture the sky object is hidden instead of keeping the last one.
-        if (_Texture != null)
+        if (skyTexture != null)
         {
             SkyBg_M.gameObject.SetActiveRecursively(true);
-            SkyBg_M.material.mainTexture = (Texture2D)_Texture;
+            SkyBg_M.material.mainTexture = (Texture2D)skyTexture;
         }
         else
         {
@@ -251,7 +251,7 @@ public class BattlePanelScript : GamePanelManagerBase
         ActionText.PlayAnim((int)Pattern - 1 + 2);
 
         // Pattern values of 4 and above use the special background and the rotating light effect.
-        if ((int)Pattern >= 4)
+        if ((int)Pattern >= (int)SangokuNuts.Straight)
         {
             ActionBg.GetComponent<PackedSprite>().PlayAnim(2);
 

@@ -131,9 +131,9 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
             Hp_No.Text = m_PreviousHp.ToString() + "/" + m_MaxHp.ToString();
 
             // The width and the pixel size both track the animated value.
-            HpBar.Setup((m_HpBarDimension.x * (float)m_PreviousHp) / (float)m_MaxHp,
+            HpBar.Setup((m_HpBarDimension.x * m_PreviousHp) / m_MaxHp,
                                 Mathf.RoundToInt(m_HpBarDimension.y), HpBar.lowerLeftPixel,
-                                new Vector2((m_HpBarDimension.x * (float)m_PreviousHp) / (float)m_MaxHp,
+                                new Vector2((m_HpBarDimension.x * m_PreviousHp) / m_MaxHp,
                                             Mathf.RoundToInt(m_HpBarDimension.y)));
         }
 
@@ -145,9 +145,9 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
         {
             // Lerp clamps its third argument to 0..1, so the bar stays at the start percentage
             // until the last second, then slides to the end percentage.
-            ShieldHpBar.Setup(m_ShieldHpbarDimension.x * (Mathf.Lerp((float)m_EndPercentage, (float)m_StartPercentage, AnimationTime)) / 100.0f,
+            ShieldHpBar.Setup(m_ShieldHpbarDimension.x * (Mathf.Lerp(m_EndPercentage, m_StartPercentage, AnimationTime)) / 100.0f,
                 Mathf.RoundToInt(m_ShieldHpbarDimension.y), ShieldHpBar.lowerLeftPixel,
-                new Vector2(m_ShieldHpbarDimension.x * (Mathf.Lerp((float)m_EndPercentage, (float)m_StartPercentage, AnimationTime)) / 100.0f,
+                new Vector2(m_ShieldHpbarDimension.x * (Mathf.Lerp(m_EndPercentage, m_StartPercentage, AnimationTime)) / 100.0f,
                             Mathf.RoundToInt(m_ShieldHpbarDimension.y)));
         }
         else
@@ -200,11 +200,11 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
         {
             // The 0.8 factor scales the texture's centre offset; the enemy side mirrors the
             // horizontal shift.
-            CharacterObject.transform.position = m_CharacterObjectPosition + Vector3.up * (float)characterTexture.CenterY * 0.8f + Vector3.right * (float)characterTexture.CenterX * 0.8f; 
+            CharacterObject.transform.position = m_CharacterObjectPosition + Vector3.up * characterTexture.CenterY * 0.8f + Vector3.right * characterTexture.CenterX * 0.8f; 
         }
         else
         {
-            CharacterObject.transform.position = m_CharacterObjectPosition + Vector3.up * (float)characterTexture.CenterY * 0.8f + Vector3.left * (float)characterTexture.CenterX * 0.8f; 
+            CharacterObject.transform.position = m_CharacterObjectPosition + Vector3.up * characterTexture.CenterY * 0.8f + Vector3.left * characterTexture.CenterX * 0.8f; 
         }
 
         //change name image
@@ -290,9 +290,9 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
         ExBarUpdate();
         Hp_No.Text = m_CurrentHp.ToString() + "/" + m_MaxHp.ToString();
         // CeilToInt makes any non-zero HP show at least one pixel of bar.
-        HpBar.Setup(Mathf.CeilToInt((m_HpBarDimension.x * (float)m_CurrentHp) / (float)m_MaxHp),
+        HpBar.Setup(Mathf.CeilToInt((m_HpBarDimension.x * m_CurrentHp) / m_MaxHp),
                             Mathf.RoundToInt(m_HpBarDimension.y), HpBar.lowerLeftPixel,
-                            new Vector2(Mathf.CeilToInt((m_HpBarDimension.x * (float)m_CurrentHp) / (float)m_MaxHp),
+                            new Vector2(Mathf.CeilToInt((m_HpBarDimension.x * m_CurrentHp) / m_MaxHp),
                                         Mathf.RoundToInt(m_HpBarDimension.y)));
 
         CharacterDiePanel.StartTransition(UIPanelManager.SHOW_MODE.BringInBack);
@@ -316,11 +316,11 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
         }
         else
         {
-             SimpleSprite tmpTexture = TargetObject.GetComponentInChildren<SimpleSprite>();
+             SimpleSprite TargetSprite = TargetObject.GetComponentInChildren<SimpleSprite>();
  
-             if (tmpTexture != null)
+             if (TargetSprite != null)
              {
-                tmpTexture.Setup(tmpTexture.width, tmpTexture.height, tmpTexture.lowerLeftPixel, tmpTexture.pixelDimensions);
+                TargetSprite.Setup(TargetSprite.width, TargetSprite.height, TargetSprite.lowerLeftPixel, TargetSprite.pixelDimensions);
              }
         }     
     }
@@ -386,9 +386,9 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
         m_PreviousHp = m_CurrentHp;
         Hp_No.Text = m_CurrentHp.ToString() + "/" + m_MaxHp.ToString();
 
-        HpBar.Setup((m_HpBarDimension.x * (float)m_CurrentHp) / (float)m_MaxHp, 
+        HpBar.Setup((m_HpBarDimension.x * m_CurrentHp) / m_MaxHp, 
                             Mathf.RoundToInt(m_HpBarDimension.y), HpBar.lowerLeftPixel,
-                            new Vector2((m_HpBarDimension.x * (float)m_CurrentHp) / (float)m_MaxHp,
+                            new Vector2((m_HpBarDimension.x * m_CurrentHp) / m_MaxHp,
                                         Mathf.RoundToInt(m_HpBarDimension.y)));
     }
 
@@ -444,8 +444,8 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
             ExBarLoop.gameObject.SetActiveRecursively(false);
         }
         
-        ExBar.Setup(Mathf.FloorToInt(m_ExBarDimension.x * (float)m_Ex * 0.01f), Mathf.RoundToInt(m_ExBarDimension.y), 
-                    ExBar.lowerLeftPixel, new Vector2(Mathf.FloorToInt(m_ExBarDimension.x * (float)m_Ex * 0.01f),
+        ExBar.Setup(Mathf.FloorToInt(m_ExBarDimension.x * m_Ex * 0.01f), Mathf.RoundToInt(m_ExBarDimension.y), 
+                    ExBar.lowerLeftPixel, new Vector2(Mathf.FloorToInt(m_ExBarDimension.x * m_Ex * 0.01f),
                                                       Mathf.RoundToInt(m_ExBarDimension.y)));
         
         // The start and loop animations' active flags keep the full-gauge animation and sound from
@@ -550,13 +550,13 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
             StatusIcons[(int)m_ActiveEffect[i]].position = m_StatusIconPositions[i];
             StatusIcons[(int)m_ActiveEffect[i]].gameObject.active = true;
 
-            TutorialIndex TmpTutorial = (TutorialIndex)((int)TutorialIndex.Poison + (int)m_ActiveEffect[i]);
+            TutorialIndex StatusTutorial = (TutorialIndex)((int)TutorialIndex.Poison + (int)m_ActiveEffect[i]);
 
             // Each status tutorial is marked passed before showing, so it appears only once.
-            if (!Global.g_PlayerData.IsTutorialPassed(TmpTutorial))
+            if (!Global.g_PlayerData.IsTutorialPassed(StatusTutorial))
             {
-                Global.g_TutorialID = TmpTutorial;
-                Global.g_PlayerData.TutorialPassed(TmpTutorial);
+                Global.g_TutorialID = StatusTutorial;
+                Global.g_PlayerData.TutorialPassed(StatusTutorial);
                 mySceneManager.PanelTransit(PanelTransitions.PM_ShowTutorial);
 
             }
@@ -608,9 +608,9 @@ public class PlayerInfoPanelScript : GamePanelManagerBase
     {
         ShieldHpBg.SetActiveRecursively(true);
 
-        ShieldHpBar.Setup((m_ShieldHpbarDimension.x * (float)StartPercentage) / 100.0f,
+        ShieldHpBar.Setup((m_ShieldHpbarDimension.x * StartPercentage) / 100.0f,
             Mathf.RoundToInt(m_ShieldHpbarDimension.y), ShieldHpBar.lowerLeftPixel,
-            new Vector2(m_ShieldHpbarDimension.x * (float)StartPercentage / 100.0f,
+            new Vector2(m_ShieldHpbarDimension.x * StartPercentage / 100.0f,
                         Mathf.RoundToInt(m_ShieldHpbarDimension.y)));
 
         m_StartPercentage = StartPercentage;

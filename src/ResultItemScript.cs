@@ -114,11 +114,11 @@ public class ResultItemScript : GamePanelManagerBase
         }
         else
         {
-            SimpleSprite tmpTexture = TargetObject.GetComponentInChildren<SimpleSprite>();
+            SimpleSprite TargetSprite = TargetObject.GetComponentInChildren<SimpleSprite>();
 
-            if (tmpTexture != null)
+            if (TargetSprite != null)
             {
-                tmpTexture.Setup(tmpTexture.width, tmpTexture.height, tmpTexture.lowerLeftPixel, tmpTexture.pixelDimensions);
+                TargetSprite.Setup(TargetSprite.width, TargetSprite.height, TargetSprite.lowerLeftPixel, TargetSprite.pixelDimensions);
             }
         }
     }
