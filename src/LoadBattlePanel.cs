@@ -60,17 +60,17 @@ public class LoadBattlePanel : GamePanelManagerBase {
 	/// </summary>
 	void ChangeTextureCommon(GameObject TargetObject, string TextureName) {
 		TargetObject.renderer.materials[0].mainTexture	= Global.LoadCommon(TextureName);
-		SimpleSprite	tTemp							= TargetObject.GetComponentInChildren<SimpleSprite>();
-		if(tTemp != null) {
-			tTemp.Setup(tTemp.width, tTemp.height, tTemp.lowerLeftPixel, tTemp.pixelDimensions);
+		SimpleSprite	TargetSprite							= TargetObject.GetComponentInChildren<SimpleSprite>();
+		if(TargetSprite != null) {
+			TargetSprite.Setup(TargetSprite.width, TargetSprite.height, TargetSprite.lowerLeftPixel, TargetSprite.pixelDimensions);
 		}
 	}
 	
 	void ChangeTextureLanguage(GameObject TargetObject, string TextureName) {
 		TargetObject.renderer.materials[0].mainTexture	= Global.LoadLanguage(TextureName);
-		SimpleSprite	tTemp							= TargetObject.GetComponentInChildren<SimpleSprite>();
-		if(tTemp != null) {
-			tTemp.Setup(tTemp.width, tTemp.height, tTemp.lowerLeftPixel, tTemp.pixelDimensions);
+		SimpleSprite	TargetSprite							= TargetObject.GetComponentInChildren<SimpleSprite>();
+		if(TargetSprite != null) {
+			TargetSprite.Setup(TargetSprite.width, TargetSprite.height, TargetSprite.lowerLeftPixel, TargetSprite.pixelDimensions);
 		}
 	}
 }

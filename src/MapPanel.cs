@@ -342,7 +342,7 @@ public class MapPanel : GamePanelManagerBase
         // The bar and its texture rect are scaled together to show the fill. For example, with HP
         // 30 of 60 and width 200, the width becomes 100. If m_HPMax is 0, the ratio is not a
         // number.
-        float Ratio = (float)Global.g_PlayerData.m_HP / (float)Global.g_PlayerData.m_HPMax;
+        float Ratio = (float)Global.g_PlayerData.m_HP / Global.g_PlayerData.m_HPMax;
         m_HPBar.Setup(m_HPBarFull.x * Ratio, m_HPBar.height, m_HPBar.lowerLeftPixel, new Vector2(m_HPBarFull.y * Ratio, m_HPBar.pixelDimensions.y));
         
         m_HPText.Text = Global.g_PlayerData.m_HP + "/" + Global.g_PlayerData.m_HPMax;
@@ -356,23 +356,23 @@ public class MapPanel : GamePanelManagerBase
 
     public bool IsRealmAnimationFinish()
     {
-        bool Ret = false;
+        bool Playing = false;
         switch (Global.g_RealmType)
         {
             case RealmType.Ng:
-                Ret = m_RealmAnimationNg.IsPlaying();
+                Playing = m_RealmAnimationNg.IsPlaying();
                 break;
             case RealmType.Shu:
-                Ret = m_RealmAnimationShu.IsPlaying();
+                Playing = m_RealmAnimationShu.IsPlaying();
                 break;
             case RealmType.Ngai:
-                Ret = m_RealmAnimationNgai.IsPlaying();
+                Playing = m_RealmAnimationNgai.IsPlaying();
                 break;
         }
         
         // IsPlaying is inverted, so this is true once the animation for the current realm has
         // stopped.
-        return !Ret;
+        return !Playing;
     }
 
     public void StartMapAnimation()
@@ -423,7 +423,7 @@ public class MapPanel : GamePanelManagerBase
 
         // This is the bit of the mission just finished for the first time. For example, a value of
         // 3 gives 8. A flag whose prerequisite mask contains this bit has just been unlocked.
-        uint LastMissionID = (uint)(1 << (int)Global.g_MissionFirstComplete);
+        uint LastMissionBit = (uint)(1 << (int)Global.g_MissionFirstComplete);
 
         for (uint i = 0; i < 3; ++i)
         {
@@ -449,7 +449,7 @@ public class MapPanel : GamePanelManagerBase
                         m_MapFlagList[i][j].FlagLight.PlayAnim(0);
                         // A newly unlocked flag is hidden here, and FinishMissionAnimation shows
                         // it again after its "new" effect.
-                        if (FinishMission && m_MapFlagList[i][j].Flag.gameObject.active && ((attr.m_PreMissionScore & LastMissionID) == LastMissionID))
+                        if (FinishMission && m_MapFlagList[i][j].Flag.gameObject.active && ((attr.m_PreMissionScore & LastMissionBit) == LastMissionBit))
                         {
 		                    m_MapFlagList[i][j].Flag.gameObject.active = false;
                             NewFlags.Add(m_MapFlagList[i][j]);

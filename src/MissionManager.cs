@@ -95,14 +95,12 @@ public class MissionManager : SceneManager {
 		// Must run after all seven prefabs exist, since a null entry in the prefab list would
 		// throw here.
 		for (uint Index = 0; Index < 7u; Index++) {
-			GamePanelManagerBase tempPanelManager;
 			if (m_PanelManagers[Index] == null) {
 				m_PanelManagers[Index] = m_PrefabList[Index].GetComponentInChildren<GamePanelManagerBase>();
 			}
 			
 			if (m_PanelManagers[Index] != null) {
-				tempPanelManager = m_PanelManagers[Index];
-				tempPanelManager.mySceneManager = this;
+				m_PanelManagers[Index].mySceneManager = this;
 			}
 		}
 		
@@ -202,7 +200,7 @@ public class MissionManager : SceneManager {
 		
 		m_PrefabList[1].SetActiveRecursively(true);
 		
-		((LoadBattlePanel)m_PrefabList[1].GetComponentInChildren<LoadBattlePanel>()).StartEnterGameAnimation();
+		m_PrefabList[1].GetComponentInChildren<LoadBattlePanel>().StartEnterGameAnimation();
 		
 		MobileBridge.ShowADBannerDown();
 		

@@ -209,7 +209,7 @@ public class MissionPanel : GamePanelManagerBase
 				// still be open.
 				if (IsMissionCleared() == false)
 				{
-					bool    BlackMan = false;
+					bool    BlackManAppeared = false;
 					//Tutorial for reinforce
 					if ((Global.g_PlayerData.m_HP*2 < Global.g_PlayerData.m_HPMax) &&
 						(Global.g_PlayerData.m_RecoveryCount > 0) &&
@@ -224,20 +224,20 @@ public class MissionPanel : GamePanelManagerBase
 
                     if (Global.g_WholeGameState == Global.WholeGameState.BattleToMission)
                     {
-                        for (uint ID = 1; ID < 8; ID++)
+                        for (uint Index = 1; Index < 8; Index++)
                         {
-                            if (Global.g_PlayerData.m_GameIDList[ID] > 0 &&
-                                Global.g_PlayerData.IsNodeFinished(ID) &&
-                                Global.g_NodeIndex != ID)
+                            if (Global.g_PlayerData.m_GameIDList[Index] > 0 &&
+                                Global.g_PlayerData.IsNodeFinished(Index) &&
+                                Global.g_NodeIndex != Index)
                             {
-                                int randomResult = 980;
+                                int SpawnThreshold = 980;
                                 if (Global.g_RealmType == RealmType.Shu)
                                 {
-                                    randomResult = 960;
+                                    SpawnThreshold = 960;
                                 }
                                 else if (Global.g_RealmType == RealmType.Ngai)
                                 {
-                                    randomResult = 920;
+                                    SpawnThreshold = 920;
                                 }
                                 
                                 // Each finished node other than the current one rolls on its own,
@@ -245,44 +245,44 @@ public class MissionPanel : GamePanelManagerBase
                                 // enemy appears per return from battle. Next(0, 1000) gives
                                 // 0..999, so a threshold of 980 is a 2% chance per node, 960 is 4%
                                 // (Shu) and 920 is 8% (Ngai).
-                                if (m_Random.Next(0, 1000) >= randomResult)
+                                if (m_Random.Next(0, 1000) >= SpawnThreshold)
                                 {
-                                    BlackManAppearAnimation.transform.parent.position = new Vector3(m_CharacterList[ID].transform.position.x,
-                                                                                                    m_CharacterList[ID].transform.position.y,
+                                    BlackManAppearAnimation.transform.parent.position = new Vector3(m_CharacterList[Index].transform.position.x,
+                                                                                                    m_CharacterList[Index].transform.position.y,
                                                                                                     BlackManAppearAnimation.transform.parent.position.z);
                                     BlackManAppearAnimation.transform.parent.gameObject.SetActiveRecursively(true);
                                     BlackManAppearAnimation.Play();
                                     
-                                    m_BlackManIndex = ID;
+                                    m_BlackManIndex = Index;
                                     if (Global.g_RealmType == RealmType.Wei)
                                     {
                                         // Next's upper bound is exclusive, so Wei gets IDs
                                         // 284..342, Shu 357..454 and the rest 456..542. Every
                                         // spawned ID is at or above 282, which is how the rest of
                                         // the panel recognises a roaming enemy.
-                                        Global.g_PlayerData.m_GameIDList[ID] = 282 + Convert.ToUInt32(m_Random.Next(2, 61));
+                                        Global.g_PlayerData.m_GameIDList[Index] = 282 + Convert.ToUInt32(m_Random.Next(2, 61));
                                     }
                                     else if (Global.g_RealmType == RealmType.Shu)
                                     {
-                                        Global.g_PlayerData.m_GameIDList[ID] = 282 + Convert.ToUInt32(m_Random.Next(75, 173));
+                                        Global.g_PlayerData.m_GameIDList[Index] = 282 + Convert.ToUInt32(m_Random.Next(75, 173));
                                     }
                                     else
                                     {
-                                        Global.g_PlayerData.m_GameIDList[ID] = 282 + Convert.ToUInt32(m_Random.Next(174, 261));
+                                        Global.g_PlayerData.m_GameIDList[Index] = 282 + Convert.ToUInt32(m_Random.Next(174, 261));
                                     }
-                                    m_NodeList[ID].SetGameID(Global.g_PlayerData.m_GameIDList[ID]);
+                                    m_NodeList[Index].SetGameID(Global.g_PlayerData.m_GameIDList[Index]);
                                     
                                     // Clearing the node's passed bit makes the spawned enemy block
-                                    // the path again. For ID 3 the mask is ~0b1000, and every
+                                    // the path again. For Index 3 the mask is ~0b1000, and every
                                     // other bit is kept.
-                                    Global.g_PlayerData.m_NodePassed &= ~(1u << (int)ID);
+                                    Global.g_PlayerData.m_NodePassed &= ~(1u << (int)Index);
                                     
                                     m_MissionMenuState = MissionMenuState.BlackAppearAnimation;
-                                    // Setting ID to 8 ends the for loop right after this spawn.
+                                    // Setting Index to 8 ends the for loop right after this spawn.
                                     // The state has already moved to BlackAppearAnimation, so the
                                     // MoveWaiting set above is overridden.
-                                    ID = 8;
-                                    BlackMan = true;
+                                    Index = 8;
+                                    BlackManAppeared = true;
                                 }
                             }
                         }
@@ -290,7 +290,7 @@ public class MissionPanel : GamePanelManagerBase
                     
                     // Input stays blocked while the roaming enemy appears. BlackAppearAnimation
                     // unblocks it once that animation ends.
-                    if (!BlackMan)
+                    if (!BlackManAppeared)
                     {
 						Global.SetBlockInput(false);
                     }
@@ -477,7 +477,7 @@ public class MissionPanel : GamePanelManagerBase
 			{
 				m_HealAnimationOC.gameObject.SetActiveRecursively(false);
 				//HPBar can not have border
-				float	percent = (float)Global.g_PlayerData.m_HP / (float)Global.g_PlayerData.m_HPMax;
+				float	percent = (float)Global.g_PlayerData.m_HP / Global.g_PlayerData.m_HPMax;
 				m_HPBar.Setup(m_HpBarDefaultSize.x*percent, m_HpBarDefaultSize.y,
 							  m_HPBar.lowerLeftPixel, new Vector2(m_HpBarDefaultDimension.x*percent, m_HpBarDefaultDimension.y));
 				m_HPText.Text = Global.g_PlayerData.m_HP.ToString() + "/" + Global.g_PlayerData.m_HPMax;
@@ -738,7 +738,7 @@ public class MissionPanel : GamePanelManagerBase
 			// heal update later rescales from them. For example, 30/120 HP gives 0.25 of the full width.
 			m_HpBarDefaultDimension = m_HPBar.pixelDimensions;
 			m_HpBarDefaultSize = new Vector2(m_HPBar.width, m_HPBar.height);
-			float HPPercentage = (float)Global.g_PlayerData.m_HP / (float)Global.g_PlayerData.m_HPMax;
+			float HPPercentage = (float)Global.g_PlayerData.m_HP / Global.g_PlayerData.m_HPMax;
 			m_HPBar.Setup(m_HPBar.width*HPPercentage, m_HPBar.height,
 			              m_HPBar.lowerLeftPixel, new Vector2(m_HPBar.pixelDimensions.x*HPPercentage, m_HPBar.pixelDimensions.y));
 			m_HPText.Text = Global.g_PlayerData.m_HP.ToString() + "/" + Global.g_PlayerData.m_HPMax;
