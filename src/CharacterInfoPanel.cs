@@ -89,13 +89,13 @@ public class CharacterInfoPanel : GamePanelManagerBase {
 	
 	void Awake () {
 		//Add sound for hard
-		UIButton[] temp = myPanel.gameObject.GetComponentsInChildren<UIButton>();
-		foreach(UIButton tTemp in temp) {
-			tTemp.soundOnClick = Global.g_SoundButtonGeneral;
+		UIButton[] ButtonArray = myPanel.gameObject.GetComponentsInChildren<UIButton>();
+		foreach(UIButton Button in ButtonArray) {
+			Button.soundOnClick = Global.g_SoundButtonGeneral;
 		}
 		
-		foreach(UIRadioBtn i in m_TabButtons) {
-			i.soundToPlay = Global.g_SoundButtonGeneral;
+		foreach(UIRadioBtn TabButton in m_TabButtons) {
+			TabButton.soundToPlay = Global.g_SoundButtonGeneral;
 		}
 	}
 	
@@ -156,9 +156,9 @@ public class CharacterInfoPanel : GamePanelManagerBase {
 			// Game IDs above 282 are clamped to 282 before the lookup.
 			if(GameIndex > 282) GameIndex = 282;
 			
-			SettingGame tTempSetting;
+			SettingGame GameSetting;
 			// Game IDs 0 and 1, or an ID missing from the table, leave the screen player-only.
-			if(Global.g_SettingGame.TryGetValue(GameIndex, out tTempSetting) && tTempSetting.m_GameID != 0u && tTempSetting.m_GameID != 1u) {
+			if(Global.g_SettingGame.TryGetValue(GameIndex, out GameSetting) && GameSetting.m_GameID != 0u && GameSetting.m_GameID != 1u) {
 				IsPlayer = false;
 			}
 		}
@@ -314,8 +314,7 @@ public class CharacterInfoPanel : GamePanelManagerBase {
 			WeaponText.Text						= EquippedWeapon.Name;
 			WeaponLv.Text						= ";" + Global.g_PlayerData.m_OwnedWeaponLevel[Global.g_PlayerData.m_EquippedWeapon];
 
-			// Entry 0 of Damage and HitEffects is skipped, so widget i shows entry i+1. An empty
-			// Damage array would underflow the uint bound.
+			// Entry 0 of Damage and HitEffects is skipped, so widget i shows entry i+1.
 			for(uint i = 0; i < EquippedWeapon.Damage.Length-1; ++i) {
 				//Setting Type
 				if(EquippedWeapon.HitEffects[i+1] > 0) {
@@ -349,12 +348,12 @@ public class CharacterInfoPanel : GamePanelManagerBase {
 			//Getting Character
 			SangokuCharacter EnemyCharacter	= new SangokuCharacter("hihi");
 			if(Type != SettingType.SettingBattle) {	
-				SettingGame TempGame;
+				SettingGame GameSetting;
 				uint GameIndex	= Global.g_PlayerData.m_GameIDList[(int)Global.g_SelectedNodeIndex];
 				if(GameIndex > 282) GameIndex = 282;
-				if(Global.g_SettingGame.TryGetValue(GameIndex, out TempGame)) {
-					EnemyCharacter				= Global.g_SettingsChar[Convert.ToInt32(TempGame.m_CharacterID)];
-					ChangeTextureCommon(CharacterIcon.gameObject, "Textures/SmallChar/" + Global.g_SettingsCharTexture[ (int)Global.g_SettingsChar[Convert.ToInt32(TempGame.m_CharacterID)].TextureID].MainIcon + "m");
+				if(Global.g_SettingGame.TryGetValue(GameIndex, out GameSetting)) {
+					EnemyCharacter				= Global.g_SettingsChar[Convert.ToInt32(GameSetting.m_CharacterID)];
+					ChangeTextureCommon(CharacterIcon.gameObject, "Textures/SmallChar/" + Global.g_SettingsCharTexture[ (int)Global.g_SettingsChar[Convert.ToInt32(GameSetting.m_CharacterID)].TextureID].MainIcon + "m");
 				}
 				
 				// Outside battle the opponent is shown at full HP, so the ratio is always 1 unless
@@ -363,11 +362,11 @@ public class CharacterInfoPanel : GamePanelManagerBase {
 				HpBar.Setup(HpBarWidth * HpPercent, HpBarHeight, HpBar.lowerLeftPixel, new Vector2(HpBarPixelDimension.x * HpPercent, HpBarPixelDimension.y));
 				HpText.Text					= EnemyCharacter.MaxHp + "/" + EnemyCharacter.MaxHp;
 			} else {
-				SettingGame TempGame;
+				SettingGame GameSetting;
 				// In battle the opponent comes from g_GameID, not the selected node.
-				if(Global.g_SettingGame.TryGetValue(Global.g_GameID, out TempGame)) {
-					EnemyCharacter				= Global.g_SettingsChar[Convert.ToInt32(TempGame.m_CharacterID)];
-					ChangeTextureCommon(CharacterIcon.gameObject, "Textures/SmallChar/" + Global.g_SettingsCharTexture[ (int)Global.g_SettingsChar[Convert.ToInt32(TempGame.m_CharacterID)].TextureID].MainIcon + "m");
+				if(Global.g_SettingGame.TryGetValue(Global.g_GameID, out GameSetting)) {
+					EnemyCharacter				= Global.g_SettingsChar[Convert.ToInt32(GameSetting.m_CharacterID)];
+					ChangeTextureCommon(CharacterIcon.gameObject, "Textures/SmallChar/" + Global.g_SettingsCharTexture[ (int)Global.g_SettingsChar[Convert.ToInt32(GameSetting.m_CharacterID)].TextureID].MainIcon + "m");
 				}
 				float HpPercent				= Global.g_MainGameController.m_EnemyCharacter.Hp/(float)Global.g_MainGameController.m_EnemyCharacter.MaxHp;
 				HpBar.Setup(HpBarWidth * HpPercent, HpBarHeight, HpBar.lowerLeftPixel, new Vector2(HpBarPixelDimension.x * HpPercent, HpBarPixelDimension.y));
@@ -460,9 +459,9 @@ public class CharacterInfoPanel : GamePanelManagerBase {
 		if(TargetObject.renderer.materials[0].mainTexture == null) {
 			TargetObject.active									= false;
 		} else {
-			SimpleSprite	tTemp								= TargetObject.GetComponentInChildren<SimpleSprite>();
-			if(tTemp != null) {
-				tTemp.Setup(tTemp.width, tTemp.height, tTemp.lowerLeftPixel, tTemp.pixelDimensions);
+			SimpleSprite	TargetSprite								= TargetObject.GetComponentInChildren<SimpleSprite>();
+			if(TargetSprite != null) {
+				TargetSprite.Setup(TargetSprite.width, TargetSprite.height, TargetSprite.lowerLeftPixel, TargetSprite.pixelDimensions);
 			}
 		}
 	}

@@ -101,8 +101,8 @@ public class ShopPanel : GamePanelManagerBase
 	/// Config stores the growth as a whole percentage, so a setting of 10 becomes a per-level
 	/// multiplier of 1.10. A setting of 0 keeps upgrade prices flat.
 	/// </summary>
-	private float						WEAPON_COSTFACTOR = 1.0f + (0.01f * (float)Global.g_SettingConfig["WeaponUpgradeCostFactor"].IntValue);
-	private float						ARMOR_COSTFACTOR = 1.0f + (0.01f * (float)Global.g_SettingConfig["ArmorUpgradeCostFactor"].IntValue);
+	private float						WEAPON_COSTFACTOR = 1.0f + (0.01f * Global.g_SettingConfig["WeaponUpgradeCostFactor"].IntValue);
+	private float						ARMOR_COSTFACTOR = 1.0f + (0.01f * Global.g_SettingConfig["ArmorUpgradeCostFactor"].IntValue);
 	private uint						ITEM_LEVELMAX = System.Convert.ToUInt32(Global.g_SettingConfig["ItemMaxLevel"].IntValue);
 	private bool						UpgradeActive = false;
 	public enum ShopType
@@ -385,12 +385,12 @@ public class ShopPanel : GamePanelManagerBase
 		// The selected row's TacticIndex converts the list position back to the settings index.
 		// This holds for every tab, not just tactics.
 		int ItemIndex = ShopItemList.GetItem(m_SelectedIndex).gameObject.GetComponent<WeaponItemPanel>().TacticIndex;
-		SettingWeapon WeaponOld = Global.CalculateWeaponDamage(Global.g_SettingWeapon[(int)Global.g_PlayerData.m_EquippedWeapon],(uint)(Global.g_PlayerData.m_OwnedWeaponLevel[Global.g_PlayerData.m_EquippedWeapon]));
-		SettingWeapon WeaponNew = Global.CalculateWeaponDamage(Global.g_SettingWeapon[ItemIndex],(uint)(Global.g_PlayerData.m_OwnedWeaponLevel[System.Convert.ToUInt32(ItemIndex)]));
+		SettingWeapon WeaponOld = Global.CalculateWeaponDamage(Global.g_SettingWeapon[(int)Global.g_PlayerData.m_EquippedWeapon],Global.g_PlayerData.m_OwnedWeaponLevel[Global.g_PlayerData.m_EquippedWeapon]);
+		SettingWeapon WeaponNew = Global.CalculateWeaponDamage(Global.g_SettingWeapon[ItemIndex],Global.g_PlayerData.m_OwnedWeaponLevel[System.Convert.ToUInt32(ItemIndex)]);
 		NameOld.Text = WeaponOld.Name;
 		NameNew.Text = WeaponNew.Name;
-		WeaponLevelOld.Text = ";" + (uint)(Global.g_PlayerData.m_OwnedWeaponLevel[Global.g_PlayerData.m_EquippedWeapon]);
-		WeaponLevelNew.Text = ";" + (uint)(Global.g_PlayerData.m_OwnedWeaponLevel[System.Convert.ToUInt32(ItemIndex)]);
+		WeaponLevelOld.Text = ";" + Global.g_PlayerData.m_OwnedWeaponLevel[Global.g_PlayerData.m_EquippedWeapon];
+		WeaponLevelNew.Text = ";" + Global.g_PlayerData.m_OwnedWeaponLevel[System.Convert.ToUInt32(ItemIndex)];
 		
 		for(int DamageIndex = 0; DamageIndex < DamageOld.Length; DamageIndex++)
 		{
@@ -476,7 +476,7 @@ public class ShopPanel : GamePanelManagerBase
 		// Upgrade price grows geometrically with the current level: Price * factor^(level - 1).
 		// With a price of 100, a factor of 1.10 and level 3, that is 100 * 1.1^2 = 121. Level 1
 		// always costs the base price. This must match the amount charged in UpgradeButtonPressed.
-		UpgradeCost.Text = Mathf.RoundToInt((float)WeaponOld.Price * Mathf.Pow(WEAPON_COSTFACTOR,(WpnLevel - 1))).ToString();
+		UpgradeCost.Text = Mathf.RoundToInt(WeaponOld.Price * Mathf.Pow(WEAPON_COSTFACTOR,(WpnLevel - 1))).ToString();
 		for(int DamageIndex = 0; DamageIndex < DamageOld.Length; DamageIndex++)
 		{
 			if(WeaponOld.Damage[DamageIndex+1] > 0)
@@ -532,8 +532,8 @@ public class ShopPanel : GamePanelManagerBase
 	private void UpdateArmor()
 	{
 		int ItemIndex = ShopItemList.GetItem(m_SelectedIndex).gameObject.GetComponent<WeaponItemPanel>().TacticIndex;
-		SettingArmor ArmorOld = Global.CalculateArmorEffect(Global.g_SettingArmor[(int)Global.g_PlayerData.m_EquippedArmor],(uint)(Global.g_PlayerData.m_OwnedArmorLevel[Global.g_PlayerData.m_EquippedArmor]));
-		SettingArmor ArmorNew = Global.CalculateArmorEffect(Global.g_SettingArmor[ItemIndex],(uint)(Global.g_PlayerData.m_OwnedArmorLevel[System.Convert.ToUInt32(ItemIndex)]));
+		SettingArmor ArmorOld = Global.CalculateArmorEffect(Global.g_SettingArmor[(int)Global.g_PlayerData.m_EquippedArmor],Global.g_PlayerData.m_OwnedArmorLevel[Global.g_PlayerData.m_EquippedArmor]);
+		SettingArmor ArmorNew = Global.CalculateArmorEffect(Global.g_SettingArmor[ItemIndex],Global.g_PlayerData.m_OwnedArmorLevel[System.Convert.ToUInt32(ItemIndex)]);
 		ArmorNameOld.Text = ArmorOld.Name;
 		ArmorNameNew.Text = ArmorNew.Name;
 		// With armor 0 equipped, the level text is left empty rather than showing a level.
@@ -547,7 +547,7 @@ public class ShopPanel : GamePanelManagerBase
 		}
 		if(ItemIndex > 0)
 		{
-			ArmorLevelNew.Text = ";" + (uint)(Global.g_PlayerData.m_OwnedArmorLevel[System.Convert.ToUInt32(ItemIndex)]);
+			ArmorLevelNew.Text = ";" + Global.g_PlayerData.m_OwnedArmorLevel[System.Convert.ToUInt32(ItemIndex)];
 		}
 		else
 		{
@@ -574,7 +574,7 @@ public class ShopPanel : GamePanelManagerBase
 				}
 				// Types 9 to 16 are the second row of eight (effect anim 1). Their values are
 				// coloured with DecreaseColor instead of NormalColor.
-				if(((byte)ArmorOld.EffectList[EffectIndex].Type >= 9) && ((byte)ArmorOld.EffectList[EffectIndex].Type <= 16))
+				if(((byte)ArmorOld.EffectList[EffectIndex].Type >= (byte)ShieldEffect.EFNeg_ATK) && ((byte)ArmorOld.EffectList[EffectIndex].Type <= (byte)ShieldEffect.EFNeg_RNG))
 				{
 					ArmorValueOld[EffectIndex].SetColor(DecreaseColor);
 				}
@@ -600,7 +600,7 @@ public class ShopPanel : GamePanelManagerBase
 				{
 					ArmorValueNew[EffectIndex].Text = ArmorNew.EffectList[EffectIndex].Value.ToString();
 				}
-				if(((byte)ArmorNew.EffectList[EffectIndex].Type >= 9) && ((byte)ArmorNew.EffectList[EffectIndex].Type <= 16))
+				if(((byte)ArmorNew.EffectList[EffectIndex].Type >= (byte)ShieldEffect.EFNeg_ATK) && ((byte)ArmorNew.EffectList[EffectIndex].Type <= (byte)ShieldEffect.EFNeg_RNG))
 				{
 					ArmorValueNew[EffectIndex].SetColor(DecreaseColor);
 				}
@@ -640,7 +640,7 @@ public class ShopPanel : GamePanelManagerBase
 		UpgradeLevel.Text = ";" + ArmorLevel;
 		// Armor upgrade price: Price * ARMOR_COSTFACTOR^(level - 1). With a factor of 1.05, a
 		// price of 200 and level 2, that gives round(210) = 210.
-		UpgradeCost.Text = Mathf.RoundToInt((float)ArmorOld.Price * Mathf.Pow(ARMOR_COSTFACTOR,(ArmorLevel - 1))).ToString();
+		UpgradeCost.Text = Mathf.RoundToInt(ArmorOld.Price * Mathf.Pow(ARMOR_COSTFACTOR,(ArmorLevel - 1))).ToString();
 		for(int EffectIndex = 0; EffectIndex < ArmorOld.EffectList.Length; EffectIndex++)
 		{
 			if((byte)ArmorOld.EffectList[EffectIndex].Type > 0)
@@ -656,7 +656,7 @@ public class ShopPanel : GamePanelManagerBase
 				{
 					ArmorValueOld[EffectIndex].Text = ArmorOld.EffectList[EffectIndex].Value.ToString();
 				}
-				if(((byte)ArmorOld.EffectList[EffectIndex].Type >= 9) && ((byte)ArmorOld.EffectList[EffectIndex].Type <= 16))
+				if(((byte)ArmorOld.EffectList[EffectIndex].Type >= (byte)ShieldEffect.EFNeg_ATK) && ((byte)ArmorOld.EffectList[EffectIndex].Type <= (byte)ShieldEffect.EFNeg_RNG))
 				{
 					ArmorValueOld[EffectIndex].SetColor(DecreaseColor);
 				}
@@ -682,7 +682,7 @@ public class ShopPanel : GamePanelManagerBase
 				{
 					ArmorValueNew[EffectIndex].Text = ArmorNew.EffectList[EffectIndex].Value.ToString();
 				}
-				if(((byte)ArmorNew.EffectList[EffectIndex].Type >= 9) && ((byte)ArmorNew.EffectList[EffectIndex].Type <= 16))
+				if(((byte)ArmorNew.EffectList[EffectIndex].Type >= (byte)ShieldEffect.EFNeg_ATK) && ((byte)ArmorNew.EffectList[EffectIndex].Type <= (byte)ShieldEffect.EFNeg_RNG))
 				{
 					ArmorValueNew[EffectIndex].SetColor(DecreaseColor);
 				}
@@ -777,11 +777,11 @@ public class ShopPanel : GamePanelManagerBase
 	{
 		if(m_CurrentShop == ShopType.Weapon)
 		{
-			int TacticIndex = ShopItemList.GetItem(m_SelectedIndex).gameObject.GetComponent<WeaponItemPanel>().TacticIndex;
-			uint Bit = (uint)1 << TacticIndex;
+			int ItemIndex = ShopItemList.GetItem(m_SelectedIndex).gameObject.GetComponent<WeaponItemPanel>().TacticIndex;
+			uint Bit = (uint)1 << ItemIndex;
 			if((Bit & Global.g_PlayerData.m_OwnedWeapon) != Bit)
 			{
-				SettingWeapon Item = Global.g_SettingWeapon[TacticIndex];
+				SettingWeapon Item = Global.g_SettingWeapon[ItemIndex];
 				
 				BuyPanel.SetActiveRecursively(true);
 				SystemPanel.SetActiveRecursively(false);
@@ -795,7 +795,7 @@ public class ShopPanel : GamePanelManagerBase
 				// The old equipped row is unmarked before m_EquippedIndex moves, so only one row
 				// shows the equipped marker.
 				ShopItemList.GetItem(m_EquippedIndex).gameObject.GetComponent<WeaponItemPanel>().ItemEquipped.SetColor(InvisibleColor);
-				Global.g_PlayerData.m_EquippedWeapon = System.Convert.ToUInt32(TacticIndex);
+				Global.g_PlayerData.m_EquippedWeapon = System.Convert.ToUInt32(ItemIndex);
 				m_EquippedIndex = m_SelectedIndex;
 				ShopItemList.GetItem(m_EquippedIndex).gameObject.GetComponent<WeaponItemPanel>().ItemEquipped.SetColor(VisibleColor);
 				
@@ -805,11 +805,11 @@ public class ShopPanel : GamePanelManagerBase
 		}
 		else if(m_CurrentShop == ShopType.Armor)
 		{
-			int TacticIndex = ShopItemList.GetItem(m_SelectedIndex).gameObject.GetComponent<WeaponItemPanel>().TacticIndex;
-			uint Bit = (uint)1 << TacticIndex;
+			int ItemIndex = ShopItemList.GetItem(m_SelectedIndex).gameObject.GetComponent<WeaponItemPanel>().TacticIndex;
+			uint Bit = (uint)1 << ItemIndex;
 			if((Bit & Global.g_PlayerData.m_OwnedArmor) != Bit)
 			{
-				SettingArmor Item = Global.g_SettingArmor[TacticIndex];
+				SettingArmor Item = Global.g_SettingArmor[ItemIndex];
 				
 				BuyPanel.SetActiveRecursively(true);
 				SystemPanel.SetActiveRecursively(false);
@@ -822,7 +822,7 @@ public class ShopPanel : GamePanelManagerBase
 			else
 			{
 				ShopItemList.GetItem(m_EquippedIndex).gameObject.GetComponent<WeaponItemPanel>().ItemEquipped.SetColor(InvisibleColor);
-				Global.g_PlayerData.m_EquippedArmor = System.Convert.ToUInt32(TacticIndex);
+				Global.g_PlayerData.m_EquippedArmor = System.Convert.ToUInt32(ItemIndex);
 				m_EquippedIndex = m_SelectedIndex;
 				ShopItemList.GetItem(m_EquippedIndex).gameObject.GetComponent<WeaponItemPanel>().ItemEquipped.SetColor(VisibleColor);
 				
@@ -900,11 +900,11 @@ public class ShopPanel : GamePanelManagerBase
 	{
 		if(m_CurrentShop == ShopType.Weapon)
 		{
-			int TacticIndex = ShopItemList.GetItem(m_SelectedIndex).gameObject.GetComponent<WeaponItemPanel>().TacticIndex;
-			uint Bit = (uint)1 << TacticIndex;
+			int ItemIndex = ShopItemList.GetItem(m_SelectedIndex).gameObject.GetComponent<WeaponItemPanel>().TacticIndex;
+			uint Bit = (uint)1 << ItemIndex;
 			if((Bit & Global.g_PlayerData.m_OwnedWeapon) != Bit)
 			{
-				SettingWeapon Item = Global.g_SettingWeapon[TacticIndex];
+				SettingWeapon Item = Global.g_SettingWeapon[ItemIndex];
 				if(Global.g_PlayerData.m_Money >= Item.Price)
 				{
 					Global.g_PlayerData.m_Money -= Item.Price;
@@ -924,7 +924,7 @@ public class ShopPanel : GamePanelManagerBase
 			if((Bit & Global.g_PlayerData.m_OwnedWeapon) == Bit)
 			{
 				ShopItemList.GetItem(m_EquippedIndex).gameObject.GetComponent<WeaponItemPanel>().ItemEquipped.SetColor(InvisibleColor);
-				Global.g_PlayerData.m_EquippedWeapon = System.Convert.ToUInt32(TacticIndex);
+				Global.g_PlayerData.m_EquippedWeapon = System.Convert.ToUInt32(ItemIndex);
 				m_EquippedIndex = m_SelectedIndex;
 				ShopItemList.GetItem(m_EquippedIndex).gameObject.GetComponent<WeaponItemPanel>().ItemEquipped.SetColor(VisibleColor);
 				
@@ -934,11 +934,11 @@ public class ShopPanel : GamePanelManagerBase
 		}
 		else if(m_CurrentShop == ShopType.Armor)
 		{
-			int TacticIndex = ShopItemList.GetItem(m_SelectedIndex).gameObject.GetComponent<WeaponItemPanel>().TacticIndex;
-			uint Bit = (uint)1 << TacticIndex;
+			int ItemIndex = ShopItemList.GetItem(m_SelectedIndex).gameObject.GetComponent<WeaponItemPanel>().TacticIndex;
+			uint Bit = (uint)1 << ItemIndex;
 			if((Bit & Global.g_PlayerData.m_OwnedArmor) != Bit)
 			{
-				SettingArmor Item = Global.g_SettingArmor[TacticIndex];
+				SettingArmor Item = Global.g_SettingArmor[ItemIndex];
 				if(Global.g_PlayerData.m_Money >= Item.Price)
 				{
 					Global.g_PlayerData.m_Money -= Item.Price;
@@ -956,7 +956,7 @@ public class ShopPanel : GamePanelManagerBase
 			if((Bit & Global.g_PlayerData.m_OwnedArmor) == Bit)
 			{
 				ShopItemList.GetItem(m_EquippedIndex).gameObject.GetComponent<WeaponItemPanel>().ItemEquipped.SetColor(InvisibleColor);
-				Global.g_PlayerData.m_EquippedArmor = System.Convert.ToUInt32(TacticIndex);
+				Global.g_PlayerData.m_EquippedArmor = System.Convert.ToUInt32(ItemIndex);
 				m_EquippedIndex = m_SelectedIndex;
 				ShopItemList.GetItem(m_EquippedIndex).gameObject.GetComponent<WeaponItemPanel>().ItemEquipped.SetColor(VisibleColor);
 				
@@ -1048,7 +1048,7 @@ public class ShopPanel : GamePanelManagerBase
 			SettingWeapon Item = Global.g_SettingWeapon[ItemIndex];
 			// Same formula as the displayed UpgradeCost in UpdateWeaponUpgrade, so the shown price
 			// and the charged price agree. If either one changes, change both.
-			uint UpgradeCost = System.Convert.ToUInt32(Mathf.RoundToInt((float)Item.Price * Mathf.Pow(WEAPON_COSTFACTOR,(Global.g_PlayerData.m_OwnedWeaponLevel[System.Convert.ToUInt32(ItemIndex)] - 1))));
+			uint UpgradeCost = System.Convert.ToUInt32(Mathf.RoundToInt(Item.Price * Mathf.Pow(WEAPON_COSTFACTOR,(Global.g_PlayerData.m_OwnedWeaponLevel[System.Convert.ToUInt32(ItemIndex)] - 1))));
 			if(Global.g_PlayerData.m_Money >= UpgradeCost)
 			{
 				// The level is raised before saving, so the stored data already contains the new
@@ -1074,7 +1074,7 @@ public class ShopPanel : GamePanelManagerBase
 			SettingArmor Item = Global.g_SettingArmor[ItemIndex];
 			// Must stay identical to the formula in UpdateArmorUpgrade, so the player is charged
 			// exactly the price shown.
-			uint UpgradeCost = System.Convert.ToUInt32(Mathf.RoundToInt((float)Item.Price * Mathf.Pow(ARMOR_COSTFACTOR,(Global.g_PlayerData.m_OwnedArmorLevel[System.Convert.ToUInt32(ItemIndex)] - 1))));
+			uint UpgradeCost = System.Convert.ToUInt32(Mathf.RoundToInt(Item.Price * Mathf.Pow(ARMOR_COSTFACTOR,(Global.g_PlayerData.m_OwnedArmorLevel[System.Convert.ToUInt32(ItemIndex)] - 1))));
 			if(Global.g_PlayerData.m_Money >= UpgradeCost)
 			{
 				Global.g_PlayerData.m_OwnedArmorLevel[System.Convert.ToUInt32(ItemIndex)]++;
