@@ -11,61 +11,61 @@ using System.Text;
 /// </summary>
 public static class Settings
 {
-    public static byte ParseByte(byte[] input, ref int count)
+    public static byte ParseByte(byte[] input, ref int cursor)
     {
-        byte result = input[count];
-        count++;
+        byte result = input[cursor];
+        cursor++;
         return result;
     }
 
-    public static bool ParseBool(byte[] input, ref int count)
+    public static bool ParseBool(byte[] input, ref int cursor)
     {
-        bool result = System.Convert.ToBoolean(input[count]);
-        count++;
+        bool result = System.Convert.ToBoolean(input[cursor]);
+        cursor++;
         return result;
     }
 
-    public static ushort ParseUInt16(byte[] input, ref int count)
+    public static ushort ParseUInt16(byte[] input, ref int cursor)
     {
         // BitConverter reads in the machine's byte order and throws if fewer than two bytes remain
-        // after count.
-        ushort result = System.BitConverter.ToUInt16(input, count);
-        count += 2;
+        // after cursor.
+        ushort result = System.BitConverter.ToUInt16(input, cursor);
+        cursor += 2;
         return result;
     }
 
-    public static uint ParseUInt32(byte[] input, ref int count)
+    public static uint ParseUInt32(byte[] input, ref int cursor)
     {
-        uint result = System.BitConverter.ToUInt32(input, count);
-        count += 4;
+        uint result = System.BitConverter.ToUInt32(input, cursor);
+        cursor += 4;
         return result;
     }
 
-    public static ulong ParseUInt64(byte[] input, ref int count)
+    public static ulong ParseUInt64(byte[] input, ref int cursor)
     {
-        ulong result = System.BitConverter.ToUInt64(input, count);
-        count += 8;
+        ulong result = System.BitConverter.ToUInt64(input, cursor);
+        cursor += 8;
         return result;
     }
 
     /// <summary>
     /// Reads one two-byte char. At the end of the buffer, or on a null char, it returns '\0'
-    /// without advancing count, so a caller looping until '\0' stops at the terminator.
+    /// without advancing cursor, so a caller looping until '\0' stops at the terminator.
     /// </summary>
-    public static char ParseChar(byte[] input, ref int count)
+    public static char ParseChar(byte[] input, ref int cursor)
     {
-        if (count >= input.Length)
+        if (cursor >= input.Length)
         {
-            Debug.Log("UnExpected - " + count);
+            Debug.Log("UnExpected - " + cursor);
             return '\0';
         }
-        char result = System.BitConverter.ToChar(input, count);
+        char result = System.BitConverter.ToChar(input, cursor);
         if (result == '\0')
         {
             Debug.Log("result == '\0'");
             return '\0';
         }
-        count += 2;
+        cursor += 2;
         return result;
     }
 
@@ -73,20 +73,20 @@ public static class Settings
     /// Reads bytes up to a single zero byte, decodes them as UTF-8, then steps past the zero.
     /// Running off the end of the array with no zero byte throws IndexOutOfRangeException.
     /// </summary>
-    public static string ParseString(byte[] input, ref int count)
+    public static string ParseString(byte[] input, ref int cursor)
     {
         string result = string.Empty;
-        int temp = count;
+        int start = cursor;
         // The first byte of '\0' as a char is 0 whatever the byte order, so this is the zero
         // terminator.
         byte end = System.BitConverter.GetBytes('\0')[0];
-        while (input[count] != end)
+        while (input[cursor] != end)
         {
-            count++;
+            cursor++;
         }
         // Zero-length when the terminator is the first byte, which gives an empty string.
-        result = System.Text.Encoding.UTF8.GetString(input, temp, count - temp);
-        count++;
+        result = System.Text.Encoding.UTF8.GetString(input, start, cursor - start);
+        cursor++;
         return result;
     }
     /// <summary>
@@ -146,73 +146,71 @@ public static class Settings
     /// </summary>
     public static List<SangokuCharacter> ReadChar(string CSVFilePath)
     {
-        List<SangokuCharacter> resutlts = new List<SangokuCharacter>();
+        List<SangokuCharacter> results = new List<SangokuCharacter>();
         // Placeholder at index 0, so a character with table position n sits at index n when the
         // rows are in order. The ID in column 0 is only checked, not used as a key.
-        SangokuCharacter tempCharacter = new SangokuCharacter("1");
-        resutlts.Add(tempCharacter);
-        string[][] result = ReadCSV(CSVFilePath);
-        if (result.Length > 0)
+        results.Add(new SangokuCharacter("1"));
+        string[][] rows = ReadCSV(CSVFilePath);
+        if (rows.Length > 0)
         {
-            for (int i = 0; i < result.Length; i++)
+            for (int i = 0; i < rows.Length; i++)
             {
                 SangokuCharacter character = new SangokuCharacter("1");
-                uint temp;
-                if (!uint.TryParse(result[i][0], out temp)) continue;
+                uint id;
+                if (!uint.TryParse(rows[i][0], out id)) continue;
 
-                character.Name = result[i][1];
-                character.NameLength = result[i][1].Length;
-                character.TextureID = uint.Parse(result[i][2]);
-                character.NameTexture = result[i][3];
+                character.Name = rows[i][1];
+                character.NameLength = rows[i][1].Length;
+                character.TextureID = uint.Parse(rows[i][2]);
+                character.NameTexture = rows[i][3];
                 // Eleven damage values in columns 4-14 and eleven matching hit effects in columns
                 // 15-25.
                 for (int j = 0; j < 11; j++)
                 {
-                    character.Damage[j] = uint.Parse(result[i][4 + j]);
-                    character.HitEffects[j] = (HitEffect)byte.Parse(result[i][15 + j]);
+                    character.Damage[j] = uint.Parse(rows[i][4 + j]);
+                    character.HitEffects[j] = (HitEffect)byte.Parse(rows[i][15 + j]);
                 }
 
-                character.ArmorID = uint.Parse(result[i][26]);
-                character.MaxHp = uint.Parse(result[i][27]);
-                character.StartEx = uint.Parse(result[i][28]);
-                character.Skill1 = uint.Parse(result[i][29]);
-                character.Skill2 = uint.Parse(result[i][30]);
-                character.Skill3 = uint.Parse(result[i][31]);
-                character.Card[0] = byte.Parse(result[i][32]);
-                character.Card[1] = byte.Parse(result[i][33]);
+                character.ArmorID = uint.Parse(rows[i][26]);
+                character.MaxHp = uint.Parse(rows[i][27]);
+                character.StartEx = uint.Parse(rows[i][28]);
+                character.Skill1 = uint.Parse(rows[i][29]);
+                character.Skill2 = uint.Parse(rows[i][30]);
+                character.Skill3 = uint.Parse(rows[i][31]);
+                character.Card[0] = byte.Parse(rows[i][32]);
+                character.Card[1] = byte.Parse(rows[i][33]);
 
-                resutlts.Add(character);
+                results.Add(character);
             }
         }
-        return resutlts;
+        return results;
     }
 
     public static List<SangokuCharacterTexture> ReadCharTexture(string CSVFilePath)
     {
-        List<SangokuCharacterTexture> resutlts = new List<SangokuCharacterTexture>();
+        List<SangokuCharacterTexture> results = new List<SangokuCharacterTexture>();
         // Same index-0 placeholder as ReadChar, keeping texture indices aligned with character
         // indices.
-        SangokuCharacterTexture tempCharacter = new SangokuCharacterTexture(string.Empty);
-        resutlts.Add(tempCharacter);
-        string[][] result = ReadCSV(CSVFilePath);
-        if (result.Length > 0)
+        results.Add(new SangokuCharacterTexture(string.Empty));
+        string[][] rows = ReadCSV(CSVFilePath);
+        if (rows.Length > 0)
         {
-            for (int i = 0; i < result.Length; i++)
+            for (int i = 0; i < rows.Length; i++)
             {
-                SangokuCharacterTexture character = new SangokuCharacterTexture(string.Empty);
-                uint temp;
-                if (!uint.TryParse(result[i][0], out temp)) continue;
+                SangokuCharacterTexture texture = new SangokuCharacterTexture(string.Empty);
+                uint id;
+                if (!uint.TryParse(rows[i][0], out id)) continue;
 
-                character.MainIcon = result[i][1];
-                character.TopIcon = result[i][2];
-                character.LeftIcon = result[i][3];
-                character.CenterX = uint.Parse(result[i][4]);
-                character.CenterY = uint.Parse(result[i][5]);
+                texture.MainIcon = rows[i][1];
+                texture.TopIcon = rows[i][2];
+                texture.LeftIcon = rows[i][3];
+                texture.CenterX = uint.Parse(rows[i][4]);
+                texture.CenterY = uint.Parse(rows[i][5]);
 
-                resutlts.Add(character);
+                results.Add(texture);
             }
         }
-        return resutlts;
+        return results;
     }
 
     /// <summary>
@@ -220,78 +218,78 @@ public static class Settings
     /// </summary>
     public static List<SettingWeapon> ReadWeapon(string CSVFilePath)
     {
-        List<SettingWeapon> resutlts = new List<SettingWeapon>();
-        string[][] result = ReadCSV(CSVFilePath);
+        List<SettingWeapon> results = new List<SettingWeapon>();
+        string[][] rows = ReadCSV(CSVFilePath);
 
-        if (result.Length > 0)
+        if (rows.Length > 0)
         {
-            for (int i = 0; i < result.Length; i++)
+            for (int i = 0; i < rows.Length; i++)
             {
                 SettingWeapon weapon = new SettingWeapon(0);
-                uint temp;
-                if (!uint.TryParse(result[i][0], out temp)) continue;
-                weapon.Name = result[i][1];
-                weapon.TextureName = result[i][2];
+                uint id;
+                if (!uint.TryParse(rows[i][0], out id)) continue;
+                weapon.Name = rows[i][1];
+                weapon.TextureName = rows[i][2];
 
-                weapon.Price = uint.Parse(result[i][3]);
+                weapon.Price = uint.Parse(rows[i][3]);
                 for (int j = 0; j < 11; j++)
                 {
-                    weapon.Damage[j] = uint.Parse(result[i][4 + j]);
-                    weapon.HitEffects[j] = (HitEffect)byte.Parse(result[i][15 + j]);
+                    weapon.Damage[j] = uint.Parse(rows[i][4 + j]);
+                    weapon.HitEffects[j] = (HitEffect)byte.Parse(rows[i][15 + j]);
                 }
 
-                resutlts.Add(weapon);
+                results.Add(weapon);
             }
         }
-        return resutlts;
+        return results;
     }
 
     public static List<SettingArmor> ReadArmor(string CSVFilePath)
     {
-        List<SettingArmor> resutlts = new List<SettingArmor>();
-        string[][] result = ReadCSV(CSVFilePath);
+        List<SettingArmor> results = new List<SettingArmor>();
+        string[][] rows = ReadCSV(CSVFilePath);
 
-        if (result.Length > 0)
+        if (rows.Length > 0)
         {
-            for (int i = 0; i < result.Length; i++)
+            for (int i = 0; i < rows.Length; i++)
             {
                 SettingArmor armor = new SettingArmor(0);
-                uint temp;
-                if (!uint.TryParse(result[i][0], out temp)) continue;
-                armor.Name = result[i][1];
-                armor.TextureName = result[i][2];
-                armor.Price = uint.Parse(result[i][3]);
+                uint id;
+                if (!uint.TryParse(rows[i][0], out id)) continue;
+                armor.Name = rows[i][1];
+                armor.TextureName = rows[i][2];
+                armor.Price = uint.Parse(rows[i][3]);
 
                 // Four effect pairs laid out as type/value: j=0 uses columns 4,5 and j=3 uses
                 // columns 10,11.
                 for (int j = 0; j < 4; j++)
                 {
-                    armor.EffectList[j].Type = (ShieldEffect)byte.Parse(result[i][4 + j * 2]);
-                    armor.EffectList[j].Value = uint.Parse(result[i][5 + j * 2]);
+                    armor.EffectList[j].Type = (ShieldEffect)byte.Parse(rows[i][4 + j * 2]);
+                    armor.EffectList[j].Value = uint.Parse(rows[i][5 + j * 2]);
                 }
 
-                resutlts.Add(armor);
+                results.Add(armor);
             }
         }
-        return resutlts;
+        return results;
     }
 
     public static List<SettingTactic> ReadTactic(string CSVFilePath)
     {
         List<SettingTactic> results = new List<SettingTactic>();
-        string[][] result = ReadCSV(CSVFilePath);
+        string[][] rows = ReadCSV(CSVFilePath);
 
-        if (result.Length > 0)
+        if (rows.Length > 0)
         {
-            for (int i = 0; i < result.Length; i++)
+            for (int i = 0; i < rows.Length; i++)
             {
                 SettingTactic tactic = new SettingTactic(0);
-                uint temp;
-                if (!uint.TryParse(result[i][0], out temp)) continue;
-                tactic.m_TacticID = uint.Parse(result[i][0]);
-                tactic.m_Name = result[i][1];
-                tactic.m_Price = uint.Parse(result[i][2]);
-                tactic.m_Description = result[i][3];
+                uint id;
+                if (!uint.TryParse(rows[i][0], out id)) continue;
+                tactic.m_TacticID = uint.Parse(rows[i][0]);
+                tactic.m_Name = rows[i][1];
+                tactic.m_Price = uint.Parse(rows[i][2]);
+                tactic.m_Description = rows[i][3];
                 results.Add(tactic);
             }
         }
@@ -301,27 +299,27 @@ public static class Settings
     public static List<SettingTutorial> ReadTutorial(string CSVFilePath)
     {
         List<SettingTutorial> results = new List<SettingTutorial>();
-        string[][] result = ReadCSV(CSVFilePath);
+        string[][] rows = ReadCSV(CSVFilePath);
 
-        if (result.Length > 0)
+        if (rows.Length > 0)
         {
-            for (int i = 0; i < result.Length; i++)
+            for (int i = 0; i < rows.Length; i++)
             {
                 SettingTutorial tutorial = new SettingTutorial(0);
-                uint temp;
-                if (!uint.TryParse(result[i][0], out temp)) continue;
-                tutorial.ButtonTexture = result[i][1];
-                tutorial.Button1X = uint.Parse(result[i][2]);
-                tutorial.Button1Y = uint.Parse(result[i][3]);
-                tutorial.Button2X = uint.Parse(result[i][4]);
-                tutorial.Button2Y = uint.Parse(result[i][5]);
-                tutorial.IconIndex = uint.Parse(result[i][6]);
-                tutorial.IconX = uint.Parse(result[i][7]);
-                tutorial.IconY = uint.Parse(result[i][8]);
-                tutorial.SkillIndex = uint.Parse(result[i][9]);
-                tutorial.StatusIndex = uint.Parse(result[i][10]);
-                tutorial.Title = result[i][11];
-                tutorial.Description = result[i][12];
+                uint id;
+                if (!uint.TryParse(rows[i][0], out id)) continue;
+                tutorial.ButtonTexture = rows[i][1];
+                tutorial.Button1X = uint.Parse(rows[i][2]);
+                tutorial.Button1Y = uint.Parse(rows[i][3]);
+                tutorial.Button2X = uint.Parse(rows[i][4]);
+                tutorial.Button2Y = uint.Parse(rows[i][5]);
+                tutorial.IconIndex = uint.Parse(rows[i][6]);
+                tutorial.IconX = uint.Parse(rows[i][7]);
+                tutorial.IconY = uint.Parse(rows[i][8]);
+                tutorial.SkillIndex = uint.Parse(rows[i][9]);
+                tutorial.StatusIndex = uint.Parse(rows[i][10]);
+                tutorial.Title = rows[i][11];
+                tutorial.Description = rows[i][12];
 
                 results.Add(tutorial);
             }
@@ -342,49 +340,48 @@ public static class Settings
             results[i] = new Dictionary<uint, SettingMission>();
         }
 
-        string[][] result = ReadCSV(CSVFilePath);
-        if (result.Length > 0)
+        string[][] rows = ReadCSV(CSVFilePath);
+        if (rows.Length > 0)
         {
             uint currentID = 0;
-            for (uint i = 0; i < result.Length; i++)
+            for (uint i = 0; i < rows.Length; i++)
             {
-                if (uint.TryParse(result[i][0], out currentID))
+                if (uint.TryParse(rows[i][0], out currentID))
                 {
                     SettingMission mission = new SettingMission(0);
-                    string tscore = string.Empty;
+                    string preMissionList = string.Empty;
                     // Column 0 chooses the realm by remainder: 7 % 3 = 1, so row ID 7 goes to
                     // realm 1.
-                    mission.m_RealmType = (RealmType)((uint.Parse(result[i][0])) % 3);
-                    mission.m_MissionID = uint.Parse(result[i][1]);
-                    mission.m_MissionName = result[i][2];
-                    tscore = result[i][3];
-                    mission.m_MissionNameTexture = result[i][4];
-                    mission.m_FlagPosition.x = uint.Parse(result[i][5]);
-                    // The value is negated as a uint and then stored in a float, so 5 becomes
-                    // 4294967291 rather than -5.
-                    mission.m_FlagPosition.y = -uint.Parse(result[i][6]);
-                    mission.m_FlagPosition.z = uint.Parse(result[i][7]);
-                    mission.m_FlagStyle = uint.Parse(result[i][8]);
-                    mission.m_StoryScriptName = result[i][9];
-                    mission.m_MissionBackgroundTexture = result[i][10];
-                    mission.m_PlayerCharacterID = uint.Parse(result[i][11]);
-                    mission.m_RecoveryCount = uint.Parse(result[i][12]);
+                    mission.m_RealmType = (RealmType)((uint.Parse(rows[i][0])) % 3);
+                    mission.m_MissionID = uint.Parse(rows[i][1]);
+                    mission.m_MissionName = rows[i][2];
+                    preMissionList = rows[i][3];
+                    mission.m_MissionNameTexture = rows[i][4];
+                    mission.m_FlagPosition.x = uint.Parse(rows[i][5]);
+                    // Negating a uint widens it to a long first, so 5 becomes -5 in the float.
+                    mission.m_FlagPosition.y = -uint.Parse(rows[i][6]);
+                    mission.m_FlagPosition.z = uint.Parse(rows[i][7]);
+                    mission.m_FlagStyle = uint.Parse(rows[i][8]);
+                    mission.m_StoryScriptName = rows[i][9];
+                    mission.m_MissionBackgroundTexture = rows[i][10];
+                    mission.m_PlayerCharacterID = uint.Parse(rows[i][11]);
+                    mission.m_RecoveryCount = uint.Parse(rows[i][12]);
 
                     for (uint j = 0; j < 8; j++)
                     {
-                        mission.m_GameIDList[j] = uint.Parse(result[i][13 + j]);
+                        mission.m_GameIDList[j] = uint.Parse(rows[i][13 + j]);
                     }
 
                     for (uint j = 0; j < 10; j++)
                     {
                         // Columns 21-30 are the ten road flags, and any nonzero value counts as
                         // true.
-                        mission.m_RoadFlagList[j] = (uint.Parse(result[i][21 + j]) == 0) ? false : true;
+                        mission.m_RoadFlagList[j] = (uint.Parse(rows[i][21 + j]) == 0) ? false : true;
                     }
                     // Column 3 is a comma list of earlier mission indices turned into a bitmask,
                     // so "0,2" gives 1|4 = 5. An empty cell makes int.Parse throw, and indices of
                     // 32 or more wrap, since the shift count is taken mod 32.
-                    string[] scoreArray = tscore.Split(',');
+                    string[] scoreArray = preMissionList.Split(',');
                     for (uint j = 0; j < scoreArray.Length; j++)
                     {
                         mission.m_PreMissionScore |= (uint)(1 << (int.Parse(scoreArray[j])));
@@ -404,25 +401,25 @@ public static class Settings
     {
         Dictionary<uint, SettingGame> results = new Dictionary<uint, SettingGame>();
 
-        string[][] result = ReadCSV(CSVFilePath);
+        string[][] rows = ReadCSV(CSVFilePath);
         uint currentID = 0;
-        for (uint i = 0; i < result.Length; i++)
+        for (uint i = 0; i < rows.Length; i++)
         {
-            if (uint.TryParse(result[i][0], out currentID))
+            if (uint.TryParse(rows[i][0], out currentID))
             {
                 SettingGame game = new SettingGame(0);
-                game.m_GameID = uint.Parse(result[i][0]);
-                game.m_BackgroundTexture = result[i][1];
-                game.m_SkyTexture = result[i][2];
-                game.m_CharacterID = uint.Parse(result[i][3]);
-                game.m_RewardID = uint.Parse(result[i][4]);
-                game.m_InitHP = uint.Parse(result[i][5]);
-                game.m_InitBuff = uint.Parse(result[i][6]);
-                game.m_InitEnemyHP = uint.Parse(result[i][7]);
-                game.m_InitEnemyBuff = uint.Parse(result[i][8]);
-                game.m_BasicPoint = uint.Parse(result[i][9]);
-                game.m_BossNode = (uint.Parse(result[i][10]) == 0) ? false : true;
-                game.m_TreasureNode = (uint.Parse(result[i][11]) == 0) ? false : true;
+                game.m_GameID = uint.Parse(rows[i][0]);
+                game.m_BackgroundTexture = rows[i][1];
+                game.m_SkyTexture = rows[i][2];
+                game.m_CharacterID = uint.Parse(rows[i][3]);
+                game.m_RewardID = uint.Parse(rows[i][4]);
+                game.m_InitHP = uint.Parse(rows[i][5]);
+                game.m_InitBuff = uint.Parse(rows[i][6]);
+                game.m_InitEnemyHP = uint.Parse(rows[i][7]);
+                game.m_InitEnemyBuff = uint.Parse(rows[i][8]);
+                game.m_BasicPoint = uint.Parse(rows[i][9]);
+                game.m_BossNode = (uint.Parse(rows[i][10]) == 0) ? false : true;
+                game.m_TreasureNode = (uint.Parse(rows[i][11]) == 0) ? false : true;
 
                 results[game.m_GameID] = game;
             }
@@ -438,17 +435,17 @@ public static class Settings
     {
         Dictionary<string, SettingConfig> results = new Dictionary<string, SettingConfig>();
 
-        string[][] result = ReadCSV(CSVFilePath);
+        string[][] rows = ReadCSV(CSVFilePath);
         uint currentID = 0;
-        for (uint i = 0; i < result.Length; i++)
+        for (uint i = 0; i < rows.Length; i++)
         {
-            if (uint.TryParse(result[i][0], out currentID))
+            if (uint.TryParse(rows[i][0], out currentID))
             {
                 SettingConfig config = new SettingConfig(string.Empty);
-                config.IntValue = int.Parse(result[i][2]);
-                config.StringValue = result[i][3];
+                config.IntValue = int.Parse(rows[i][2]);
+                config.StringValue = rows[i][3];
 
-                results[result[i][1]] = config;
+                results[rows[i][1]] = config;
             }
         }
         return results;

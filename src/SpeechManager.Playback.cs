@@ -64,7 +64,7 @@ public partial class SpeechManager : GamePanelManagerBase
 	private uint m_CharIDLeft, m_CharIDRight, m_NameIDLeft, m_NameIDRight, m_StartCharIDLeft, m_StartCharIDRight;
 	private CHARACTER_STATE m_CharStateLeft, m_CharStateRight;
 	private SCENE_POSITION m_CharActioning;
-	private uint m_CharActionPara;
+	private uint m_CharActioningID;
 	private float m_CharCoZLower, m_CharCoZUpper;
 	private Vector3 m_CharWholeOriginLeft, m_CharWholeOriginRight;
 	private Dictionary<uint, CharacterTexture> m_TextureListChar;

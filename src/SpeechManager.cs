@@ -168,7 +168,7 @@ public partial class SpeechManager : GamePanelManagerBase
 		m_CharStateRight = CHARACTER_STATE.HIDE;
 		
 		m_CharActioning = SCENE_POSITION.LEFT;
-		m_CharActionPara = 0;
+		m_CharActioningID = 0;
 		
 		m_TextureListChar = new Dictionary<uint, CharacterTexture>();
 		m_TextureListName = new Dictionary<uint, Texture>();
@@ -745,7 +745,7 @@ public partial class SpeechManager : GamePanelManagerBase
 		switch(GetCharState(m_CharActioning))
 		{
 			case CHARACTER_STATE.HIDE:
-				DoCharacterShow(m_CharActioning, m_CharActionPara);
+				DoCharacterShow(m_CharActioning, m_CharActioningID);
 				break;
 			case CHARACTER_STATE.BRING_IN:
 				UIPanel tUIPanel = GetCharacterUIPanel(m_CharActioning);
@@ -838,17 +838,17 @@ public partial class SpeechManager : GamePanelManagerBase
 		// UpdateCharacterShow reads these values to follow this character's transition on later
 		// frames.
 		m_CharActioning = Position;
-		m_CharActionPara = CharID;
+		m_CharActioningID = CharID;
 		SetUpdateDelay(m_UpdateDelayDefault);
 	}
 	
-	private void CharacterPositionAdjust(SCENE_POSITION Position, uint CharID)
+	private void CharacterPositionAdjust(SCENE_POSITION Position, uint TextureID)
 	{
 		GameObject CharObj = GetCharacterObjectWhole(Position);
 		// Texture IDs outside the settings table leave the portrait where it is.
-		if(CharObj != null && CharID < Global.g_SettingsCharTexture.Count)
+		if(CharObj != null && TextureID < Global.g_SettingsCharTexture.Count)
 		{
-			SangokuCharacterTexture AdjustParas = Global.g_SettingsCharTexture[Convert.ToInt32(CharID)];
+			SangokuCharacterTexture AdjustParas = Global.g_SettingsCharTexture[Convert.ToInt32(TextureID)];
 			Vector3 CharPositionNew = new Vector3(
 				(Position == SCENE_POSITION.LEFT ? m_CharWholeOriginLeft.x : m_CharWholeOriginRight.x) + -Convert.ToInt64(AdjustParas.CenterX),
 				(Position == SCENE_POSITION.LEFT ? m_CharWholeOriginLeft.y : m_CharWholeOriginRight.y) + AdjustParas.CenterY,
