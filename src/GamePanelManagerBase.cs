@@ -62,7 +62,7 @@ public class GamePanelManagerBase : MonoBehaviour
 	{
 	}
 
-	public virtual void DelectAllPanel()
+	public virtual void DeleteAllPanel()
 	{
 		// Destroys only the UIPanel component, not its GameObject or children.
 		Object.Destroy(myPanel);

@@ -418,10 +418,10 @@ public partial class MainGameController : GamePanelManagerBase {
             if (IsPlayer) {
                 // Max keeps a longer chaos that is already running. Poison, thunder and arrow
                 // below reset their timers instead.
-                m_EnemyEffect[(int)PlayerStatus.Chaos] = Math.Max(m_EnemyEffect[(int)PlayerStatus.Chaos], CHOAS_TURN);
+                m_EnemyEffect[(int)PlayerStatus.Chaos] = Math.Max(m_EnemyEffect[(int)PlayerStatus.Chaos], CHAOS_TURN);
             } else// oppo
               {
-                m_PlayerEffect[(int)PlayerStatus.Chaos] = Math.Max(m_PlayerEffect[(int)PlayerStatus.Chaos], CHOAS_TURN);
+                m_PlayerEffect[(int)PlayerStatus.Chaos] = Math.Max(m_PlayerEffect[(int)PlayerStatus.Chaos], CHAOS_TURN);
             }
 
             ((BattleManager)mySceneManager).AddEffectIcon(!IsPlayer, PlayerStatus.Chaos);
@@ -623,7 +623,7 @@ public partial class MainGameController : GamePanelManagerBase {
 
     private void AIPutCardAnimation(int PublicX, int PublicY, int HandIndex) {
         UIPanel uiPanel = m_HandCardPool[1][HandIndex].GetComponent<UIPanel>();
-        UITransition uiTrans = uiPanel.GetTransition("Bring In Back");
+        EZTransition uiTrans = uiPanel.GetTransition("Bring In Back");
         // Drop positions are stored in rows of 5, so the cell at column 2, row 1 uses entry 7.
         uiTrans.animParams[0].vec = new Vector3(m_DropPositions[5 * PublicY + PublicX].x,
                                               m_DropPositions[5 * PublicY + PublicX].y,

@@ -66,7 +66,7 @@ public partial class MainGameController : GamePanelManagerBase
 	private uint POISON_TURN = Convert.ToUInt32(Global.g_SettingConfig["PoisonTurn"].IntValue);
 	private uint POISON_DAMAGE = Convert.ToUInt32(Global.g_SettingConfig["PoisonDamage"].IntValue);
 	private uint CHAINED_TURN = 3;
-	private uint CHOAS_TURN = Convert.ToUInt32(Global.g_SettingConfig["ChaosTurn"].IntValue);
+	private uint CHAOS_TURN = Convert.ToUInt32(Global.g_SettingConfig["ChaosTurn"].IntValue);
 	private uint IRON_TURN = 2;
 	private uint THUNDER_TURN = Convert.ToUInt32(Global.g_SettingConfig["ThunderTurn"].IntValue);
 	private uint ARROW_TURN = Convert.ToUInt32(Global.g_SettingConfig["ArrowTurn"].IntValue);
