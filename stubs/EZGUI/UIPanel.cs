@@ -1,5 +1,5 @@
 // Stand-in for EZ GUI's panels: UIPanelManager.SHOW_MODE, UIPanelBase/UIPanel and their transitions
-// (UITransition with animParams). A transition runs for its duration on simulated time
+// (EZTransition with animParams). A transition runs for its duration on simulated time
 // (IsTransitioning meanwhile); bring-in and show modes activate the panel's object tree first,
 // dismiss modes deactivate it at the end (unless deactivateAllOnDismiss is false).
 // Prefab paths: transitions[i] in SHOW_MODE order (0 "Bring In Forward", 1 "Bring In Back",
@@ -21,7 +21,7 @@ public class AnimParams
 	public Vector3 vec2;
 }
 
-public class UITransition
+public class EZTransition
 {
 	public string name = "";
 	public float duration = 0.3f;
@@ -33,16 +33,16 @@ public class UITransition
 public class UIPanelBase : MonoBehaviour
 {
 	public bool deactivateAllOnDismiss = true;
-	public UITransition[] transitions = {
-		new UITransition { name = "Bring In Forward" },
-		new UITransition { name = "Bring In Back" },
-		new UITransition { name = "Dismiss Forward", dismiss = true },
-		new UITransition { name = "Dismiss Back", dismiss = true },
-		new UITransition { name = "Show On Left" },
-		new UITransition { name = "Show On Right" },
-		new UITransition { name = "Show On Top" },
-		new UITransition { name = "Show On Bottom" },
-		new UITransition { name = "Instant Show", duration = 0f },
+	public EZTransition[] transitions = {
+		new EZTransition { name = "Bring In Forward" },
+		new EZTransition { name = "Bring In Back" },
+		new EZTransition { name = "Dismiss Forward", dismiss = true },
+		new EZTransition { name = "Dismiss Back", dismiss = true },
+		new EZTransition { name = "Show On Left" },
+		new EZTransition { name = "Show On Right" },
+		new EZTransition { name = "Show On Top" },
+		new EZTransition { name = "Show On Bottom" },
+		new EZTransition { name = "Instant Show", duration = 0f },
 	};
 
 	TransitionRun m_Running;
@@ -51,9 +51,9 @@ public class UIPanelBase : MonoBehaviour
 
 	public bool IsTransitioning { get { return m_Running != null && m_Running.running; } }
 
-	public UITransition GetTransition(string transName)
+	public EZTransition GetTransition(string transName)
 	{
-		foreach (UITransition t in transitions)
+		foreach (EZTransition t in transitions)
 			if (t.name == transName) return t;
 		return null;
 	}
@@ -65,11 +65,11 @@ public class UIPanelBase : MonoBehaviour
 
 	public void StartTransition(string transName)
 	{
-		UITransition t = GetTransition(transName);
+		EZTransition t = GetTransition(transName);
 		if (t != null) StartTransition(t);
 	}
 
-	void StartTransition(UITransition t)
+	void StartTransition(EZTransition t)
 	{
 		if (m_Running != null) m_Running.Stop();
 		if (!t.dismiss && !gameObject.active) gameObject.SetActiveRecursively(true);
@@ -91,7 +91,7 @@ public class UIPanelBase : MonoBehaviour
 		readonly Vector3[] m_From, m_To;
 		public readonly bool Dismiss;
 
-		public TransitionRun(UIPanelBase panel, UITransition t)
+		public TransitionRun(UIPanelBase panel, EZTransition t)
 		{
 			m_Panel = panel;
 			Dismiss = t.dismiss;
