@@ -20,7 +20,7 @@ public class TapJoyBase : MonoBehaviour
 		if(Application.platform == RuntimePlatform.Android)
 		{
 			// The current thread has to be attached to the Java VM before the plugin's JNI calls.
-			JavaVM.AttachCurrentThread();
+			AndroidJNI.AttachCurrentThread();
 			TapjoyPlugin.SetCallbackHandler("TapJoyBase");
 			TapjoyPlugin.RequestTapjoyConnect("YOUR_TAPJOY_APP_ID", "YOUR_TAPJOY_SECRET_KEY");
 			TapjoyPlugin.GetDisplayAd();

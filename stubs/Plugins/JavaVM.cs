@@ -1,13 +1,10 @@
-// Stand-in for the JavaVM helper of the Android plug-ins (AttachCurrentThread), and the test hook
-// for the Java billing activity: MobileBridge.INAppBuy sends "CheckOutGo"/"BuyItem" to a Java
-// activity (recorded in Engine.JavaCalls, no answer: unpaid). The real activity answers through
-// PlayerPrefs "sango_InAppReturnResult" (1 bought, 2 or 3 failed, 4 and up canceled); a test's
-// own JavaVM.ReportBillingResult(code) writes that answer.
+// The test hook for the Java billing activity: MobileBridge.INAppBuy sends "CheckOutGo"/"BuyItem"
+// to a Java activity (recorded in Engine.JavaCalls, no answer: unpaid). The real activity answers
+// through PlayerPrefs "sango_InAppReturnResult" (1 bought, 2 or 3 failed, 4 and up canceled); a
+// test's own JavaVM.ReportBillingResult(code) writes that answer.
 using UnityEngine;
 
 public static class JavaVM
 {
-	public static void AttachCurrentThread() { }
-
 	public static void ReportBillingResult(int code) { PlayerPrefs.SetInt("sango_InAppReturnResult", code); }
 }

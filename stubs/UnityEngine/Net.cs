@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine.WWW / WWWForm (real HTTP through System.Net.Http: a form POST)
-// and AndroidJavaObject (calls are recorded in Engine.JavaCalls as "class.method(args)"; nothing runs).
+// and AndroidJavaObject (calls are recorded in Engine.JavaCalls as "class.method(args)"; nothing runs);
+// AndroidJNI.AttachCurrentThread has no thread to attach.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -43,6 +44,11 @@ namespace UnityEngine
 		public bool isDone { get { return m_Task.IsCompleted; } }
 		public string error { get { return isDone ? m_Task.Result.Item1 : null; } }
 		public string text { get { return isDone ? m_Task.Result.Item2 : ""; } }
+	}
+
+	public static class AndroidJNI
+	{
+		public static int AttachCurrentThread() { return 0; }
 	}
 
 	public class AndroidJavaObject
