@@ -11,7 +11,7 @@ public class PlayCardMask : MonoBehaviour
 
 	public Animation m_Light;
 
-	//Sprite.Pivot topLeft м•„лӢҲлқј centerмһ„.
+	//Sprite.Pivot topLeft 아니라 center임.
 	private Vector3 m_TopLeftCorner;
 
 	private float m_MaskWidth;
@@ -61,26 +61,26 @@ public class PlayCardMask : MonoBehaviour
 		// diagonal, not to a row or column.
 		if(y == x)
 		{
-			//мҳӨлҘёмӘҪ м•„лһҳ
+			//오른쪽 아래
 			SetMask(FieldPlace.RightBottom);
 			// The light goes on the mirror cell across the board: (1,1) lights (3,3).
 			SetLight(4-y, 4-x);
 		}
 		else if(y+x == 4)
 		{
-			//мҳӨлҘёмӘҪ мң„
+			//오른쪽 위
 			SetMask(FieldPlace.RightTop);
 			SetLight(4-y, 4-x);
 		}
 		else if(x == 0 || x == 4)
 		{
-			//м„ёлЎң
+			//세로
 			SetMask((FieldPlace)((int)FieldPlace.Row0 + y));
 			SetLight(y, 4-x);
 		}
 		else if(y == 0 || y == 4)
 		{
-			//к°ҖлЎң
+			//가로
 			SetMask((FieldPlace)((int)FieldPlace.Column0 + x));
 			SetLight(4-y, x);
 		}
@@ -140,7 +140,7 @@ public class PlayCardMask : MonoBehaviour
 				{
 					m_MaskColumn[i].gameObject.active = false;
 				}
-				else //м„ёлЎң
+				else //세로
 				{
 					m_MaskColumn[i].gameObject.active = true;
 					m_MaskColumn[i].transform.position = new Vector3(m_MaskColumn[i].transform.position.x, m_TopLeftCorner.y,
@@ -163,7 +163,7 @@ public class PlayCardMask : MonoBehaviour
 				{
 					m_MaskRow[i].gameObject.active = false;
 				}
-				else //к°ҖлЎң
+				else //가로
 				{
 					m_MaskRow[i].gameObject.active = true;
 					m_MaskRow[i].transform.position = new Vector3(m_TopLeftCorner.x,
